@@ -1,0 +1,13 @@
+using UnityEngine;
+
+using Handelabra.Sentinels.Engine.Controller;
+
+namespace Handelabra.Sentinels.View
+{
+	/// <summary>
+	/// Adds no presentation; the base no-op hooks apply.
+	/// </summary>
+	public class UIIncreasePhaseActionCountAction : UIGameAction
+	{
+	}
+}

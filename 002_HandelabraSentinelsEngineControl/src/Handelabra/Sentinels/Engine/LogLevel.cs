@@ -1,0 +1,13 @@
+namespace Handelabra.Sentinels.Engine
+{
+    /// <summary>
+    /// Declared from least to most severe, with None last.
+    /// </summary>
+    public enum LogLevel
+    {
+        Debug,
+        Warning,
+        Error,
+        None,
+    }
+}
