@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Handelabra.Sentinels.Engine.Model;
 using Handelabra.Sentinels.Engine.Controller;
-using Handelabra.Sentinels.Engine.Utilities;
 
 namespace Handelabra.Sentinels.Engine.Controller
 {
@@ -85,7 +84,7 @@ namespace Handelabra.Sentinels.Engine.Controller
                 // The destination is the discarding player's trash, not necessarily the card
                 // owner's. Decision sources and responsibility are passed so move triggers can see
                 // them.
-                IEnumerator moveE = GameController.MoveCard(HeroTurnTakerController, CardToDiscard, HeroTurnTakerController.TurnTaker.Trash, false, false, true, decisionSources: DecisionSources, moveResponsibility: ResponsibleTurnTaker, actionSource: CardSource);
+                IEnumerator moveE = GameController.MoveCard(HeroTurnTakerController, CardToDiscard, HeroTurnTakerController.TurnTaker.Trash, false, false, true, decisionSources: DecisionSources, responsibleTurnTaker: ResponsibleTurnTaker, cardSource: CardSource);
                 if (UseUnityCoroutines)
                 {
                     yield return GameController.StartCoroutine(moveE);

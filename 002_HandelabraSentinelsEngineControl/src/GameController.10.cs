@@ -405,7 +405,7 @@ namespace Handelabra.Sentinels.Engine.Controller
                 }
             }
 
-            debugMessage += damageStrings.ToCommaList(andlist: true) + " damage to";
+            debugMessage += damageStrings.ToCommaList(useWordAnd: true) + " damage to";
 
             // A range is only shown for more than one target. A requiredTargets of 0 reads "up
             // to", and any other value reads "between N and".
@@ -690,7 +690,7 @@ namespace Handelabra.Sentinels.Engine.Controller
             if (cards.Count() > 0)
             {
                 //Let everyone know the cards are no longer indestructible
-                IEnumerator sendMessageRoutine = SendMessageAction(cards.Select(c => c.Title).ToCommaList(andlist: true) + " " + cards.Count().ToString_IsOrAre() + " no longer indestructible!", Priority.Medium, null, null, false);
+                IEnumerator sendMessageRoutine = SendMessageAction(cards.Select(c => c.Title).ToCommaList(useWordAnd: true) + " " + cards.Count().ToString_IsOrAre() + " no longer indestructible!", Priority.Medium, null, null, false);
 
                 //Destroy the cards
                 IEnumerator destroyCards = DestroyCards(null, c => WillBeDestroyed(c) && !IsCardIndestructible(c));

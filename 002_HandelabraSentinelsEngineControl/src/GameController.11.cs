@@ -354,7 +354,7 @@ namespace Handelabra.Sentinels.Engine.Controller
         {
             // toFaceDown chooses the selection type shown to the decider. Each selected card is
             // flipped through its own controller.
-            SelectionType selectionType = toFaceDown ? SelectionType.FlipAndMakeFaceDown : SelectionType.FlipAndMakeFaceUp;
+            SelectionType selectionType = toFaceDown ? SelectionType.FlipCardFaceDown : SelectionType.FlipCardFaceUp;
             SelectCardsDecision decision = new SelectCardsDecision(this,
                                                                     decisionMaker,
                                                                     cardCriteria.Criteria,

@@ -23,7 +23,7 @@ namespace Handelabra.Sentinels.Engine.Controller
         {
             // The number of cards is left to the decision's defaults; cardCriteria must not be
             // null because its Criteria is read directly.
-            SelectCardsDecision selectCardsDecision = new SelectCardsDecision(this, decisionMaker, cardCriteria.Criteria, SelectionType.DiscardCard, autoDecide: allowAutoDecide, cardSource: cardSource);
+            SelectCardsDecision selectCardsDecision = new SelectCardsDecision(this, decisionMaker, cardCriteria.Criteria, SelectionType.DiscardCard, allowAutoDecide: allowAutoDecide, cardSource: cardSource);
             // Here the discard receives d, the single-card decision, and storedResults is passed
             // through so each per-card decision is recorded.
             IEnumerator enumerator = SelectCardsAndDoAction(selectCardsDecision, (SelectCardDecision d) => DiscardCard(decisionMaker, d.SelectedCard, d.ToEnumerable(), cardSource: cardSource), storedResults, cardSource: cardSource);
@@ -98,7 +98,7 @@ namespace Handelabra.Sentinels.Engine.Controller
             Func<Card, bool> targetCriteria = (Card card) => IsTargetable(card) && criteria(card);
             // The fixed count is null because the number of targets comes from
             // numberOfCardsToHeal, which the decision evaluates through dynamicNumberOfTargets.
-            SelectCardsDecision decision = new SelectCardsDecision(this, hero, targetCriteria, SelectionType.GainHP, null, optional, requiredHpGainers, true, true, dynamicNumberOfTargets: numberOfCardsToHeal, cardSource: cardSource);
+            SelectCardsDecision decision = new SelectCardsDecision(this, hero, targetCriteria, SelectionType.GainHP, null, optional, requiredHpGainers, true, true, dynamicNumberOfCards: numberOfCardsToHeal, cardSource: cardSource);
             // Unlike the fixed-amount overload, no amount is passed here, because the heal depends
             // on the target and is not known ahead of time.
             if (ShouldAutoGainHP(targetCriteria))

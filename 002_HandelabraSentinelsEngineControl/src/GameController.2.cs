@@ -328,7 +328,7 @@ namespace Handelabra.Sentinels.Engine.Controller
 
             // storedResults is handed down as is, so it is filled by the selection routine and not
             // here.
-            var dealE = SelectTargetsAndDealDamage(hero, source, amount, type, optional: optional, isIrreducible: isIrreducible, targetCriteria: fullCriteria, storedResults: storedResults, followUpDamageInformation: followUpDamageInformation, addStatusEffect: addStatusEffect, selectTargetsEvenIfCannotPerformAction: selectTargetsEvenIfCannotPerformAction, cardSource: cardSource);
+            var dealE = SelectTargetsAndDealDamage(hero, source, amount, type, numberOfTargets: null, requiredTargets: null, optional: optional, isIrreducible: isIrreducible, additionalCriteria: fullCriteria, storedResultsDamage: storedResults, followUpDamageInformation: followUpDamageInformation, addStatusEffect: addStatusEffect, selectTargetsEvenIfCannotDealDamage: selectTargetsEvenIfCannotPerformAction, cardSource: cardSource);
             if (UseUnityCoroutines)
             {
                 yield return StartCoroutine(dealE);
@@ -347,7 +347,7 @@ namespace Handelabra.Sentinels.Engine.Controller
         {
             // This overload passes damageSourceInfo down instead of resolving it here, so source
             // selection happens inside the selection routine.
-            var dealE = SelectTargetsAndDealDamage(hero, source, dynamicAmount, type, dynamicNumberOfTargets: dynamicNumberOfTargets, optional: optional, isIrreducible: isIrreducible, targetCriteria: targetCriteria, storedResults: storedResults, dynamicFollowUpDamageInformation: dynamicFollowUpDamageInformation, addStatusEffect: addStatusEffect, selectTargetsEvenIfCannotPerformAction: selectTargetsEvenIfCannotPerformAction, damageSourceInfo: damageSourceInfo, cardSource: cardSource);
+            var dealE = SelectTargetsAndDealDamage(hero, source, dynamicAmount, type, dynamicNumberOfTargets: dynamicNumberOfTargets, requiredTargets: null, optional: optional, isIrreducible: isIrreducible, additionalCriteria: targetCriteria, storedResultsDamage: storedResults, dynamicFollowUpDamageInformation: dynamicFollowUpDamageInformation, addStatusEffect: addStatusEffect, selectTargetsEvenIfCannotDealDamage: selectTargetsEvenIfCannotPerformAction, damageSourceInfo: damageSourceInfo, cardSource: cardSource);
             if (UseUnityCoroutines)
             {
                 yield return StartCoroutine(dealE);
@@ -654,13 +654,13 @@ namespace Handelabra.Sentinels.Engine.Controller
 
         public IEnumerator DestroyCards(HeroTurnTakerController decisionMaker, Func<Card, bool> cardsToDestroy, bool autoDecide = false, List<Card> storedResults = null, bool? showOutput = null, CardSource cardSource = null)
         {
-            // The count taken here sets the most cards that can be chosen; 0 is passed as the
-            // least, and each choice is optional, so the decision maker may stop early.
+            // The count taken here is how many cards are chosen, so every matching card is
+            // destroyed; the order is the decision maker's.
             var selectCards = from c in FindCardsWhere((c) => c.IsInPlayAndNotUnderCard)
                               where cardsToDestroy(c)
                               select c;
-            List<SelectCardDecision> destroyDecisions = new List<SelectCardDecision>();
-            var destroyE = SelectAndDestroyCards(decisionMaker, null, selectCards.Count(), new LinqCardCriteria(cardsToDestroy), false, 0, destroyDecisions, optional: true, autoDecide: autoDecide, cardSource: cardSource, showOutput: showOutput);
+            List<DestroyCardAction> destroyDecisions = new List<DestroyCardAction>();
+            var destroyE = SelectAndDestroyCards(decisionMaker, new LinqCardCriteria(cardsToDestroy), selectCards.Count(), storedResultsAction: destroyDecisions, cardSource: cardSource);
             if (UseUnityCoroutines)
             {
                 yield return StartCoroutine(destroyE);
@@ -672,11 +672,11 @@ namespace Handelabra.Sentinels.Engine.Controller
             }
             if (storedResults != null)
             {
-                // Only the selected cards are returned, taken from the decisions, so a card that
+                // The chosen cards are returned, taken from the destroy actions, so a card that
                 // was chosen but then protected from destruction is still in storedResults.
                 foreach(var result in destroyDecisions)
                 {
-                    storedResults.Add(result.SelectedCard);
+                    storedResults.Add(result.CardToDestroy.Card);
                 }
             }
         }

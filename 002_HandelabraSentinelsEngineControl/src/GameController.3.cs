@@ -33,7 +33,7 @@ namespace Handelabra.Sentinels.Engine.Controller
         /// </summary>
         /// <param name="heroController">HeroTurnTakerController</param>
         /// <returns>IEnumerable{Card}</returns>
-        public IEnumerable<Card> GetPlayableCardsInHand(HeroTurnTakerController heroController, bool isPutIntoPlay, TurnPhase turnPhase = null)
+        public IEnumerable<Card> GetPlayableCardsInHand(HeroTurnTakerController heroController, bool isPutIntoPlay = false, TurnPhase turnPhase = null)
         {
             // A card counts only when CanPlayCard returns exactly CanPlay; any other result
             // excludes it. Each call looks up the card's controller, so every card in hand needs
@@ -668,7 +668,7 @@ namespace Handelabra.Sentinels.Engine.Controller
                 }
                 else
                 {
-                    var selectCards = new SelectCardsDecision(this, hero, cardCriteria.Criteria, selectionType, number: numberOfCards, optional: optional,
+                    var selectCards = new SelectCardsDecision(this, hero, cardCriteria.Criteria, selectionType, numberOfCards: numberOfCards, optional: optional,
                         requiredDecisions: requiredDecisions, allowAutoDecide: allowAutoDecide, dynamicNumberOfCards: dynamicNumberOfCards,
                         cardSource: cardSource);
                     if (autoDecide)
@@ -745,7 +745,7 @@ namespace Handelabra.Sentinels.Engine.Controller
                     }
                     {
                         SelectCardsDecision selectCards = new SelectCardsDecision(this, hero, fullCriteria, 
-                            SelectionType.ReturnToHand, number: (int?)numberOfCards, optional : optional,
+                            SelectionType.ReturnToHand, numberOfCards: (int?)numberOfCards, optional : optional,
                             requiredDecisions: requiredDecisions, allowAutoDecide: allowAutoDecide,
                             dynamicNumberOfCards: dynamicNumberOfCards, cardSource : cardSource);
                         // Each card goes to its owner's hand, not to the hand of the hero making

@@ -96,7 +96,7 @@ namespace Handelabra.Sentinels.Engine.Controller
                         // The earlier fullCriteria has already confirmed that some card matches,
                         // so this narrower filter can still leave no choices. The "no valid cards"
                         // message is not posted in that case.
-                        fullCriteria = (Card card) => CanPlayCard(FindCardController(card), isPutIntoPlay) == CanPlayCardOption.CanPlay && card.Location == location && criteria.Criteria(card);
+                        fullCriteria = (Card card) => CanPlayCard(FindCardController(card), isPutIntoPlay) == CanPlayCardResult.CanPlay && card.Location == location && criteria.Criteria(card);
                     }
                     IEnumerable<Card> choices = FindCardsWhere(fullCriteria, true);
 
@@ -274,7 +274,7 @@ namespace Handelabra.Sentinels.Engine.Controller
             }
             // If playArea was found, and the card is somewhere else. If it's already in play, we can, of course,
             // just try to move it.
-            if (!cardToMove.IsInPlayAndNotUnderCard && playArea != null && CanPlayCard(FindCardController(cardToMove), isPutIntoPlay) != CanPlayCardOption.CanPlay)
+            if (!cardToMove.IsInPlayAndNotUnderCard && playArea != null && CanPlayCard(FindCardController(cardToMove), isPutIntoPlay) != CanPlayCardResult.CanPlay)
             {
                 destinations.RemoveAll(d => d.Location.IsInPlay);
 

@@ -319,7 +319,7 @@ namespace Handelabra.Sentinels.Engine.Controller
 			// With omitHeroesWithNoUsablePowers set, heroes with no usable power this turn are
 			// removed before the choice is offered, so the prompt never picks a hero who can do
 			// nothing. Powers on cards affected by indestructibility still count.
-			var actualAdditionalCriteria = new Func<TurnTaker, bool>((TurnTaker t) => (additionalCriteria == null || additionalCriteria(t)) && (omitHeroesWithNoUsablePowers ? GetUsablePowersThisTurn(FindHeroTurnTakerController(t.ToHero()), includeIndestructibleEffected: true).Count() > 0 : true));
+			var actualAdditionalCriteria = new Func<TurnTaker, bool>((TurnTaker t) => (additionalCriteria == null || additionalCriteria(t)) && (omitHeroesWithNoUsablePowers ? GetUsablePowersThisTurn(FindHeroTurnTakerController(t.ToHero())).Count() > 0 : true));
 			IEnumerator selectHeroEnumerator = SelectHeroTurnTaker(hero, SelectionType.UsePower, optionalSelectHero, allowAutoDecide, storedResults, actualAdditionalCriteria, null, cardSource);
 			if (UseUnityCoroutines)
 			{

@@ -149,7 +149,7 @@ namespace Handelabra.Sentinels.Engine.Controller
                 // The amount and the target count are evaluated on demand rather than fixed here.
                 // Each candidate is checked against the damage it would take at the moment it is
                 // offered.
-                var decision = new SelectTargetsDecision(this, hero, fullCriteria, null, optional, requiredTargets, allowAutoDecide, source, null, damageType, isIrreducible, null, dynamicFollowUpDamageInformation, selectTargetsEvenIfCannotDealDamage, dynamicNumberOfTargets, () => GetDamageTargetCriteria(source, amount, damageType, isIrreducible, dynamicFollowUpDamageInformation, cardSource, damageSourceInfo), SelectionType.SelectTarget, cardSource);
+                var decision = new SelectTargetsDecision(this, hero, fullCriteria, null, optional, requiredTargets, allowAutoDecide, source, (Func<Card, int?>)null, damageType, isIrreducible, null, dynamicFollowUpDamageInformation, selectTargetsEvenIfCannotDealDamage, dynamicNumberOfTargets, () => GetDamageTargetCriteria(source, amount, damageType, isIrreducible, dynamicFollowUpDamageInformation, cardSource, damageSourceInfo), SelectionType.SelectTarget, cardSource);
                 decision.OverrideSequenceIndex = overrideSequenceIndex;
 
                 Func<bool> stopIfSourceLeavesPlay = () => !source.IsInPlayAndNotUnderCard;

@@ -178,7 +178,7 @@ namespace Handelabra.Sentinels.Engine.Controller
             {
                 trigger = new ChangeDamageTypeTrigger(this, dealDamageMatch, statusEffectResponse, applicableTriggerTypes, 
                     new DamageType[] { (effect as ChangeDamageTypeStatusEffect).DamageType }, 
-                    cardSource, isOngoing: true);
+                    cardSource);
             }
             else
             {
@@ -316,7 +316,7 @@ namespace Handelabra.Sentinels.Engine.Controller
 
         private void AddUsePowerStatusEffect(UsePowerStatusEffect effect, CardSource cardSource)
         {
-            Func<ICardSource, bool> powerMatch = effect.UsePowerCriteria.GetExpression();
+            Func<Card, bool> powerMatch = effect.UsePowerCriteria.GetExpression();
             Func<TurnTaker, bool> heroMatch = effect.TurnTakerCriteria.GetExpression();
 
             Func<UsePowerAction, IEnumerator> actionResponse = null;
@@ -325,7 +325,7 @@ namespace Handelabra.Sentinels.Engine.Controller
             if (effect is IncreasePowerNumberOfUsesStatusEffect)
             {
                 IncreasePowerNumberOfUsesStatusEffect increaseEffect = effect as IncreasePowerNumberOfUsesStatusEffect;
-                actionResponse = (usePower) => IncreasePowerNumberOfUses(usePower, increaseEffect.Amount, cardSource);
+                actionResponse = (usePower) => IncreasePowerNumberOfUses(usePower.Power, increaseEffect.Amount, cardSource);
                 applicableTriggerTypes.Add(TriggerType.IncreasePowerNumberOfUses);
             }
             else if (effect is DealDamageAfterUsePowerStatusEffect)
@@ -347,7 +347,7 @@ namespace Handelabra.Sentinels.Engine.Controller
             Func<UsePowerAction, IEnumerator> statusEffectResponse = (usePower) => DoStatusEffect(actionResponse, usePower, effect, trigger);
             // The owner of the power's card must match the turn-taker criteria and the action
             // source must match the power criteria.
-            Func<UsePowerAction, bool> usePowerMatch = (usePower) => heroMatch(usePower.Power.GetCard().Owner) && powerMatch(usePower.CardAction);
+            Func<UsePowerAction, bool> usePowerMatch = (usePower) => heroMatch(usePower.Power.CardController.Card.Owner) && powerMatch(usePower.Power.CardController.Card);
             TriggerTiming timing = (effect.BeforeOrAfter == BeforeOrAfter.Before) ? TriggerTiming.Before : TriggerTiming.After;
             trigger = new Trigger<UsePowerAction>(this, usePowerMatch, statusEffectResponse, applicableTriggerTypes, timing, cardSource, null, false, true, null);
             trigger.StatusEffect = effect;

@@ -21,7 +21,7 @@ namespace Handelabra.Sentinels.Engine.Controller
 		{
 			// The decision offers every card currently in the hero's hand; additionalCriteria
 			// narrows which of them may be chosen.
-			SelectCardDecision decision = new SelectCardDecision(this, hero, SelectionType.DiscardCard, hero.HeroTurnTaker.Hand.Cards, optional: optional, additionalCriteria: additionalCriteria, cardSource: cardSource);
+			SelectCardDecision decision = new SelectCardDecision(this, hero, SelectionType.DiscardCard, hero.HeroTurnTaker.Hand.Cards, isOptional: optional, additionalCriteria: additionalCriteria, cardSource: cardSource);
 			if (storedResults != null)
 			{
 				// The decision is stored before anything is selected, so callers see it even when
@@ -40,7 +40,7 @@ namespace Handelabra.Sentinels.Engine.Controller
 				Card cardToDiscard = decision.Choices.FirstOrDefault();
 				// For example, a card titled "X" making hero "Y" discard "Z" yields "X forced Y to
 				// discard Z." with Z attached as an additional card.
-				IEnumerator forcedMessageCoroutine = this.SendMessageAction($"{cardSource.Card.Title} forced {hero.TurnTaker.Name} to discard {cardToDiscard.Title}.", Priority.Medium, cardSource, additionalInformationCards: new Card[] { cardToDiscard }, showCardSource: true);
+				IEnumerator forcedMessageCoroutine = this.SendMessageAction($"{cardSource.Card.Title} forced {hero.TurnTaker.Name} to discard {cardToDiscard.Title}.", Priority.Medium, cardSource, associatedCards: new Card[] { cardToDiscard }, showCardSource: true);
 				if (this.UseUnityCoroutines)
 				{
 					yield return this.StartCoroutine(forcedMessageCoroutine);
@@ -91,54 +91,6 @@ namespace Handelabra.Sentinels.Engine.Controller
 		}
 
 		#region Heal actions
-		/// <summary>
-		/// Coroutine for selecting targets in play, and healing a specified amount from them.
-		/// </summary>
-		/// <param name="hero">The hero that does the healing.</param>
-		/// <param name="amount">The amount of hit points to heal.</param>
-		/// <param name="optional">If true, no targets must be chosen.</param>
-		/// <param name="additionalCriteria">If not null, you may only choose targets that also meet this criteria.</param>
-		/// <param name="numberOfTargets">The amount of targets to choose to heal.</param>
-		/// <param name="requiredDecisions">The number of targets that must heal.</param>
-		/// <param name="allowAutoDecide">If true, the targets may be chosen automatically.</param>
-		/// <param name="cardSource">The source of the effect.</param>
-		/// <returns>An enumerator to be used in a Coroutine.</returns>
-		public IEnumerator SelectAndGainHP(HeroTurnTakerController hero, int amount, bool optional, Func<Card, bool> additionalCriteria, int numberOfTargets, int? requiredDecisions, bool allowAutoDecide, CardSource cardSource)
-		{
-			// Only targets in play and not under another card qualify; additionalCriteria can only
-			// narrow this set further.
-			Func<Card, bool> targetCriteria = (Card c) => c.IsInPlayAndNotUnderCard && c.IsTarget;
-			if (additionalCriteria != null)
-			{
-				targetCriteria = (Card c) => c.IsInPlayAndNotUnderCard && c.IsTarget && additionalCriteria(c);
-			}
-
-			// numberOfTargets is how many may be chosen and requiredDecisions is how many must be;
-			// optional lets the hero choose none.
-			SelectCardsDecision decision = new SelectCardsDecision(this,
-				hero,
-				targetCriteria,
-				SelectionType.GainHP,
-				numberOfTargets,
-				optional,
-				requiredDecisions,
-				true,
-				allowAutoDecide,
-				cardSource: cardSource);
-
-			// Every selected target gains the same fixed amount.
-			IEnumerator enumerator = SelectCardsAndDoAction(decision, (SelectCardDecision d) => GainHP(d.SelectedCard, amount, cardSource: cardSource));
-			if (this.UseUnityCoroutines)
-			{
-				// Unity coroutines can't have try-finallys with yield statements inside them, so we don't wrap this method in an exhaust call
-				yield return this.StartCoroutine(enumerator);
-			}
-			else
-			{
-				this.ExhaustCoroutine(enumerator);
-				yield return null;
-			}
-		}
         #endregion
     }
 }

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Handelabra.Sentinels.Engine.Controller.Achievements;
-using Handelabra.Sentinels.Engine.Controller.Awards;
-using Handelabra.Sentinels.Engine.DebugTools;
 using Handelabra.Sentinels.Engine.Model;
 
 namespace Handelabra.Sentinels.Engine.Controller
@@ -560,16 +558,16 @@ namespace Handelabra.Sentinels.Engine.Controller
         /// <param name="cardSource">The source responsible for canceling the action</param>
         /// <param name="showOutput">Should this action be verbose?</param>
         /// <returns></returns>
-        public IEnumerator CancelAction(GameAction action, CardSource cardSource = null, bool showOutput = true)
+        public IEnumerator CancelAction(GameAction action, CardSource cardSource = null, bool showOutput = true, bool canBeCancelledByCancelAction = true)
         {
             CancelAction cancelAction = null;
             if (cardSource != null)
             {
-                cancelAction = new CancelAction(cardSource, action, showOutput);
+                cancelAction = new CancelAction(cardSource, action, showOutput, canBeCancelledByCancelAction);
             }
             else
             {
-                cancelAction = new CancelAction(this, action, showOutput);
+                cancelAction = new CancelAction(this, action, showOutput, canBeCancelledByCancelAction);
             }
 
             IEnumerator cancelEnumerator = DoAction(cancelAction);

@@ -227,7 +227,7 @@ namespace Handelabra.Sentinels.Engine.Controller
             return _damagePreviewResults;
         }
 
-        public IEnumerator DiscardCard(HeroTurnTakerController player, Card cardToDiscard, IEnumerable<IDecision> decisionSources, TurnTaker responsibleTurnTaker = null, CardSource cardSource = null)
+        public IEnumerator DiscardCard(HeroTurnTakerController player, Card cardToDiscard, IEnumerable<IDecision> decisionSources = null, TurnTaker responsibleTurnTaker = null, CardSource cardSource = null)
         {
             if (responsibleTurnTaker == null)
             {
@@ -321,7 +321,7 @@ namespace Handelabra.Sentinels.Engine.Controller
             if (location.Cards.Count() > 0)
             {
                 Card topCard = location.TopCard;
-                IEnumerator move = MoveCard(ttc, topCard, trash, isDiscard: true, cardSource: cardSource, responsibleTurnTaker: responsibleTurnTaker);
+                IEnumerator move = MoveCard(ttc, topCard, trash, cardSource: cardSource, responsibleTurnTaker: responsibleTurnTaker);
                 if (UseUnityCoroutines)
                 {
                     yield return StartCoroutine(move);

@@ -25,7 +25,7 @@ namespace Handelabra.Sentinels.Engine.Controller
 			get
 			{
 				// Only these three results count as a victory.
-				return this.EndingResult == EndingResult.Victory
+				return this.EndingResult == EndingResult.VillainDestroyedVictory
 					|| this.EndingResult == EndingResult.AlternateVictory
 					|| this.EndingResult == EndingResult.PrematureVictory;
 			}

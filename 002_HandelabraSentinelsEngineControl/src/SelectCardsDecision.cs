@@ -15,6 +15,22 @@ namespace Handelabra.Sentinels.Engine.Controller
         public int? RequiredDecisions;
         public Func<int> DynamicNumberOfCards;
 
+        public SelectCardsDecision(GameController gameController, HeroTurnTakerController hero, Func<Card, bool> criteria, SelectionType type, int? numberOfCards = null, bool optional = false, int? requiredDecisions = null, bool eliminateOptions = true, bool allowAutoDecide = false, bool allAtOnce = false, Func<int> dynamicNumberOfCards = null, GameAction gameAction = null, Func<string> extraInfo = null, CardSource cardSource = null)
+            : base(gameController, hero, cardSource, null, gameAction)
+        {
+            Criteria = criteria;
+            SelectionType = type;
+            NumberOfCards = numberOfCards;
+            IsOptional = optional;
+            RequiredDecisions = requiredDecisions;
+            EliminateOptions = eliminateOptions;
+            AllowAutoDecide = allowAutoDecide;
+            AllAtOnce = allAtOnce;
+            DynamicNumberOfCards = dynamicNumberOfCards;
+            ExtraInfo = extraInfo;
+            _selectCardDecisions = new List<SelectCardDecision>();
+        }
+
         public bool AutoDecided { get; private set; }
 
         protected List<SelectCardDecision> _selectCardDecisions;

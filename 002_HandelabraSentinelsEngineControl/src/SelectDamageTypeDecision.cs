@@ -10,6 +10,13 @@ namespace Handelabra.Sentinels.Engine.Controller
     /// </summary>
     public class SelectDamageTypeDecision : DecisionBase
     {
+        public SelectDamageTypeDecision(GameController gameController, HeroTurnTakerController hero, IEnumerable<DamageType> choices, CardSource cardSource = null, GameAction gameAction = null, SelectionType selectionType = SelectionType.DamageType)
+            : base(gameController, hero, cardSource, null, gameAction)
+        {
+            Choices = choices;
+            SelectionType = selectionType;
+        }
+
         public override bool AllowAutoDecide
         {
             get

@@ -12,6 +12,14 @@ namespace Handelabra.Sentinels.Engine.Controller
         /// </summary>
         public IEnumerable<Function> Choices;
 
+        public SelectFunctionDecision(GameController gameController, HeroTurnTakerController hero, IEnumerable<Function> choices, bool optional, GameAction gameAction = null, string noSelectableFunctionMessage = null, CardSource cardSource = null)
+            : base(gameController, hero, cardSource, null, gameAction)
+        {
+            Choices = choices;
+            IsOptional = optional;
+            NoSelectableFunctionMessage = noSelectableFunctionMessage;
+        }
+
         /// <summary>
         /// Never auto-decided, so a player always makes this choice even with one option.
         /// </summary>

@@ -9,6 +9,18 @@ namespace Handelabra.Sentinels.Engine.Controller
     {
         private List<TurnTaker> _turnTakers;
 
+        public SelectTurnTakerDecision(GameController gameController, HeroTurnTakerController hero, IEnumerable<TurnTaker> choices, SelectionType type, bool isOptional = false, bool allowAutoDecide = false, int? numberOfCards = null, GameAction gameAction = null, Func<string> extraInfo = null, CardSource cardSource = null)
+            : base(gameController, hero, cardSource, null, gameAction)
+        {
+            // Copied so RemoveChoice never changes the caller's collection.
+            _turnTakers = choices.ToList();
+            SelectionType = type;
+            IsOptional = isOptional;
+            AllowAutoDecide = allowAutoDecide;
+            NumberOfCards = numberOfCards;
+            ExtraInfo = extraInfo;
+        }
+
         public bool AutoDecided { get; private set; }
 
         /// <summary>

@@ -18,14 +18,18 @@ namespace Handelabra.Sentinels.Engine.Controller
 
         protected List<SelectTurnTakerDecision> _selectTurnTakerDecisions;
 
-        public SelectTurnTakersDecision(GameController gameController, HeroTurnTakerController hero, LinqTurnTakerCriteria criteria, SelectionType type, int? numberOfTurnTakers = null, bool isOptional = false, int? requiredDecisions = null, bool eliminateOptions = true, bool allowAutoDecide = false, int? numberOfCards = null, Func<string> extraInfo = null, CardSource cardSource = null) : base(gameController, hero, cardSource, null, (string)null)
+        /// <summary>
+        /// maximumToSelect, optional and requiredTurnTakers are alternate names some callers use for
+        /// numberOfTurnTakers, isOptional and requiredDecisions. singleCardSource is accepted but not stored.
+        /// </summary>
+        public SelectTurnTakersDecision(GameController gameController, HeroTurnTakerController hero, LinqTurnTakerCriteria criteria, SelectionType type, int? numberOfTurnTakers = null, bool isOptional = false, int? requiredDecisions = null, bool eliminateOptions = true, bool allowAutoDecide = false, int? numberOfCards = null, Func<string> extraInfo = null, CardSource cardSource = null, int? maximumToSelect = null, bool optional = false, int? requiredTurnTakers = null, bool singleCardSource = false) : base(gameController, hero, cardSource, null, (GameAction)null)
         {
             GameController = gameController;
             SelectionType = type;
             Criteria = criteria;
-            NumberOfTurnTakers = numberOfTurnTakers;
-            IsOptional = isOptional;
-            RequiredDecisions = requiredDecisions;
+            NumberOfTurnTakers = numberOfTurnTakers ?? maximumToSelect;
+            IsOptional = isOptional || optional;
+            RequiredDecisions = requiredDecisions ?? requiredTurnTakers;
             EliminateOptions = eliminateOptions;
             _selectTurnTakerDecisions = new List<SelectTurnTakerDecision>();
             AllowAutoDecide = allowAutoDecide;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Handelabra.Sentinels.Engine.Model;
-using Handelabra.Sentinels.UnitTest;
 
 namespace Handelabra.Sentinels.Engine.Controller
 {

@@ -7,6 +7,13 @@ namespace Handelabra.Sentinels.Engine.Controller
     /// </summary>
     public class YesNoDecision : DecisionBase
     {
+        public YesNoDecision(GameController gameController, HeroTurnTakerController hero, SelectionType type, bool requireUnanimous = false, GameAction gameAction = null, CardSource cardSource = null)
+            : base(gameController, hero, cardSource, null, gameAction)
+        {
+            SelectionType = type;
+            RequireUnanimous = requireUnanimous;
+        }
+
         /// <summary>
         /// Never auto-decided: a player must always answer.
         /// </summary>

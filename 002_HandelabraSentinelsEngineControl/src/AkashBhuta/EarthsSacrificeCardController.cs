@@ -1,4 +1,3 @@
-using Handelabra.Sentinels.Engine.Controller.Characters.Villains;
 using Handelabra.Sentinels.Engine.Model;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using Handelabra.Sentinels.Engine.Controller;
 using Handelabra.Sentinels.Engine.Model;
-using Handelabra.Sentinels.UnitTest;
 
 namespace Handelabra.Sentinels.Engine.Controller.Bunker
 {

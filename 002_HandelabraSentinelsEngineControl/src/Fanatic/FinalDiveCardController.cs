@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Handelabra.Sentinels.Engine.Controller;
 using Handelabra.Sentinels.Engine.Model;
-using Handelabra.Sentinels.Engine.Utilities;
 
 namespace Handelabra.Sentinels.Engine.Controller.Fanatic
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections;
 using Handelabra.Sentinels.Engine.Controller;
 using Handelabra.Sentinels.Engine.Model;
-using Handelabra.Sentinels.UnitTest;
 
 namespace Handelabra.Sentinels.Engine.Controller.InsulaPrimalis
 {

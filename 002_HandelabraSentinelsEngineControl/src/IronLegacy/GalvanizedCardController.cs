@@ -1,7 +1,6 @@
 using Handelabra.Sentinels.Engine.Model;
 using Handelabra.Sentinels.Engine.Controller;
 using Handelabra;
-using UnityEngine;
 
 namespace Handelabra.Sentinels.Engine.Controller.IronLegacy
 {

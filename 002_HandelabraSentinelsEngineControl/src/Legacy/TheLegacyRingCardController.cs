@@ -1,7 +1,6 @@
 using System.Collections;
 using Handelabra.Sentinels.Engine.Controller;
 using Handelabra.Sentinels.Engine.Model;
-using Handelabra.Sentinels.UnitTest;
 
 namespace Handelabra.Sentinels.Engine.Controller.Legacy
 {

@@ -40,7 +40,7 @@ namespace Handelabra.Sentinels.Engine.Controller.MrFixer
 		{
 			// Searches the deck and also the trash; choosing a style card is optional, with at
 			// most one and at least one taken.
-			IEnumerator coroutine = this.SearchForCards(this.HeroTurnTakerController, optional: true, searchTrash: true, 1, 1, new LinqCardCriteria(c => c.IsStyle, "style"), true, true, false, false);
+			IEnumerator coroutine = this.SearchForCards(this.HeroTurnTakerController, searchDeck: true, searchTrash: true, 1, 1, new LinqCardCriteria(c => c.IsStyle, "style"), true, true, false, false);
 
 			// Under Unity the search runs as a coroutine; otherwise it is run to completion before
 			// yielding.

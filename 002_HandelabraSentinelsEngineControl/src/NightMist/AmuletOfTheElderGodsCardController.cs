@@ -1,4 +1,3 @@
-using Handelabra.Sentinels.Engine.Controller.Litany;
 using Handelabra.Sentinels.Engine.Model;
 using System;
 using System.Collections;

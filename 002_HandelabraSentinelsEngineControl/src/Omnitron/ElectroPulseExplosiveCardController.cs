@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Handelabra.Sentinels.Engine.Controller;
 using Handelabra.Sentinels.Engine.Model;
-using UnityEngine;
 
 
 namespace Handelabra.Sentinels.Engine.Controller.Omnitron

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Handelabra.Elements;
 using Handelabra.Sentinels.Engine.Model;
 using System.Collections;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Linq;
 using System.Collections.Generic;
-using Handelabra.Elements;
 using Handelabra.Sentinels.Engine.Model;
 
 namespace Handelabra.Sentinels.Engine.Controller.Tachyon

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Collections.Generic;
-using Handelabra.Elements;
 using Handelabra.Sentinels.Engine.Model;
 using System.Collections;
 

@@ -1,9 +1,6 @@
 using Handelabra.Sentinels.Engine.Controller;
 using Handelabra.Sentinels.Engine.Model;
-using Handelabra.Sentinels.Engine.Controller.ElementalVillain;
 using Handelabra.Sentinels.Engine.Controller.PlagueRat;
-using Handelabra.Sentinels.Engine.Browser;
-using Handelabra.Sentinels.UnitTest;
 using Handelabra.Sentinels;
 
 namespace Handelabra.Sentinels.Engine.Controller.TheChairman

@@ -5,7 +5,6 @@ using Handelabra.Sentinels.Engine.Model;
 using Handelabra.Sentinels.Engine.Controller;
 using System.Linq;
 using Handelabra;
-using UnityEngine;
 
 namespace Handelabra.Sentinels.Engine.Controller.TheDreamer
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using Handelabra.Sentinels.Engine.Model;
 using Handelabra.Sentinels.Engine.Controller;
 using Handelabra;
-using UnityEngine;
 
 namespace Handelabra.Sentinels.Engine.Controller.TheDreamer
 {

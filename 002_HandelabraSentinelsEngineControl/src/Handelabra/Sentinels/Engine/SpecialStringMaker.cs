@@ -10,7 +10,10 @@ namespace Handelabra.Sentinels.Engine
 	/// </summary>
 	public class LinqCardCriteria
 	{
-		public LinqCardCriteria(Func<Card, bool> criteria, string description, bool useCardsSuffix = true, bool useCardsPrefix = false)
+		/// <summary>
+		/// singular, plural and showInEffectsList are accepted for callers but not used by GetDescription.
+		/// </summary>
+		public LinqCardCriteria(Func<Card, bool> criteria, string description, bool useCardsSuffix = true, bool useCardsPrefix = false, bool? singular = null, bool? plural = null, bool showInEffectsList = false)
 		{
 			this.Criteria = criteria;
 			// The string is wrapped in a closure so both constructors store a Func and the

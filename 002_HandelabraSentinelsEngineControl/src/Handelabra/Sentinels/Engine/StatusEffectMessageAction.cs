@@ -31,7 +31,7 @@ namespace Handelabra.Sentinels.Engine
 		/// The GameController is taken from cardSource, so cardSource must be non-null. It is also
 		/// recorded as this message's source.
 		/// </summary>
-		public StatusEffectMessageAction(CardSource cardSource, StatusEffect effect, StatusEffectState state, Priority priority, IEnumerable<Card> associatedCards, bool showCardSource) : this(cardSource.GameController, effect, state, priority, associatedCards, showCardSource)
+		public StatusEffectMessageAction(CardSource cardSource, StatusEffect effect, StatusEffectState state, Priority priority = Priority.Medium, IEnumerable<Card> associatedCards = null, bool showCardSource = false) : this(cardSource.GameController, effect, state, priority, associatedCards, showCardSource)
 		{
             CardSource = cardSource;
 		}

@@ -291,6 +291,14 @@ namespace Handelabra.Sentinels.Engine.Model
             }
         }
 
+        /// <summary>
+        /// True when HP equals maximum HP, which also holds for a card that is not a target.
+        /// </summary>
+        public bool IsAtMaximumHP
+        {
+            get { return HitPoints == MaximumHitPoints; }
+        }
+
         public bool IsThorathian
         {
             get { return DoKeywordsContain("thorathian"); }

@@ -45,6 +45,12 @@ namespace Handelabra.Sentinels.Engine.Model
 		}
 
 	    public bool IsMultiplayer { get; set; }
+
+	    /// <summary>
+	    /// A challenge game tightens some rules, such as requiring at least one target when
+	    /// choosing targets to gain HP. Off unless the host sets it.
+	    /// </summary>
+	    public bool IsChallenge { get; set; }
 		
 		private System.Random _rng;
 
