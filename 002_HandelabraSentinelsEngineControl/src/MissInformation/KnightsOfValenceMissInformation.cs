@@ -79,7 +79,7 @@ namespace Handelabra.Sentinels.Engine.Controller.MissInformation
         /// either direction, is refused. Card-level and turn-taker-level checks are both made. A
         /// null result from a check means "not applicable" and does not block.
         /// </summary>
-        public override bool AskIfActionCanBePerformed(GameAction g)
+        public override bool? AskIfActionCanBePerformed(GameAction g)
         {
             if (GetIsolatedHero() != null)
             {
