@@ -79,14 +79,14 @@ namespace Handelabra.Sentinels.Engine.Controller
             return GameController.SelectTargetAndRedirectDamage(DecisionMaker, criteria ?? (c => true), dealDamage, optional, storedResults, GetCardSource());
         }
 
-        public ITrigger AddIncreaseDamageTrigger(Func<DealDamageAction, bool> criteria, int amount, bool isOngoing = false, bool? isNemesisEffect = null)
+        /// <summary>
+        /// Damage that meets the criteria is increased by the amount, or by what dynamicAmount
+        /// gives for it when no amount is set.
+        /// </summary>
+        public ITrigger AddIncreaseDamageTrigger(Func<DealDamageAction, bool> criteria, int? amount, bool isOngoing = false, Func<DealDamageAction, int> dynamicAmount = null)
         {
-            return AddTrigger<DealDamageAction>(criteria, dd => GameController.IncreaseDamage(dd, amount, isNemesisEffect == true, GetCardSource()), TriggerType.IncreaseDamage, TriggerTiming.Before);
-        }
-
-        public ITrigger AddIncreaseDamageTrigger(Func<DealDamageAction, bool> criteria, Func<DealDamageAction, int> amount, bool isOngoing = false)
-        {
-            return AddTrigger<DealDamageAction>(criteria, dd => GameController.IncreaseDamage(dd, amount, GetCardSource()), TriggerType.IncreaseDamage, TriggerTiming.Before);
+            Func<DealDamageAction, IEnumerator> response = dd => amount.HasValue ? GameController.IncreaseDamage(dd, amount.Value, false, GetCardSource()) : GameController.IncreaseDamage(dd, dynamicAmount, GetCardSource());
+            return AddTrigger<DealDamageAction>(criteria, response, TriggerType.IncreaseDamage, TriggerTiming.Before);
         }
 
         #endregion Damage

@@ -348,14 +348,31 @@ namespace Handelabra.Sentinels.Engine.Controller
             }
         }
 
-        public void AddBeforeDestroyAction(Func<IEnumerator> action)
+        /// <summary>
+        /// Returns the action, so that RemoveDestroyAction can take it away again.
+        /// </summary>
+        public Func<IEnumerator> AddBeforeDestroyAction(Func<IEnumerator> action)
         {
             _beforeDestroyActions.Add(action);
+            return action;
         }
 
-        public void AddAfterDestroyedAction(Func<IEnumerator> action)
+        public Func<IEnumerator> AddAfterDestroyedAction(Func<IEnumerator> action)
         {
             _afterDestroyedActions.Add(action);
+            return action;
+        }
+
+        public void RemoveDestroyAction(BeforeOrAfter beforeOrAfter, Func<IEnumerator> action)
+        {
+            if (beforeOrAfter == BeforeOrAfter.Before)
+            {
+                _beforeDestroyActions.Remove(action);
+            }
+            else
+            {
+                _afterDestroyedActions.Remove(action);
+            }
         }
 
         /// <summary>

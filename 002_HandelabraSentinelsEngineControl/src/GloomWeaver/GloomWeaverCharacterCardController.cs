@@ -52,7 +52,7 @@ namespace Handelabra.Sentinels.Engine.Controller.GloomWeaver
 
             // Not flippable: destruction defeats the villain on either side rather than turning
             // the card over.
-            AddDefeatedIfDestroyedTriggers(isFlippable: false);
+            AddDefeatedIfDestroyedTriggers(false);
         }
 
         private IEnumerator DealDamageToHighestResponse(PhaseChangeAction p)

@@ -47,7 +47,7 @@ namespace Handelabra.Sentinels.Engine.Controller.TheArgentAdept
                 if (target != null)
                 {
                     selectedTargets.Add(target);
-                    ReduceDamageStatusEffect effect = new ReduceDamageStatusEffect(amountToReduce: 1);
+                    ReduceDamageStatusEffect effect = new ReduceDamageStatusEffect(1);
                     // The effect is bound to this one card, so only damage dealt to it is reduced.
                     effect.TargetCriteria.IsSpecificCard = target;
                     // The effect ends at the start of this turn taker's next turn or when the

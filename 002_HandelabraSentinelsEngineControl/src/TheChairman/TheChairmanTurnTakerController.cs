@@ -48,7 +48,7 @@ namespace Handelabra.Sentinels.Engine.Controller.TheChairman
             Card card = this.TurnTaker.GetCardByIdentifier(identifier);
             // Passing isPutIntoPlay false makes this a real play rather than a put-into-play, so
             // triggers that watch for plays will see it.
-            IEnumerator e = GameController.PlayCard(this, card, true, cardSource: new CardSource(CharacterCardController), isPutIntoPlay: false);
+            IEnumerator e = GameController.PlayCard(this, card, cardSource: new CardSource(CharacterCardController), isPutIntoPlay: false);
             if (UseUnityCoroutines)
             {
                 yield return this.GameController.StartCoroutine(e);

@@ -16,5 +16,6 @@ namespace Handelabra.Sentinels.Engine.Model
         Radiant,
         Sonic,
         Toxic,
+        None,
     }
 }
