@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using Handelabra.Sentinels.Engine;
 using Handelabra.Sentinels.Engine.Controller;
@@ -9,8 +10,8 @@ using Xunit;
 namespace Handelabra.Sentinels.Tests
 {
     /// <summary>
-    /// Builds a game and its controller as the client does, with a coroutine runner that steps
-    /// every nested routine to its end.
+    /// Builds and drives a game as the client does (UIGameView): a coroutine runner that steps
+    /// every nested routine to its end, a decision handler, and per phase the client's calls.
     /// </summary>
     public static class TestGame
     {
@@ -21,16 +22,90 @@ namespace Handelabra.Sentinels.Tests
             return Controller(game);
         }
 
+        /// <summary>
+        /// A controller for the game whose decisions are answered by their first choice.
+        /// </summary>
         public static GameController Controller(Game game)
         {
             GameController gameController = new GameController(game);
             gameController.StartCoroutine = e => { gameController.ExhaustCoroutine(e); return null; };
+            gameController.OnMakeDecisions += d =>
+            {
+                if (!d.Completed)
+                {
+                    d.ChooseIndex(0);
+                }
+                return Nothing();
+            };
             return gameController;
         }
 
-        public static void Run(GameController gameController, System.Collections.IEnumerator routine)
+        public static void Run(GameController gameController, IEnumerator routine)
         {
             gameController.ExhaustCoroutine(routine);
+        }
+
+        /// <summary>
+        /// Starts the game and plays phase after phase until it is over, or until maxPhases have
+        /// run; returns the GameOverAction that ended it, if any.
+        /// </summary>
+        public static GameOverAction PlayToEnd(GameController gameController, int maxPhases = 3000)
+        {
+            GameOverAction gameOver = null;
+            gameController.OnDidPerformAction += a =>
+            {
+                if (a is GameOverAction)
+                {
+                    gameOver = (GameOverAction)a;
+                }
+                return Nothing();
+            };
+            Run(gameController, gameController.StartGame());
+            Run(gameController, gameController.EnterNextTurnPhase());
+            for (int i = 0; i < maxPhases && !gameController.IsGameOver; i++)
+            {
+                RunTurnPhase(gameController);
+            }
+            return gameOver;
+        }
+
+        /// <summary>
+        /// The client's RunTurnPhase: the phase's actions while they are allowed, then the next
+        /// phase.
+        /// </summary>
+        public static void RunTurnPhase(GameController gameController)
+        {
+            TurnPhase phase = gameController.ActiveTurnPhase;
+            TurnTakerController ttc = gameController.ActiveTurnTakerController;
+            HeroTurnTakerController hero = ttc.IsHero ? ttc.ToHero() : null;
+            for (int guard = 0; guard < 20 && gameController.CanPerformPhaseAction(phase) && !gameController.IsGameOver; guard++)
+            {
+                if (phase.IsPlayCard)
+                {
+                    Run(gameController, phase.TurnTaker.IsHero ? gameController.SelectAndPlayCardFromHand(hero) : gameController.PlayTopCard(ttc));
+                }
+                else if (phase.IsUsePower)
+                {
+                    Run(gameController, gameController.SelectAndUsePower(hero));
+                }
+                else if (phase.IsDrawCard)
+                {
+                    Run(gameController, gameController.DrawCard(hero.HeroTurnTaker));
+                }
+                else if (phase.IsUseIncapacitatedAbility)
+                {
+                    Run(gameController, gameController.SelectAndUseIncapacitatedAbility(hero));
+                }
+            }
+            if (!gameController.IsGameOver)
+            {
+                Run(gameController, gameController.EnterNextTurnPhase());
+            }
+        }
+
+        public static IEnumerator Nothing()
+        {
+            yield break;
         }
     }
 }

@@ -215,6 +215,7 @@ namespace Handelabra.Sentinels.Engine.Controller
                 ? new PlayCardAction(cardSource, turnTakerController, cardToPlay, isPutIntoPlay, responsibleTurnTaker)
                 : new PlayCardAction(this, turnTakerController, cardToPlay, isPutIntoPlay, responsibleTurnTaker);
             yield return Run(DoAction(action));
+            IncreasePhaseActionUsedCountIfApplicable(cardSource, Phase.PlayCard);
         }
 
         /// <summary>

@@ -519,7 +519,7 @@ namespace Handelabra.Sentinels.Engine.Controller
         /// Keeps asking until a chosen card is actually played. An attempt that fails offers the
         /// choice again.
         /// </summary>
-        public IEnumerator SelectAndPlayCardFromHand(HeroTurnTakerController hero, bool optional, List<SelectCardDecision> storedResults = null, Func<Card, bool> cardCriteria = null, bool isPutIntoPlay = false, string criteriaDescription = null, CardSource cardSource = null)
+        public IEnumerator SelectAndPlayCardFromHand(HeroTurnTakerController hero, bool optional = false, List<SelectCardDecision> storedResults = null, Func<Card, bool> cardCriteria = null, bool isPutIntoPlay = false, string criteriaDescription = null, CardSource cardSource = null)
         {
             // Nothing happens once the game is over, and no message is sent.
             if (IsGameOver == false)
