@@ -17,7 +17,7 @@ namespace Handelabra.Sentinels.Engine.Controller.RealmOfDiscord
             // highest-HP non-environment targets take 2 each.
             Func<int> X = () => Card.HitPoints.Value;
 
-            base.AddEndOfTurnTrigger(this.TurnTaker, (PhaseChangeAction p) => this.DealDamageToHighestHP(this.Card, 1, (Card c) => !c.IsEnvironment, (Card c) => 2, DamageType.Energy, false, false, null, X, null, null), Handelabra.Sentinels.Engine.Model.TriggerType.DealDamage, null);
+            base.AddEndOfTurnTrigger(this.TurnTaker, (PhaseChangeAction p) => this.DealDamageToHighestHP(this.Card, 1, (Card c) => !c.IsEnvironment, (Card c) => 2, DamageType.Energy, false, false, null, X, null, null), TriggerType.DealDamage, null);
 
         }
     }
