@@ -18,7 +18,7 @@ namespace Handelabra.Sentinels.Engine.Controller.MrFixer
 		{
 			// The type change and the +1 increase both key on damage from the character card, so
 			// damage from other cards of this hero is untouched.
-			AddTrigger(new ChangeDamageTypeTrigger(GameController, (DealDamageAction dd) => dd.DamageSource == CharacterCard, SelectDamageTypeForDealDamageAction, new List<TriggerType>() { TriggerType.ChangeDamageType }, card: this.GetCardSource()));
+			AddTrigger(new ChangeDamageTypeTrigger(GameController, (DealDamageAction dd) => dd.DamageSource == CharacterCard, SelectDamageTypeForDealDamageAction, new List<TriggerType>() { TriggerType.ChangeDamageType }, null, cardSource: this.GetCardSource()));
 			AddIncreaseDamageTrigger((DealDamageAction dd) => dd.DamageSource == CharacterCard, 1);
 		}
 	}	

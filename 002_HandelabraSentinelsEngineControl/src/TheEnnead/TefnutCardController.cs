@@ -11,7 +11,7 @@ namespace Handelabra.Sentinels.Engine.Controller.TheEnnead
 		public TefnutCardController(Card card, TurnTakerController turnTakerController) : base(card, turnTakerController)
 		{
 			// Hits 1 hero target, the one with the lowest HP, for 2 melee damage.
-			base.AddSymbolAction(s => s == Elements, () => base.DealDamageToLowestHP(base.Card, 1, c => c.IsHero, 2, DamageType.Melee, hpSelectionLimit: 1), TriggerType.DealDamage, TriggerType.EnneadElementsEffect);
+			base.AddSymbolAction(s => s == Elements, () => base.DealDamageToLowestHP(base.Card, 1, c => c.IsHero, 2, DamageType.Melee, numberOfTargets: 1), TriggerType.DealDamage, TriggerType.EnneadElementsEffect);
 		}
 
 		// Survival ability: At the start of the villain turn, each player discards a card.
