@@ -149,7 +149,7 @@ namespace Handelabra.Sentinels.Engine.Controller.BaronBlade
                 Log.Debug(LogName.MegaComputer, "Baron Blade will destroy " + X + " Hero Ongoing and/or Equipment cards.");
 
                 //then, destroy them
-                IEnumerator destroy = SelectAndDestroyCards(GameController.DecisionMaker, c => c.IsHero && (c.IsOngoing || c.IsEquipment), X);
+                IEnumerator destroy = SelectAndDestroyCards(DecisionMaker, c => c.IsHero && (c.IsOngoing || c.IsEquipment), X);
                 if (UseUnityCoroutines)
                 {
                     yield return GameController.StartCoroutine(destroy);

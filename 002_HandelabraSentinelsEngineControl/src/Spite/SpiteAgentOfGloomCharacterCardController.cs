@@ -42,7 +42,7 @@ namespace Handelabra.Sentinels.Engine.Controller.Spite
                 }));
                 // Advanced mode adds a second end-of-turn flip of one face-down drug card.
                 if (this.IsGameAdvanced)
-                    this.AddSideTrigger(this.AddEndOfTurnTrigger(this.TurnTaker, (PhaseChangeAction p) => this.SelectAndFlipCards(this.DecisionMaker, new LinqCardCriteria((Func<Card, bool>)(c => c.IsDrug && c.IsFlipped), (Func<string>)(() => "face down drug cards")), 1, false, false, new int?(), (ICardSource)null), TriggerType.FlipCard, (Func<PhaseChangeAction, bool>)null));
+                    this.AddSideTrigger(this.AddEndOfTurnTrigger(this.TurnTaker, (PhaseChangeAction p) => this.SelectAndFlipCards(this.DecisionMaker, new LinqCardCriteria((Func<Card, bool>)(c => c.IsDrug && c.IsFlipped), (Func<string>)(() => "face down drug cards")), 1, false, false, new int?(), null), TriggerType.FlipCard, (Func<PhaseChangeAction, bool>)null));
             }
             else
             {
@@ -59,7 +59,7 @@ namespace Handelabra.Sentinels.Engine.Controller.Spite
                 // Amount is H - 1. With H of 4, the lowest-HP hero takes 3 melee.
                 this.AddSideTrigger(this.AddEndOfTurnTrigger(this.TurnTaker, (PhaseChangeAction p) => this.DealDamageToLowestHP(this.CharacterCard, 1, (Func<Card, bool>)(c => c.IsHero), this.H - 1, DamageType.Melee, false, false, (List<DealDamageAction>)null, new int?(1), (TargetInfo)null, (Func<DealDamageAction, IEnumerator>)null), TriggerType.DealDamage, (Func<PhaseChangeAction, bool>)null));
                 if (this.IsGameAdvanced)
-                    this.AddSideTrigger(this.AddEndOfTurnTrigger(this.TurnTaker, (PhaseChangeAction p) => this.SelectAndDestroyCard(this.DecisionMaker, new LinqCardCriteria((Func<Card, bool>)(c => c.IsVictim), "victim"), false, (ICardSource)null), TriggerType.DestroyCard, (Func<PhaseChangeAction, bool>)null));
+                    this.AddSideTrigger(this.AddEndOfTurnTrigger(this.TurnTaker, (PhaseChangeAction p) => this.SelectAndDestroyCard(this.DecisionMaker, new LinqCardCriteria((Func<Card, bool>)(c => c.IsVictim), "victim"), false, null), TriggerType.DestroyCard, (Func<PhaseChangeAction, bool>)null));
             }
             // Outside the if/else, so this is registered on both sides.
             this.AddDefeatedIfDestroyedTriggers(false);
@@ -79,7 +79,7 @@ namespace Handelabra.Sentinels.Engine.Controller.Spite
             else
             {
                 // flip a face down drug card
-                coroutine = (IEnumerator)this.SelectAndFlipCards(this.DecisionMaker, new LinqCardCriteria((Func<Card, bool>)(c => c.IsDrug && c.IsFlipped), (Func<string>)(() => "face down drug cards")), 1, false, false, new int?(), (ICardSource)null);
+                coroutine = (IEnumerator)this.SelectAndFlipCards(this.DecisionMaker, new LinqCardCriteria((Func<Card, bool>)(c => c.IsDrug && c.IsFlipped), (Func<string>)(() => "face down drug cards")), 1, false, false, new int?(), null);
             }
             // Under Unity the engine steps the coroutine. Otherwise it is run to completion here
             // before continuing.
@@ -107,7 +107,7 @@ namespace Handelabra.Sentinels.Engine.Controller.Spite
             // Must be set before the cancel coroutine below actually runs.
             p.AllowPutIntoPlayCancel = true;
             IEnumerator coroutine3 = (IEnumerator)this.CancelAction((GameAction)p, false);
-            IEnumerator coroutine2 = (IEnumerator)this.MoveCard(p.CardToPlay, this.TurnTaker.Trash, false, false, false, true, false, (List<MoveCardDestination>)null, (List<MoveCardAction>)null, (ICardSource)null);
+            IEnumerator coroutine2 = (IEnumerator)this.MoveCard(p.CardToPlay, this.TurnTaker.Trash, false, false, false, true, false, (IEnumerable<IDecision>)null, (TurnTaker)null, (List<MoveCardAction>)null, (CardSource)null);
             IEnumerator coroutine4 = (IEnumerator)this.DealDamage(this.CharacterCard, (Func<Card, bool>)(c => c.IsHero), 2, DamageType.Melee, false, false, (List<DealDamageAction>)null, (IEnumerable<DealDamageAction>)null, (Func<DealDamageAction, IEnumerator>)null, false, (TargetInfo)null, (TargetInfo)null);
             if (this.UseUnityCoroutines)
             {
@@ -149,7 +149,7 @@ namespace Handelabra.Sentinels.Engine.Controller.Spite
             if (this.GetNumberOfCardsUnderSafeHouse() > this.GetNumberOfFaceUpDrugs())
             {
                 // flip a face up drug card
-                coroutine = (IEnumerator)this.SelectAndFlipCards(this.DecisionMaker, new LinqCardCriteria((Func<Card, bool>)(c => c.IsInPlayAndNotUnderCard && c.IsDrug && !c.IsFlipped), (Func<string>)(() => "face up drug cards")), 1, true, false, new int?(), (ICardSource)null);
+                coroutine = (IEnumerator)this.SelectAndFlipCards(this.DecisionMaker, new LinqCardCriteria((Func<Card, bool>)(c => c.IsInPlayAndNotUnderCard && c.IsDrug && !c.IsFlipped), (Func<string>)(() => "face up drug cards")), 1, true, false, new int?(), null);
                 if (this.UseUnityCoroutines)
                 {
                     yield return (object)this.GameController.StartCoroutine(coroutine);

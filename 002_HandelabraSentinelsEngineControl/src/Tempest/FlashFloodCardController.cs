@@ -20,7 +20,7 @@ namespace Handelabra.Sentinels.Engine.Controller.Tempest
         {
             // Two environment cards are destroyed. The "environment" label and the cards suffix
             // only affect the wording of the selection prompt.
-            IEnumerator destroy = SelectAndDestroyCards(HeroTurnTakerController, new LinqCardCriteria((Card c) => c.IsEnvironment, "environment", useCardsSuffix: true, useCardSuffix: false), 2);
+            IEnumerator destroy = SelectAndDestroyCards(HeroTurnTakerController, new LinqCardCriteria((Card c) => c.IsEnvironment, "environment", useCardsSuffix: true, useCardsPrefix: false), 2);
             if (UseUnityCoroutines)
             {
                 yield return GameController.StartCoroutine(destroy);

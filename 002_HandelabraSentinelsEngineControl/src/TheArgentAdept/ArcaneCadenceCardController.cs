@@ -26,7 +26,7 @@ namespace Handelabra.Sentinels.Engine.Controller.TheArgentAdept
 			List<Card> revealedCards = new List<Card> ();
 			// revealedCards holds only what was actually revealed, so every later step checks the
 			// count before acting.
-			IEnumerator coroutine = this.RevealCards (base.TurnTaker.Deck, 5, revealedCards, false, RevealActionExtension.RevealedCardDisplay.None);
+			IEnumerator coroutine = this.RevealCards (base.TurnTaker.Deck, 5, revealedCards, false, RevealedCardDisplay.None);
 			// The Unity path yields the started coroutine; otherwise it runs to completion here
 			// and then yields once. Every step below follows this pattern.
 			if (base.UseUnityCoroutines) {

@@ -75,7 +75,7 @@ namespace Handelabra.Sentinels.Engine.Controller.TheVisionary
                 Card moveCardToHand = (from d in selectCardDecision where d.Completed select d.SelectedCard).FirstOrDefault();
                 if (moveCardToHand != null)
                 {
-                    IEnumerator moveCard1 = MoveCard(moveCardToHand, TurnTaker.ToHero().Hand, showMessage: true, responsibleCard: selectCardDecision.CastEnumerable<SelectCardDecision, IDecision>());
+                    IEnumerator moveCard1 = MoveCard(moveCardToHand, TurnTaker.ToHero().Hand, showMessage: true, decisionSources: selectCardDecision.CastEnumerable<SelectCardDecision, IDecision>());
                     // Removed here so that the sorting below counts and offers only the cards
                     // still left.
                     revealedCards.Remove(moveCardToHand);
@@ -108,7 +108,7 @@ namespace Handelabra.Sentinels.Engine.Controller.TheVisionary
                     Card cardToPutOnTop = (from d in selectCardDecision where d.SelectedCard != null select d.SelectedCard).FirstOrDefault();
                     if (cardToPutOnTop != null)
                     {
-                        IEnumerator moveCard2 = MoveCard(moveCard: cardToPutOnTop, destination: TurnTaker.Deck, showMessage: true, responsibleCard: selectCardDecision.CastEnumerable<SelectCardDecision, IDecision>());
+                        IEnumerator moveCard2 = MoveCard(moveCard: cardToPutOnTop, destination: TurnTaker.Deck, showMessage: true, decisionSources: selectCardDecision.CastEnumerable<SelectCardDecision, IDecision>());
                         if (UseUnityCoroutines)
                         {
                             yield return GameController.StartCoroutine(moveCard2);
@@ -123,7 +123,7 @@ namespace Handelabra.Sentinels.Engine.Controller.TheVisionary
                         Card cardToPutOnBottom = revealedCards.FirstOrDefault();
                         if (cardToPutOnBottom != null)
                         {
-                            IEnumerator moveCard3 = MoveCard(moveCard: cardToPutOnBottom, destination: TurnTaker.Deck, toBottom: true, showMessage: true, responsibleCard: selectCardDecision.CastEnumerable<SelectCardDecision, IDecision>());
+                            IEnumerator moveCard3 = MoveCard(moveCard: cardToPutOnBottom, destination: TurnTaker.Deck, toBottom: true, showMessage: true, decisionSources: selectCardDecision.CastEnumerable<SelectCardDecision, IDecision>());
                             if (UseUnityCoroutines)
                             {
                                 yield return GameController.StartCoroutine(moveCard3);

@@ -83,7 +83,7 @@ namespace Handelabra.Sentinels.Engine.Controller.TheVisionary
                 };
                 // Only ongoing cards in the chosen hero's trash qualify, and the only destination
                 // offered is that hero's deck.
-                IEnumerator moveE = SelectCardFromLocationAndMoveIt(HeroTurnTakerController, hero.Trash, new LinqCardCriteria((Card card) => card.IsOngoing, "ongoing", useCardsSuffix: true), destinations, false, isPutIntoPlay: true);
+                IEnumerator moveE = SelectCardFromLocationAndMoveIt(HeroTurnTakerController, hero.Trash, new LinqCardCriteria((Card card) => card.IsOngoing, "ongoing", useCardsSuffix: true), destinations, isPutIntoPlay: true);
                 if (UseUnityCoroutines)
                 {
                     yield return GameController.StartCoroutine(moveE);
