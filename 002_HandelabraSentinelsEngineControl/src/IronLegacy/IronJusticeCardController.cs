@@ -52,7 +52,7 @@ namespace Handelabra.Sentinels.Engine.Controller.IronLegacy
 					// The result is confirmed to be a hero before ToHero() is called.
 					if (hero != null && hero.IsHero)
 					{
-						coroutine = this.SelectAndDiscardCards(this.FindHeroTurnTakerController(hero.ToHero()), new int?(this.H), false, (int?)null, (IEnumerable<Card>)null, false, (Func<Card, bool>)null, (List<CardSource.SearchMatch>)null, (string)null);
+						coroutine = this.SelectAndDiscardCards(this.FindHeroTurnTakerController(hero.ToHero()), new int?(this.H), false, (int?)null, (List<SelectCardDecision>)null, false, (GameAction)null, (Func<string>)null, (LinqCardCriteria)null);
 						
 						if (this.UseUnityCoroutines)
 						{

@@ -33,7 +33,7 @@ namespace Handelabra.Sentinels.Engine.Controller.IronLegacy
 			// hero.
 			Func<HeroTurnTakerController, IEnumerable<Function>> function = (Func<HeroTurnTakerController, IEnumerable<Function>>)(httc => new Function[2]
 			{
-				new Function(httc, "Discard 2 cards.", SelectionType.DiscardCard, (Func<IEnumerator>)(() => this.SelectAndDiscardCards(httc, new int?(2), false, (int?)null, (IEnumerable<Card>)null, false, (Func<Card, bool>)null, (List<CardSource.SearchMatch>)null, (string)null)), new bool?(httc.HeroTurnTaker.Hand.Cards.Count<Card>() >= 2), httc.Name + " does not have at least 1 destroyable card in play, and therefore must discard 2 cards."),
+				new Function(httc, "Discard 2 cards.", SelectionType.DiscardCard, (Func<IEnumerator>)(() => this.SelectAndDiscardCards(httc, new int?(2), false, (int?)null, (List<SelectCardDecision>)null, false, (GameAction)null, (Func<string>)null, (LinqCardCriteria)null)), new bool?(httc.HeroTurnTaker.Hand.Cards.Count<Card>() >= 2), httc.Name + " does not have at least 1 destroyable card in play, and therefore must discard 2 cards."),
 				new Function(httc, "Destroy 1 card.", SelectionType.DestroyCard, (Func<IEnumerator>)(() => this.SelectAndDestroyCards(httc, new LinqCardCriteria((Func<Card, bool>)(c => c != httc.CharacterCard && c.Owner == httc.TurnTaker && !c.IsCharacter), "owned by " + httc.Name, false, true), new int?(1), false, (int?)null, (Func<Card, IEnumerator>)null, (List<DestroyCardAction>)null)), new bool?(this.FindCardsWhere((Func<Card, bool>)(c => c.IsInPlay && !c.IsCharacter && c.Owner == httc.HeroTurnTaker)).Count<Card>() >= 1), httc.Name + " does not have at least 2 cards in hand, and therefore must destroy 1 of their cards.")
 			});
 			
