@@ -33,7 +33,7 @@ namespace Handelabra.Sentinels.Engine.Controller.IronLegacy
 			
 			{
 				List<TurnTaker> storedResults = new List<TurnTaker>();
-				coroutine = this.FindHeroWithMostCardsInHand(storedResults, 1, 1, (IEnumerable<TurnTaker>)null, (Location)null);
+				coroutine = this.FindHeroWithMostCardsInHand(storedResults, 1, 1);
 				
 				if (this.UseUnityCoroutines)
 				{

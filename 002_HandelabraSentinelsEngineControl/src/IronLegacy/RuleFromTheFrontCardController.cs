@@ -39,7 +39,7 @@ namespace Handelabra.Sentinels.Engine.Controller.IronLegacy
 			
 			// Incapacitated or out-of-game players are skipped. The last message covers a player
 			// for whom neither option is usable.
-			coroutine = this.EachPlayerSelectsFunction((Func<HeroTurnTakerController, bool>)(httc => !httc.IsIncapacitatedOrOutOfGame), function, false, (List<SelectionType>)null, (Func<HeroTurnTakerController, string>)(httc => httc.Name + " does not have any cards that they can discard nor destroy."), new int?(), true);
+			coroutine = this.EachPlayerSelectsFunction((Func<HeroTurnTakerController, bool>)(httc => !httc.IsIncapacitatedOrOutOfGame), function, false, (List<SelectFunctionDecision>)null, (Func<HeroTurnTakerController, string>)(httc => httc.Name + " does not have any cards that they can discard nor destroy."), new int?(), true);
 			
 			if (this.UseUnityCoroutines)
 			{

@@ -174,7 +174,7 @@ namespace Handelabra.Sentinels.Engine.Controller.Spite
             {
                 IEnumerator coroutine;
                 // do you want to play a card from under safe house?
-                coroutine = (IEnumerator)this.MakeYesNoCardDecision(hero, SelectionType.PutUnderCardIntoPlay, this.safeHouse, (ITrigger)null, storedResults);
+                coroutine = (IEnumerator)this.MakeYesNoCardDecision(hero, SelectionType.PutUnderCardIntoPlay, this.safeHouse, (GameAction)null, storedResults);
                 if (this.UseUnityCoroutines)
                 {
                     yield return (object)this.GameController.StartCoroutine(coroutine);

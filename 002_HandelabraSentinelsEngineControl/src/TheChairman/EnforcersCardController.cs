@@ -78,7 +78,7 @@ namespace Handelabra.Sentinels.Engine.Controller.TheChairman
                     {
                         // With an empty hand there is no choice to make. The message is shown
                         // first, then the damage always follows.
-                        IEnumerator message = SendMessage(owner.Name + " has no cards in their hand to discard.", Priority.High, showCard: true);
+                        IEnumerator message = SendMessage(owner.Name + " has no cards in their hand to discard.", Priority.High, showCardSource: true);
                         IEnumerator damage = DealDamage(Card, lowest, H, DamageType.Melee);
                         if (UseUnityCoroutines)
                         {

@@ -69,7 +69,7 @@ namespace Handelabra.Sentinels.Engine.Controller.WagnerMarsBase
                 {
                     base.GameController.ExhaustCoroutine(message3);
                 }
-                this.Log.Debug("There are no equipment cards in play for Pervasive Red Dust to destroy.");
+                Log.Debug("There are no equipment cards in play for Pervasive Red Dust to destroy.");
             }
             yield break;
         }
