@@ -593,18 +593,6 @@ namespace Handelabra.Sentinels.Engine.Controller
             AddBeforeDestroyAction(action);
         }
 
-        public void RemoveDestroyAction(BeforeOrAfter beforeOrAfter, Func<IEnumerator> action)
-        {
-            if (beforeOrAfter == BeforeOrAfter.Before)
-            {
-                _beforeDestroyActions.Remove(action);
-            }
-            else
-            {
-                _afterDestroyedActions.Remove(action);
-            }
-        }
-
         #endregion When destroyed or leaving play
 
         #region Card properties
