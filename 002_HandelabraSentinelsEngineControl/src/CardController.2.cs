@@ -89,6 +89,24 @@ namespace Handelabra.Sentinels.Engine.Controller
             return AddTrigger<DealDamageAction>(criteria, response, TriggerType.IncreaseDamage, TriggerTiming.Before);
         }
 
+        public ITrigger AddIncreaseDamageTrigger(Func<DealDamageAction, bool> criteria, Func<DealDamageAction, int> dynamicAmount)
+        {
+            return AddIncreaseDamageTrigger(criteria, null, false, dynamicAmount);
+        }
+
+        /// <summary>
+        /// The targets in play that meet the criteria, lowest HP first.
+        /// </summary>
+        public IEnumerable<Card> OrderTargetsByLowestHitPoints(Func<Card, bool> criteria)
+        {
+            return GameController.FindTargetsInPlay(criteria).OrderBy(c => c.HitPoints.Value).ToList();
+        }
+
+        public IEnumerator RemoveTargets(Func<Card, bool> cardCriteria)
+        {
+            return GameController.RemoveTargets(cardCriteria, GetCardSource());
+        }
+
         #endregion Damage
 
         #region Moving cards
@@ -116,6 +134,16 @@ namespace Handelabra.Sentinels.Engine.Controller
             {
                 yield return Run(GameController.MoveCard(TurnTakerController, Card, decision.SelectedCard.NextToLocation, false, isPutIntoPlay, false, null, false, decisions.Cast<IDecision>(), null, null, GetCardSource()));
             }
+        }
+
+        public Card FindCard(string identifier)
+        {
+            return GameController.FindCardsWhere(c => c.Identifier == identifier, false).FirstOrDefault();
+        }
+
+        public IEnumerator MoveIntoPlay(TurnTakerController mover, Card card, TurnTaker whosePlayArea)
+        {
+            return GameController.MoveIntoPlay(mover, card, whosePlayArea, GetCardSource());
         }
 
         public bool IsNextToCard(Card card)

@@ -58,7 +58,7 @@ namespace Handelabra.Sentinels.Engine.Controller.NightMist
                     int amount = numCardsInTrash / 2;
                     // When triggers react to HP gain, the HP is given one point at a time so each
                     // gain is a separate action.
-                    if (!GameController.DoAnyTriggersRespondToAction(new GainHPAction(GetCardSource(), base.CharacterCard, amount), respondsFirst: true))
+                    if (!GameController.DoAnyTriggersRespondToAction(new GainHPAction(GetCardSource(), base.CharacterCard, amount)))
                     {
                         coroutine = GainHP(base.CharacterCard, amount);
                         if (base.UseUnityCoroutines)
