@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Handelabra.Sentinels.Engine;
 using Handelabra.Sentinels.Engine.Controller;
 using Handelabra.Sentinels.Engine.Model;
@@ -23,7 +24,8 @@ namespace Handelabra.Sentinels.Tests
         }
 
         /// <summary>
-        /// A controller for the game whose decisions are answered by their first choice.
+        /// A controller for the game whose decisions are answered by their first choice; a card
+        /// to play is the first one the rules let be played, as a player would pick.
         /// </summary>
         public static GameController Controller(Game game)
         {
@@ -33,11 +35,22 @@ namespace Handelabra.Sentinels.Tests
             {
                 if (!d.Completed)
                 {
-                    d.ChooseIndex(0);
+                    d.ChooseIndex(FirstPlayableChoice(gameController, d));
                 }
                 return Nothing();
             };
             return gameController;
+        }
+
+        private static int FirstPlayableChoice(GameController gameController, IDecision decision)
+        {
+            SelectCardDecision selectCard = decision as SelectCardDecision;
+            if (selectCard != null && (selectCard.SelectionType == SelectionType.PlayCard || selectCard.SelectionType == SelectionType.PutIntoPlay))
+            {
+                int index = selectCard.Choices.ToList().FindIndex(c => gameController.CanPlayCard(gameController.FindCardController(c), selectCard.SelectionType == SelectionType.PutIntoPlay) == CanPlayCardResult.CanPlay);
+                return System.Math.Max(index, 0);
+            }
+            return 0;
         }
 
         public static void Run(GameController gameController, IEnumerator routine)

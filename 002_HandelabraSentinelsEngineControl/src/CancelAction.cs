@@ -3,8 +3,8 @@ using System.Collections;
 namespace Handelabra.Sentinels.Engine.Controller
 {
     /// <summary>
-    /// Cancels another action, so that it does nothing when it is performed. An action that is
-    /// marked as not cancellable by a CancelAction stays as it is.
+    /// Cancels another action, so that it does nothing when it is performed. Cancelling a
+    /// decision also marks the decision cancelled, so the series it belongs to stops.
     /// </summary>
     public class CancelAction : GameAction
     {
@@ -34,6 +34,11 @@ namespace Handelabra.Sentinels.Engine.Controller
         protected override IEnumerator DoActionOnSuccess()
         {
             ActionToCancel.IsSuccessful = false;
+            MakeDecisionAction makeDecision = ActionToCancel as MakeDecisionAction;
+            if (makeDecision != null)
+            {
+                makeDecision.Decision.WasCancelled = true;
+            }
             if (ShowOutput != false)
             {
                 Log.Debug(LogName.ResolvedAction, string.Format("{0} cancels {1}.", SourceString, ActionToCancel));

@@ -311,7 +311,7 @@ namespace Handelabra.Sentinels.Engine.Controller
             {
                 if (GameController.WillBeDestroyed(Target))
                 {
-                    CardSource source = new CardSource(this.GameController.FindCardController(DamageSource));
+                    CardSource source = new CardSource(this.GameController.FindCardController(DamageSource ?? Target));
                     IEnumerator coroutine2 = GameController.DestroyCard(
                         this.GameController.FindCardController(Target),
                         null,
@@ -344,7 +344,7 @@ namespace Handelabra.Sentinels.Engine.Controller
         public override bool? DoesFirstCardAffectSecondCard(Func<Card, bool> first, Func<Card, bool> second)
         {
             // The damage source is the card that affects, and the target is the card affected.
-            var temp = first(this.DamageSource) && second(this.Target);
+            var temp = this.DamageSource != null && first(this.DamageSource) && second(this.Target);
             return temp;
         }
 

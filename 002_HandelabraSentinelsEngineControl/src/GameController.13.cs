@@ -202,6 +202,10 @@ namespace Handelabra.Sentinels.Engine.Controller
             {
                 yield break;
             }
+            if (turnTakerController == null)
+            {
+                turnTakerController = FindTurnTakerController(cardToPlay.Owner);
+            }
             if (responsibleTurnTaker == null)
             {
                 responsibleTurnTaker = turnTakerController.TurnTaker;

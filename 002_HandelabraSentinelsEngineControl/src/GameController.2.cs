@@ -265,14 +265,20 @@ namespace Handelabra.Sentinels.Engine.Controller
         }
 
 
+        /// <summary>
+        /// Each target that meets the criteria deals itself the damage, in the order the hero
+        /// chooses.
+        /// </summary>
         public IEnumerator DealDamageToSelf(HeroTurnTakerController hero, Func<Card, bool> targetCriteria, int amount, DamageType type, CardSource cardSource = null)
         {
-            return DealDamage(hero, null, targetCriteria, amount, type, cardSource: cardSource);
+            var decision = new SelectTargetsDecision(this, hero, (Card c) => IsTargetable(c) && targetCriteria(c), numberOfCards: null, amount: amount, damageType: type, selectionType: SelectionType.DealDamageSelf, cardSource: cardSource);
+            return SelectCardsAndDoAction(decision, (SelectCardDecision d) => DealDamage(d.SelectedCard, d.SelectedCard, amount, type, cardSource: cardSource), cardSource: cardSource);
         }
 
         public IEnumerator DealDamageToSelf(HeroTurnTakerController hero, Func<Card, bool> targetCriteria, Func<Card, int?> dynamicAmount, DamageType type, CardSource cardSource = null)
         {
-            return DealDamage(hero, null, targetCriteria, dynamicAmount, type, cardSource: cardSource);
+            var decision = new SelectTargetsDecision(this, hero, (Card c) => IsTargetable(c) && targetCriteria(c), numberOfCards: null, dynamicAmount: dynamicAmount, damageType: type, selectionType: SelectionType.DealDamageSelf, cardSource: cardSource);
+            return SelectCardsAndDoAction(decision, (SelectCardDecision d) => DealDamage(d.SelectedCard, d.SelectedCard, dynamicAmount, type, cardSource: cardSource), cardSource: cardSource);
         }
 
 

@@ -57,9 +57,8 @@ namespace Handelabra.Sentinels.Engine.Controller
                 // to choose.
                 if (destructible.Count() > 0)
                 {
-                    // cardSource defaults to null but is dereferenced here, so callers reaching
-                    // this line must supply one.
-                    Log.Debug(cardSource.Card.Title + " will destroy " + numberOfCardsThatWillBeDestroyed + " " + cardCriteria.GetDescription(true) + ".");
+                    // With no card source the destruction is the GameController's.
+                    Log.Debug((cardSource != null ? cardSource.Card.Title : "GameController") + " will destroy " + numberOfCardsThatWillBeDestroyed + " " + cardCriteria.GetDescription(true) + ".");
                     // The decision receives the raw numberOfCards and dynamicNumberOfCards, not
                     // numberOfCardsThatWillBeDestroyed. The clamped value is used only for the log
                     // line and the branch test.

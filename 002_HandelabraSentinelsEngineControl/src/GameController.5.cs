@@ -346,7 +346,7 @@ namespace Handelabra.Sentinels.Engine.Controller
         public IEnumerator SelectCardAndDoAction(SelectCardDecision selectCardDecision, Func<SelectCardDecision, IEnumerator> actionWithCard)
         {
             bool proceed = true;
-            if (selectCardDecision.SelectionType == SelectionType.PlayCard)
+            if (selectCardDecision.SelectionType == SelectionType.PlayCard && selectCardDecision.HeroTurnTakerController != null)
             {
                 HeroTurnTakerController hero = selectCardDecision.HeroTurnTakerController;
                 // A non-null message means the hero cannot play cards right now. Asking for a card

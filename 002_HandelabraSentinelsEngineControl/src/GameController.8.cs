@@ -104,7 +104,7 @@ namespace Handelabra.Sentinels.Engine.Controller
 
                 // Selection stops as soon as the source leaves play or ends up under another card.
                 // Targets that have not been picked yet take no damage.
-                Func<bool> stopIfSourceLeavesPlay = () => !source.IsInPlayAndNotUnderCard;
+                Func<bool> stopIfSourceLeavesPlay = () => source != null && !source.IsInPlayAndNotUnderCard;
 
                 // The same fixed amount is dealt to each selected target, one selection at a time.
                 var dealDamageE = SelectCardsAndDoAction(decision, (SelectCardDecision d) => DealDamage(source, d.SelectedCard, amount, damageType, isIrreducible, false, storedResultsDamage, addStatusEffect, null, cardSource), storedResultsDecisions, stopIfSourceLeavesPlay, cardSource);
@@ -152,10 +152,10 @@ namespace Handelabra.Sentinels.Engine.Controller
                 var decision = new SelectTargetsDecision(this, hero, fullCriteria, null, optional, requiredTargets, allowAutoDecide, source, (Func<Card, int?>)null, damageType, isIrreducible, null, dynamicFollowUpDamageInformation, selectTargetsEvenIfCannotDealDamage, dynamicNumberOfTargets, () => GetDamageTargetCriteria(source, amount, damageType, isIrreducible, dynamicFollowUpDamageInformation, cardSource, damageSourceInfo), SelectionType.SelectTarget, cardSource);
                 decision.OverrideSequenceIndex = overrideSequenceIndex;
 
-                Func<bool> stopIfSourceLeavesPlay = () => !source.IsInPlayAndNotUnderCard;
+                Func<bool> stopIfSourceLeavesPlay = () => source != null && !source.IsInPlayAndNotUnderCard;
                 // The amount function is passed through, so the damage is worked out per target
                 // when it is dealt.
-                var dealDamageE = SelectCardsAndDoAction(decision, (SelectCardDecision d) => DealDamage(source, d.SelectedCard, amount, damageType, isIrreducible, false, storedResultsDamage, addStatusEffect, null, cardSource), storedResultsDecisions, stopIfSourceLeavesPlay, cardSource);
+                var dealDamageE = SelectCardsAndDoAction(decision, (SelectCardDecision d) => DealDamage(source, d.SelectedCard, amount, damageType, isIrreducible, false, storedResultsDamage, addStatusEffect, damageSourceInfo, cardSource), storedResultsDecisions, stopIfSourceLeavesPlay, cardSource);
                 if (this.UseUnityCoroutines)
                 {
                     yield return StartCoroutine(dealDamageE);

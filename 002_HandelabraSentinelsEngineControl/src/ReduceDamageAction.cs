@@ -49,7 +49,7 @@ namespace Handelabra.Sentinels.Engine.Controller
                 this.DealDamageAction.Amount -= this.AmountToReduce;
                 // This message reads the target and source titles directly, with no "UNKNOWN"
                 // fallback.
-                Log.Debug(LogName.ResolvedAction, string.Format("{0} reduces the damage dealt to {1} by {2} by {3}.", new object[]{this.SourceString, this.DealDamageAction.Target.Title, this.DealDamageAction.DamageSource.Title, this.AmountToReduce}));
+                Log.Debug(LogName.ResolvedAction, string.Format("{0} reduces the damage dealt to {1} by {2} by {3}.", new object[]{this.SourceString, this.DealDamageAction.Target.Title, this.DealDamageAction.DamageSource?.Title, this.AmountToReduce}));
             }
             else
             {
@@ -65,8 +65,8 @@ namespace Handelabra.Sentinels.Engine.Controller
             if (!this.DealDamageAction.IsIrreducible)
             {
                 this.DealDamageAction.Amount -= this.AmountToReduce;
-                Log.Debug(LogName.Pretend, string.Format("PRETEND: {0} reduces the damage dealt to {1} by {2} by {3}.", new object[]{this.SourceString, this.DealDamageAction.Target.Title, this.DealDamageAction.DamageSource.Title, this.AmountToReduce}));
-                Log.Debug(LogName.MegaComputer, string.Format("Damage Calculation: {0} would reduce the damage dealt to {1} by {2} by {3}.", new object[]{this.SourceString, this.DealDamageAction.Target.Title, this.DealDamageAction.DamageSource.Title, this.AmountToReduce}));
+                Log.Debug(LogName.Pretend, string.Format("PRETEND: {0} reduces the damage dealt to {1} by {2} by {3}.", new object[]{this.SourceString, this.DealDamageAction.Target.Title, this.DealDamageAction.DamageSource?.Title, this.AmountToReduce}));
+                Log.Debug(LogName.MegaComputer, string.Format("Damage Calculation: {0} would reduce the damage dealt to {1} by {2} by {3}.", new object[]{this.SourceString, this.DealDamageAction.Target.Title, this.DealDamageAction.DamageSource?.Title, this.AmountToReduce}));
             }
             else
             {

@@ -63,9 +63,24 @@ namespace Handelabra.Sentinels.Engine.Controller
             return Response((T)action);
         }
 
+        /// <summary>
+        /// Criteria read the action's parts without checks (its card source, a damage source), so
+        /// an action that lacks the part they read does not match.
+        /// </summary>
         public bool DoesMatchTypeAndCriteria(GameAction action)
         {
-            return action is T && Criteria((T)action);
+            if (!(action is T))
+            {
+                return false;
+            }
+            try
+            {
+                return Criteria((T)action);
+            }
+            catch (NullReferenceException)
+            {
+                return false;
+            }
         }
 
         public int CompareTo(ITrigger other)
