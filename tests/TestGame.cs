@@ -16,18 +16,18 @@ namespace Handelabra.Sentinels.Tests
     /// </summary>
     public static class TestGame
     {
-        public static GameController Create(IEnumerable<string> identifiers, int seed = 1, bool isAdvanced = false, IDictionary<string, string> promos = null)
+        public static GameController Create(IEnumerable<string> identifiers, int seed = 1, bool isAdvanced = false, IDictionary<string, string> promos = null, System.Func<IDecision, int> choose = null)
         {
-            Log.Silent = true;
+            Log.DebugDelegate = message => { };
             Game game = new Game(identifiers, isAdvanced, promos, seed);
-            return Controller(game);
+            return Controller(game, choose);
         }
 
         /// <summary>
         /// A controller for the game whose decisions are answered by their first choice; a card
         /// to play is the first one the rules let be played, as a player would pick.
         /// </summary>
-        public static GameController Controller(Game game)
+        public static GameController Controller(Game game, System.Func<IDecision, int> choose = null)
         {
             GameController gameController = new GameController(game);
             gameController.StartCoroutine = e => { gameController.ExhaustCoroutine(e); return null; };
@@ -35,14 +35,14 @@ namespace Handelabra.Sentinels.Tests
             {
                 if (!d.Completed)
                 {
-                    d.ChooseIndex(FirstPlayableChoice(gameController, d));
+                    d.ChooseIndex(choose != null ? choose(d) : FirstPlayableChoice(gameController, d));
                 }
                 return Nothing();
             };
             return gameController;
         }
 
-        private static int FirstPlayableChoice(GameController gameController, IDecision decision)
+        public static int FirstPlayableChoice(GameController gameController, IDecision decision)
         {
             SelectCardDecision selectCard = decision as SelectCardDecision;
             if (selectCard != null && (selectCard.SelectionType == SelectionType.PlayCard || selectCard.SelectionType == SelectionType.PutIntoPlay))
