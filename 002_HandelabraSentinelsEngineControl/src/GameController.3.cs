@@ -586,10 +586,10 @@ namespace Handelabra.Sentinels.Engine.Controller
                         storedResults.Add(action);
                     }
                     // Moving into a play area normally becomes a full play of the card, done by
-                    // its owner's controller, so play rules and triggers apply. In that case the
-                    // stored action is never run, and its IsSuccessful below reflects only the
-                    // action itself.
-                    if (destination.Name == LocationName.PlayArea && playCardIfMovingToPlayArea)
+                    // its owner's controller, so play rules and triggers apply. A card already in
+                    // play just moves. In that case the stored action is never run, and its
+                    // IsSuccessful below reflects only the action itself.
+                    if (destination.Name == LocationName.PlayArea && playCardIfMovingToPlayArea && !cardToMove.IsInPlayAndNotUnderCard)
                     {
                         moveCardEnumerator = PlayCard(FindTurnTakerController(cardToMove.Owner), cardToMove, isPutIntoPlay, cardSource: cardSource);
                     }
