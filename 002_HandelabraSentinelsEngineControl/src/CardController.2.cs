@@ -122,9 +122,11 @@ namespace Handelabra.Sentinels.Engine.Controller
         }
 
         /// <summary>
-        /// The hero picks a card that meets the criteria, and this card moves next to it.
+        /// The hero picks a card that meets the criteria, and this card moves next to it. A card
+        /// that adds its triggers only once it is placed (AllowAddingTriggersBeforePlay off) asks
+        /// for them with addTriggers.
         /// </summary>
-        public IEnumerator SelectCardAndMoveThisCardNextToIt(Func<Card, bool> criteria, List<SelectCardDecision> storedResults = null, bool isPutIntoPlay = false)
+        public IEnumerator SelectCardAndMoveThisCardNextToIt(Func<Card, bool> criteria, List<SelectCardDecision> storedResults = null, bool addTriggers = false)
         {
             List<SelectCardDecision> decisions = storedResults ?? new List<SelectCardDecision>();
             IEnumerable<Card> choices = GameController.FindCardsWhere(c => c.IsInPlayAndNotUnderCard && c != Card && criteria(c));
@@ -132,7 +134,11 @@ namespace Handelabra.Sentinels.Engine.Controller
             SelectCardDecision decision = decisions.LastOrDefault();
             if (decision != null && decision.SelectedCard != null)
             {
-                yield return Run(GameController.MoveCard(TurnTakerController, Card, decision.SelectedCard.NextToLocation, false, isPutIntoPlay, false, null, false, decisions.Cast<IDecision>(), null, null, GetCardSource()));
+                yield return Run(GameController.MoveCard(TurnTakerController, Card, decision.SelectedCard.NextToLocation, false, false, false, null, false, decisions.Cast<IDecision>(), null, null, GetCardSource()));
+            }
+            if (addTriggers)
+            {
+                AddTriggers();
             }
         }
 

@@ -29,7 +29,7 @@ namespace Handelabra.Sentinels.Engine.Controller.AbsoluteZero
 		{
             // When this card enters play, select a non hero target.
             // Move this card next to that target
-            IEnumerator moveE = SelectCardAndMoveThisCardNextToIt((Card card) => card.IsTarget && !card.IsHero);
+            IEnumerator moveE = SelectCardAndMoveThisCardNextToIt((Card card) => card.IsTarget && !card.IsHero, null, true);
             if (UseUnityCoroutines)
             {
                 yield return GameController.StartCoroutine(moveE);

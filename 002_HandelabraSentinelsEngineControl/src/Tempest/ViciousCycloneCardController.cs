@@ -33,7 +33,7 @@ namespace Handelabra.Sentinels.Engine.Controller.Tempest
 		public override IEnumerator Play()
 		{
 			// Put this card next to a target.
-			IEnumerator nextE = SelectCardAndMoveThisCardNextToIt((Card c) => c.IsTarget);
+			IEnumerator nextE = SelectCardAndMoveThisCardNextToIt((Card c) => c.IsTarget, null, true);
 			if (UseUnityCoroutines)
 			{
 				yield return GameController.StartCoroutine(nextE);

@@ -37,7 +37,7 @@ namespace Handelabra.Sentinels.Engine.Controller.TheVisionary
         public override IEnumerator Play()
         {
             // Move onto another target.
-            IEnumerator moveE = SelectCardAndMoveThisCardNextToIt((Card c) => c.IsTarget);
+            IEnumerator moveE = SelectCardAndMoveThisCardNextToIt((Card c) => c.IsTarget, null, true);
             if (base.UseUnityCoroutines)
             {
                 yield return base.GameController.StartCoroutine(moveE);
