@@ -588,8 +588,9 @@ namespace Handelabra.Sentinels.Engine.Controller
                     // Moving into a play area normally becomes a full play of the card, done by
                     // its owner's controller, so play rules and triggers apply. In that case the
                     // stored action is never run, and its IsSuccessful below reflects only the
-                    // action itself.
-                    if (destination.Name == LocationName.PlayArea && playCardIfMovingToPlayArea)
+                    // action itself. A card already in play only changes play area: it is not
+                    // played again.
+                    if (destination.Name == LocationName.PlayArea && playCardIfMovingToPlayArea && !cardToMove.IsInPlayAndNotUnderCard)
                     {
                         moveCardEnumerator = PlayCard(FindTurnTakerController(cardToMove.Owner), cardToMove, isPutIntoPlay, cardSource: cardSource);
                     }

@@ -27,8 +27,18 @@ namespace Handelabra.Sentinels.Engine.Controller.RealmOfDiscord
                 base.GameController.ExhaustCoroutine(coro);
             }
             //Each hero may play 1 additional card each turn and draw 1 additional card each turn
-            AddAdditionalPhaseActionPlay((TurnTaker tt) => tt.IsHero, Phase.PlayCard, amount: 1);
-            AddAdditionalPhaseActionPlay((TurnTaker tt) => tt.IsHero, Phase.DrawCard, amount: 1);
+            IEnumerator play = AddAdditionalPhaseActionPlay((TurnTaker tt) => tt.IsHero, Phase.PlayCard, amount: 1);
+            IEnumerator draw = AddAdditionalPhaseActionPlay((TurnTaker tt) => tt.IsHero, Phase.DrawCard, amount: 1);
+            if (base.UseUnityCoroutines)
+            {
+                yield return base.GameController.StartCoroutine(play);
+                yield return base.GameController.StartCoroutine(draw);
+            }
+            else
+            {
+                base.GameController.ExhaustCoroutine(play);
+                base.GameController.ExhaustCoroutine(draw);
+            }
 
             yield return null;
         }

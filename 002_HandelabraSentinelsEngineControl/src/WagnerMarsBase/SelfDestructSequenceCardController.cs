@@ -213,15 +213,19 @@ namespace Handelabra.Sentinels.Engine.Controller.WagnerMarsBase
             Destroyed = true;
             if (Aborted)
             {
-                // just destroy them all
-                IEnumerator destroyE = DestroyCards(DecisionMaker, (Card card) => card.Location == Card.UnderLocation);
-                if (base.UseUnityCoroutines)
+                // just destroy them all, one by one: cards under a card are not in play, so
+                // DestroyCards would not find them
+                foreach (Card card in Card.UnderLocation.Cards.ToList())
                 {
-                    yield return base.GameController.StartCoroutine(destroyE);
-                }
-                else
-                {
-                    base.GameController.ExhaustCoroutine(destroyE);
+                    IEnumerator destroyE = DestroyCard(card);
+                    if (base.UseUnityCoroutines)
+                    {
+                        yield return base.GameController.StartCoroutine(destroyE);
+                    }
+                    else
+                    {
+                        base.GameController.ExhaustCoroutine(destroyE);
+                    }
                 }
             }
             else
