@@ -662,7 +662,7 @@ namespace Handelabra.Sentinels.Engine.Controller
         {
             // The count taken here is how many cards are chosen, so every matching card is
             // destroyed; the order is the decision maker's.
-            var selectCards = from c in FindCardsWhere((c) => c.IsInPlayAndNotUnderCard)
+            var selectCards = from c in FindCardsWhere((c) => c.IsInPlay)
                               where cardsToDestroy(c)
                               select c;
             List<DestroyCardAction> destroyDecisions = new List<DestroyCardAction>();
