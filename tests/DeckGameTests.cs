@@ -89,6 +89,8 @@ namespace Handelabra.Sentinels.Tests
             { "BaronBlade/ElementalRedistributor", "it needs fire or lightning damage dealt to Baron Blade while it is in play" },
             { "SilverGulch1883/PricklyCactus", "it needs melee damage dealt to an environment target while it is in play" },
             { "TombOfAnubis/IdolOfAnput", "it comes to a hero, with its power, only when a trial is destroyed while it is in play" },
+            { "TombOfAnubis/RodOfAnubis", "as the Idol of Anput, its power comes to a hero only after a trial is destroyed" },
+            { "TheEnnead/TheEnneadInstructions", "it acts only once a god in play has been destroyed" },
         };
 
         private static void AssertDecksReached(IEnumerable<string> deckIdentifiers)

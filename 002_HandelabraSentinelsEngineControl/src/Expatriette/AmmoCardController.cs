@@ -32,9 +32,6 @@ namespace Handelabra.Sentinels.Engine.Controller.Expatriette
                 yield return null;
             }
 
-            //Add the ammo triggers now that we're in play
-            AddTriggers();
-
             yield return null;
         }
 
