@@ -62,6 +62,9 @@ namespace Handelabra.Sentinels.Engine.Controller.TheChairman
 				// Flip first, then stop being a target, so the flipped side takes no further
 				// damage.
 				IEnumerator flipRoutine = base.FlipCard(this);
+				// The card source is taken now, before the flip, so it must be allowed to act
+				// from the other side.
+				AllowNextActionFromOtherSide = true;
 				IEnumerator coroutine = this.RemoveTarget(Card);
 				if (UseUnityCoroutines)
 				{

@@ -35,8 +35,9 @@ namespace Handelabra.Sentinels.Engine.Controller.TheDreamer
         public override bool IsGameWinnable()
         {
             // Projections count wherever they are, so the deck and the trash count too, unless
-            // they are out of the game.
-            int projectionCount = FindCardsWhere((Card c) => c.IsProjection && !c.Location.IsOutOfGame).Count();
+            // they are out of the game. Those under her count as well, though a card under
+            // another card has no keywords, so the definition's keywords are read.
+            int projectionCount = FindCardsWhere((Card c) => c.Definition.Keywords.Contains("projection") && !c.Location.IsOutOfGame).Count();
             // Winnable needs at least twice H. With H of 3, 6 projections are needed and 5 is not
             // enough.
             return projectionCount >= this.H * 2;
