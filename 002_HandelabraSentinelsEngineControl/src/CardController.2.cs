@@ -44,6 +44,11 @@ namespace Handelabra.Sentinels.Engine.Controller
         /// </summary>
         public virtual bool? CanTurnTakerPerformAction<T>(TurnTakerController turnTakerController) where T : GameAction
         {
+            // A CannotDrawCards trigger this card still has stops the draws it cancels.
+            if (typeof(T) == typeof(DrawCardAction) && _cannotDrawCardsCriteria.Any(c => _triggers.Contains(c.Key) && c.Value(turnTakerController)))
+            {
+                return false;
+            }
             return null;
         }
 

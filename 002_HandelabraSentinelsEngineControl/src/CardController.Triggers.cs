@@ -15,6 +15,8 @@ namespace Handelabra.Sentinels.Engine.Controller
     {
         private List<ITrigger> _temporaryTriggers = new List<ITrigger>();
 
+        private Dictionary<ITrigger, Func<TurnTakerController, bool>> _cannotDrawCardsCriteria = new Dictionary<ITrigger, Func<TurnTakerController, bool>>();
+
         #region Adding and removing triggers
 
         public ITrigger AddTrigger<T>(Func<T, bool> criteria, Func<T, IEnumerator> response, IEnumerable<TriggerType> types, TriggerTiming timing, IEnumerable<ActionDescription> actionDescriptions, bool isConditional = false, bool requireActionSuccess = true, bool? isActionOptional = null) where T : GameAction
@@ -309,7 +311,10 @@ namespace Handelabra.Sentinels.Engine.Controller
         /// </summary>
         public ITrigger CannotDrawCards(Func<TurnTakerController, bool> turnTakerCriteria)
         {
-            return AddTrigger<DrawCardAction>(d => turnTakerCriteria(GameController.FindTurnTakerController(d.HeroTurnTaker)), CancelResponse, TriggerType.CancelAction, TriggerTiming.Before);
+            ITrigger trigger = AddTrigger<DrawCardAction>(d => turnTakerCriteria(GameController.FindTurnTakerController(d.HeroTurnTaker)), CancelResponse, TriggerType.CancelAction, TriggerTiming.Before);
+            // Kept so that CanTurnTakerPerformAction answers for the draws this trigger cancels.
+            _cannotDrawCardsCriteria.Add(trigger, turnTakerCriteria);
+            return trigger;
         }
 
         #endregion Turn takers that cannot act
