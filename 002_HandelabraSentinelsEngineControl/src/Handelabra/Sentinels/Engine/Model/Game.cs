@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 
 namespace Handelabra.Sentinels.Engine.Model
 {
@@ -52,6 +53,8 @@ namespace Handelabra.Sentinels.Engine.Model
 	    /// </summary>
 	    public bool IsChallenge { get; set; }
 		
+		// System.Random is not serializable; a loaded game seeds a new one (see OnDeserialized).
+		[NonSerialized]
 		private System.Random _rng;
 
 	    /// <summary>
@@ -126,6 +129,17 @@ namespace Handelabra.Sentinels.Engine.Model
 			return isNemesis;
 		}
 		
+		[OnDeserialized]
+		private void OnDeserialized(StreamingContext context)
+		{
+			// A seeded game stays reproducible after a load; without a seed RNG makes a
+			// time-seeded generator on first use.
+			if (RandomSeed != null)
+			{
+				_rng = new Random(RandomSeed.Value);
+			}
+		}
+
 		public int GetNextDecisionIdentifier()
 	    {
 	        // The increment happens before returning, so identifiers start at 1.

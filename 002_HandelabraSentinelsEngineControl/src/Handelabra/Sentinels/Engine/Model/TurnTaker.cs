@@ -3,6 +3,7 @@ namespace Handelabra.Sentinels.Engine.Model
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using System.Runtime.Serialization;
 
     /// <summary>
     /// One deck in play: a villain, a hero or the environment. Its cards are built from its deck
@@ -168,6 +169,24 @@ namespace Handelabra.Sentinels.Engine.Model
                 }
             }
             Deck.ShuffleCards();
+        }
+
+        /// <summary>
+        /// Card definitions are not serialized: after a load each card gets its definition back
+        /// from the deck definition by identifier, a promo card from the promo definitions.
+        /// </summary>
+        [OnDeserialized]
+        private void RestoreCardDefinitions(StreamingContext context)
+        {
+            foreach (Card card in _cards)
+            {
+                CardDefinition definition = DeckDefinition.CardDefinitions.FirstOrDefault(d => d.Identifier == card.Identifier);
+                if (definition == null)
+                {
+                    definition = DeckDefinition.PromoCardDefinitions.FirstOrDefault(d => d.Identifier == card.Identifier);
+                }
+                card.SetDefinition(definition);
+            }
         }
 
         public HeroTurnTaker ToHero()
