@@ -20,9 +20,7 @@ namespace Handelabra.Sentinels.Engine.Controller.PromoCardUnlockControllers
 
         public override bool IsUnlockPossibleThisGame()
         {
-            // The alias key is spelled differently from the "BaronBlade" entry in the list, so it
-            // maps only that exact spelling.
-            return AreInGame(new string[] { "BaronBlade", "Expatriette", "RookCity" }, new Dictionary<string, string>() { { "BaronBalde", "BaronBladeCharacter" } });
+            return AreInGame(new string[] { "BaronBlade", "Expatriette", "RookCity" }, new Dictionary<string, string>() { { "BaronBlade", "BaronBladeCharacter" } });
         }
 
         public override bool CheckForUnlock(GameAction action)
