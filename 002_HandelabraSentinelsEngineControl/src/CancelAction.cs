@@ -4,7 +4,8 @@ namespace Handelabra.Sentinels.Engine.Controller
 {
     /// <summary>
     /// Cancels another action, so that it does nothing when it is performed. Cancelling a
-    /// decision also marks the decision cancelled, so the series it belongs to stops.
+    /// decision also marks the decision cancelled, so the series it belongs to stops. A cancel
+    /// made with canBeCancelledByCancelAction false cannot itself be cancelled.
     /// </summary>
     public class CancelAction : GameAction
     {
@@ -33,6 +34,11 @@ namespace Handelabra.Sentinels.Engine.Controller
 
         protected override IEnumerator DoActionOnSuccess()
         {
+            CancelAction cancel = ActionToCancel as CancelAction;
+            if (cancel != null && !cancel.CanBeCancelledByCancelAction)
+            {
+                yield break;
+            }
             ActionToCancel.IsSuccessful = false;
             MakeDecisionAction makeDecision = ActionToCancel as MakeDecisionAction;
             if (makeDecision != null)

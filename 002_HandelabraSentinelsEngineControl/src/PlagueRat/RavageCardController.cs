@@ -20,7 +20,7 @@ namespace Handelabra.Sentinels.Engine.Controller.PlagueRat
             List<DealDamageAction> storedResults = new List<DealDamageAction>();
             // Deals 2 toxic damage to hero targets and records every instance in storedResults so
             // the follow-up can tell who was hurt.
-            IEnumerator coroutine = DealDamage(CharacterCard, (Card c) => c.IsHero, 2, DamageType.Toxic, storedResults: storedResults, exceptFor: new TargetInfo(HighestLowestHP.HighestHP, 1, 1, (Card c) => c.IsHero));
+            IEnumerator coroutine = DealDamage(CharacterCard, (Card c) => c.IsHero, 2, DamageType.Toxic, storedResults: storedResults);
             if (base.UseUnityCoroutines)
             {
                 yield return base.GameController.StartCoroutine(coroutine);
