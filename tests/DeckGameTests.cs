@@ -80,7 +80,8 @@ namespace Handelabra.Sentinels.Tests
         }
 
         /// <summary>
-        /// Cards whose effects the sampled games do not reach, each for a reason in its controller.
+        /// Cards whose effects the sampled games do not reach, each for a reason in its controller;
+        /// the rule tests reach those that do something (BaronBladeGameTests, EnvironmentRuleTests).
         /// </summary>
         private static readonly Dictionary<string, string> Unreached = new Dictionary<string, string>
         {

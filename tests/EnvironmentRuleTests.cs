@@ -252,6 +252,28 @@ namespace Handelabra.Sentinels.Tests
         /// <summary>
         /// Starts a game; choose may answer a decision, else (null) it gets its first playable choice.
         /// </summary>
+        [Fact]
+        public void PricklyCactusHitsBackWhoeverDealsMeleeDamageToAnEnvironmentTarget()
+        {
+            GameController gc = Begin("SilverGulch1883");
+            TurnTaker env = gc.FindEnvironmentTurnTakerController().TurnTaker;
+            Card bunker = gc.FindTurnTakerController("Bunker").CharacterCard;
+            Card barrel = env.FindCard("StoutBarrel");
+            EnterPhase(gc, env, Phase.Start);
+            PutIntoPlay(gc, env.FindCard("PricklyCactus"));
+            PutIntoPlay(gc, barrel);
+
+            // Projectile damage to the barrel, or melee damage to a hero, is left alone.
+            TestGame.Run(gc, gc.DealDamage(bunker, barrel, 1, DamageType.Projectile));
+            TestGame.Run(gc, gc.DealDamage(bunker, bunker, 1, DamageType.Melee));
+            Assert.Equal(29, bunker.HitPoints);
+
+            // Melee damage to an environment target is answered with 2 melee to its source.
+            TestGame.Run(gc, gc.DealDamage(bunker, barrel, 1, DamageType.Melee));
+            Assert.Equal(8, barrel.HitPoints);
+            Assert.Equal(27, bunker.HitPoints);
+        }
+
         private static GameController Begin(string environment, Func<IDecision, int?> choose = null, string villain = "BaronBlade")
         {
             GameController gc = null;
