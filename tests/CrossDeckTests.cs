@@ -276,6 +276,26 @@ namespace Handelabra.Sentinels.Tests
         /// <summary>
         /// Saves and loads a game as the client's GameSerializer does.
         /// </summary>
+        [Fact]
+        public void SuperScientificTachyonWithAnEmptyHandPlaysTwoRevealedCardsThatShareAKeyword()
+        {
+            Dictionary<string, string> promos = new Dictionary<string, string> { { "Tachyon", "TheSuperScientificTachyonCharacter" } };
+            GameController gameController = TestGame.Create(BaronAndThreeHeroes, 2, false, promos);
+            TestGame.Run(gameController, gameController.StartGame());
+            TestGame.Run(gameController, gameController.EnterNextTurnPhase());
+            HeroTurnTaker tachyon = (HeroTurnTaker)gameController.Game.FindTurnTaker("Tachyon");
+            TurnTaker baron = gameController.Game.FindTurnTaker("BaronBlade");
+            tachyon.MoveAllCards(tachyon.Hand, tachyon.Trash);
+            List<Card> turrets = baron.GetCardsWhere(c => c.Identifier == "PoweredRemoteTurret").ToList();
+            turrets.ForEach(c => baron.MoveCard(c, baron.Deck, true));
+
+            // The first turn taker offered is Baron Blade; the two cards revealed from the bottom
+            // of his deck are both devices.
+            TestGame.Run(gameController, gameController.FindCardController(tachyon.CharacterCard).UsePower(0));
+
+            Assert.All(turrets, c => Assert.Equal(baron.PlayArea, c.Location));
+        }
+
         private static Game SaveAndLoad(Game game)
         {
             using (MemoryStream stream = new MemoryStream())

@@ -346,11 +346,11 @@ namespace Handelabra.Sentinels.Engine.Controller
         public IEnumerator SelectCardAndDoAction(SelectCardDecision selectCardDecision, Func<SelectCardDecision, IEnumerator> actionWithCard)
         {
             bool proceed = true;
-            if (selectCardDecision.SelectionType == SelectionType.PlayCard && selectCardDecision.HeroTurnTakerController != null)
+            if (selectCardDecision.SelectionType == SelectionType.PlayCard && selectCardDecision.HeroTurnTakerController != null && selectCardDecision.Choices.All(c => c.IsInHand))
             {
                 HeroTurnTakerController hero = selectCardDecision.HeroTurnTakerController;
-                // A non-null message means the hero cannot play cards right now. Asking for a card
-                // to play would then be pointless.
+                // A non-null message means the hero cannot play cards from their hand right now.
+                // Asking for a card from it to play would then be pointless.
                 string message = GetTryToPlayCardMessage(hero, false, null, null);
                 if (message != null)
                 {
