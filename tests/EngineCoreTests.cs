@@ -84,6 +84,21 @@ namespace Handelabra.Sentinels.Tests
         }
 
         [Fact]
+        public void DamageDealtDuringSetupIsNotSinceAnyonesLastTurn()
+        {
+            GameController gameController = TestGame.Create(new[] { "BaronBlade", "Legacy", "Megalopolis" });
+            TestGame.Run(gameController, gameController.StartGame());
+            Card baron = gameController.FindVillainTurnTakerController().CharacterCard;
+            TurnTaker legacy = gameController.Game.FindTurnTaker("Legacy");
+            TestGame.Run(gameController, gameController.DealDamage(baron, legacy.CharacterCard, 1, DamageType.Melee));
+            TestGame.Run(gameController, gameController.EnterNextTurnPhase());
+            TestGame.Run(gameController, gameController.DealDamage(baron, legacy.CharacterCard, 2, DamageType.Melee));
+
+            Assert.Null(gameController.Game.Journal.DealDamageEntries().First().TurnPhase);
+            Assert.Equal(new[] { 2 }, gameController.Game.Journal.DealDamageEntriesToTargetSinceLastTurn(legacy.CharacterCard, legacy).Select(e => e.Amount));
+        }
+
+        [Fact]
         public void TurnPhasesRunInTurnOrderAndCountRounds()
         {
             GameController gameController = TestGame.Create(new[] { "BaronBlade", "Legacy", "Megalopolis" });

@@ -406,7 +406,8 @@ namespace Handelabra.Sentinels.Engine.Model
             int turnTakerIndex = Game.TurnTakers.IndexOf(turnTaker).Value;
             return (T e) =>
             {
-                int entryTurnTakerIndex = Game.TurnTakers.IndexOf(e.TurnPhase.TurnTaker).Value;
+                // An entry made during setup has no turn phase; it comes before every turn.
+                int entryTurnTakerIndex = e.TurnPhase != null ? Game.TurnTakers.IndexOf(e.TurnPhase.TurnTaker).Value : -1;
                 int gameTurnTakerIndex = Game.TurnTakers.IndexOf(Game.ActiveTurnPhase.TurnTaker).Value;
                 int entryRound = e.Round;
                 int gameRound = Game.Round;
