@@ -305,7 +305,7 @@ namespace Handelabra.Sentinels.Tests
         {
             Log.DebugDelegate = message => { };
             GameController gc = new GameController(game);
-            gc.StartCoroutine = e => { gc.ExhaustCoroutine(e); return null; };
+            gc.StartCoroutine = e => e;
             gc.OnMakeDecisions += d =>
             {
                 if (!d.Completed && d.IsOptional)

@@ -30,7 +30,9 @@ namespace Handelabra.Sentinels.Tests
         public static GameController Controller(Game game, System.Func<IDecision, int> choose = null)
         {
             GameController gameController = new GameController(game);
-            gameController.StartCoroutine = e => { gameController.ExhaustCoroutine(e); return null; };
+            // As Unity does, a routine that yields a started routine waits for it to end:
+            // ExhaustCoroutine steps into every routine yielded to it.
+            gameController.StartCoroutine = e => e;
             gameController.OnMakeDecisions += d =>
             {
                 if (!d.Completed)

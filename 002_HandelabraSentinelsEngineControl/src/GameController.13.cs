@@ -15,9 +15,9 @@ namespace Handelabra.Sentinels.Engine.Controller
         #region Coroutines
 
         /// <summary>
-        /// Runs a routine to its end at once, stepping into every routine it yields. With
-        /// forceFastCoroutines set, nested routines run with ForceFastCoroutines set that way and
-        /// it is put back afterwards.
+        /// Runs a routine to its end at once, stepping into every routine it yields (each to its
+        /// end before the one that yielded it goes on). With forceFastCoroutines set, nested
+        /// routines run with ForceFastCoroutines set that way and it is put back afterwards.
         /// </summary>
         public void ExhaustCoroutine(IEnumerator coroutine, bool? forceFastCoroutines = null)
         {
@@ -32,12 +32,22 @@ namespace Handelabra.Sentinels.Engine.Controller
             }
             try
             {
-                while (coroutine.MoveNext())
+                Stack<IEnumerator> running = new Stack<IEnumerator>();
+                running.Push(coroutine);
+                while (running.Count > 0)
                 {
-                    IEnumerator nested = coroutine.Current as IEnumerator;
-                    if (nested != null)
+                    IEnumerator current = running.Peek();
+                    if (current.MoveNext())
                     {
-                        ExhaustCoroutine(nested);
+                        IEnumerator nested = current.Current as IEnumerator;
+                        if (nested != null)
+                        {
+                            running.Push(nested);
+                        }
+                    }
+                    else
+                    {
+                        running.Pop();
                     }
                 }
             }
