@@ -86,6 +86,21 @@ namespace Handelabra.Sentinels.Tests
         }
 
         [Fact]
+        public void FlameBarrierHitsBackTheCardThatDamagedRaButNotRaHimself()
+        {
+            GameController gc = Start(new List<Card>(), "BaronBlade", "Ra", "Legacy", "Megalopolis");
+            PutIntoPlay(gc, "FlameBarrier");
+            Card ra = gc.FindTurnTakerController("Ra").CharacterCard;
+            Card legacy = gc.FindTurnTakerController("Legacy").CharacterCard;
+
+            TestGame.Run(gc, gc.DealDamage(legacy, ra, 1, DamageType.Melee));
+            Assert.Equal(new int?[] { 29, 28 }, new[] { ra.HitPoints, legacy.HitPoints });
+
+            TestGame.Run(gc, gc.DealDamage(ra, ra, 1, DamageType.Melee));
+            Assert.Equal(28, ra.HitPoints);
+        }
+
+        [Fact]
         public void SavageManaKeepsTargetsHakaDestroysAndItsPowerSpendsThemForDoubleDamage()
         {
             List<Card> preferred = new List<Card>();

@@ -227,7 +227,9 @@ namespace Handelabra.Sentinels.Engine.Controller
         /// </summary>
         public ITrigger AddCounterDamageTrigger(Func<DealDamageAction, bool> criteria, Card damageSource, int? minimumDamageDealt, int amount, DamageType damageType, Func<Card, bool> targetCriteria = null, bool isIrreducible = false, int? numberOfTimes = null)
         {
-            Func<DealDamageAction, bool> fullCriteria = dd => criteria(dd) && dd.DidDealDamage && (minimumDamageDealt == null || dd.Amount >= minimumDamageDealt.Value) && dd.DamageSource != null && (targetCriteria == null || targetCriteria(dd.DamageSource));
+            // Damage the hitting-back card deals itself is not hit back, or it would answer itself
+            // without end.
+            Func<DealDamageAction, bool> fullCriteria = dd => criteria(dd) && dd.DidDealDamage && (minimumDamageDealt == null || dd.Amount >= minimumDamageDealt.Value) && dd.DamageSource != null && dd.DamageSource != damageSource && (targetCriteria == null || targetCriteria(dd.DamageSource));
             return AddTrigger<DealDamageAction>(fullCriteria, dd => CounterDamageResponse(dd, damageSource, amount, damageType, isIrreducible, numberOfTimes ?? 1), TriggerType.DealDamage, TriggerTiming.After);
         }
 
