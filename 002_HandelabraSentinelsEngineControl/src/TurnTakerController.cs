@@ -61,16 +61,6 @@ namespace Handelabra.Sentinels.Engine.Controller
             get { return TurnTaker.IsHero; }
         }
 
-        public bool IsVillain
-        {
-            get { return TurnTaker.IsVillain; }
-        }
-
-        public bool IsEnvironment
-        {
-            get { return TurnTaker.IsEnvironment; }
-        }
-
         public bool CanPlayCards
         {
             get { return GameController.CanPerformAction<PlayCardAction>(this); }

@@ -90,11 +90,6 @@ namespace Handelabra.Sentinels.Engine.Model
         public Location Revealed { get; private set; }
         public Location OutOfGame { get; private set; }
 
-        public IEnumerable<Location> Locations
-        {
-            get { return _locations; }
-        }
-
         public IEnumerable<TurnPhase> TurnPhases
         {
             get { return _turnPhases; }
