@@ -5,7 +5,6 @@ using System.Linq;
 using UnityEngine;
 using System.IO;
 using Handelabra.Sentinels.Engine.Model;
-using Handelabra.Sentinels.UnityClient;
 
 namespace Handelabra.Sentinels.View
 {
@@ -246,7 +245,7 @@ namespace Handelabra.Sentinels.View
 
         public static bool IsDeckDownloaded(string deckIdentifier)
         {
-            Expansion expansion = ProductDataModel.FindExpansionWithDeckIdentifierContained(deckIdentifier);
+            Expansion expansion = ProductDataModel.FindExpansionWithDeckIdentifier(deckIdentifier);
             if (expansion == null)
             {
                 // deck isn't part of an expansion
@@ -286,7 +285,7 @@ namespace Handelabra.Sentinels.View
 
         public static bool IsProductDownloaded(string productIdentifier)
         {
-            var product = ProductDataModel.FindProductWithIdentifier(productIdentifier);
+            var product = ProductDataModel.FindProduct(productIdentifier);
             if (product == null)
             {
                 return true;
@@ -297,7 +296,7 @@ namespace Handelabra.Sentinels.View
 
         public static bool IsDeckPurchased(string deckIdentifier)
         {
-            Expansion expansion = ProductDataModel.FindExpansionWithDeckIdentifierContained(deckIdentifier);
+            Expansion expansion = ProductDataModel.FindExpansionWithDeckIdentifier(deckIdentifier);
             if (expansion == null)
             {
                 // deck isn't part of an expansion

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Handelabra.Sentinels.Engine.DataAccess;
 using Handelabra.Sentinels.Engine.Model;
-using Handelabra.Sentinels.Setup;
 
 namespace Handelabra.Sentinels.View
 {

@@ -88,7 +88,7 @@ namespace Handelabra.Sentinels.View
 				var game = new Game(new string[] { "BaronBlade", "Bunker", "Legacy", "Tachyon", "TheWraith", "InsulaPrimalis" }, false, characters, null, false);
                 game.PeriodicalObjectID = "MTToFIoVmi";
 				var controller = new GameController(game);
-				gameOverAction = new GameOverAction(controller, EndingResult.VictoryVillainDestroyed, string.Empty);
+				gameOverAction = new GameOverAction(controller, EndingResult.VillainDestroyedVictory, string.Empty);
 			}
 			
             _wasVictory = gameOverAction.ResultIsVictory;
@@ -101,7 +101,7 @@ namespace Handelabra.Sentinels.View
 
 			// Environment endings use the environment's special textures instead of the villain's
 			// and environment's normal ones.
-			if (gameOverAction.EndingResult == EndingResult.AlternateDefeatEnvironmentVictory)
+			if (gameOverAction.EndingResult == EndingResult.EnvironmentDefeat)
 			{
 				ResourceHelper.LoadSpecialEnvironmentEndingTexture(this.EnvironmentEndingTexture, gameOverAction, false);
 				ResourceHelper.LoadSpecialEnvironmentEndingTexture(this.EnvironmentEndingEffectsTexture, gameOverAction, true);
@@ -149,7 +149,7 @@ namespace Handelabra.Sentinels.View
 			else
 			{
 				musicID = GameConstants.EndGameDefeatMusicID;
-				if (gameOverAction.EndingResult == EndingResult.AlternateDefeatEnvironmentVictory)
+				if (gameOverAction.EndingResult == EndingResult.EnvironmentDefeat)
 				{
 					// A defeat plays music chosen for the environment or the villain, falling back
 					// to the generic defeat track if that music cannot be played. The collection

@@ -23,7 +23,7 @@ namespace Handelabra.Sentinels.View
         private const string TrelloUserToken = "YOUR_TRELLO_USER_TOKEN";
         private const string TrelloBoardID = "YOUR_TRELLO_BOARD_ID";
         private const string TrelloListID = "YOUR_TRELLO_LIST_ID"; // Bug Reports
-        private Card _card;
+        private Manatee.Trello.Card _card;
         public string ResultMessage { get; private set; }
         public Dictionary<string, byte[]> Attachments { get; private set; }
         public string CardURL { get; private set; }

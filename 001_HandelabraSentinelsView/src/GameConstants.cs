@@ -582,7 +582,7 @@ namespace Handelabra.Sentinels.View
             { DamageType.Melee, HexColor.HexToRGB("D50000") },
             { DamageType.Cold, HexColor.HexToRGB("C3F6FE") },
             { DamageType.Lightning, HexColor.HexToRGB("FEF27D") },
-            { DamageType.Radiation, HexColor.HexToRGB("6B6B6B") },
+            { DamageType.Radiant, HexColor.HexToRGB("6B6B6B") },
             { DamageType.Psychic, HexColor.HexToRGB("A748FA") },
             { DamageType.Sonic, HexColor.HexToRGB("FCF2B9") },
             { DamageType.Toxic, HexColor.HexToRGB("005B81") },

@@ -93,7 +93,7 @@ namespace Handelabra.Sentinels.View
             if (MusicHelper.IsMusicPlaying()) // Stop any playing music...
             {
                 MusicHelper.StopMusic();
-                EffectsHelper.PlayEffect(GameConstants.GameStartSoundID, force: true);
+                EffectsHelper.PlayEffect(GameConstants.GameStartSoundID, allowConcurrent: true);
             }
             MusicHelper.EnsureMusicIsPlaying(environmentIdentifier, environmentSpecificSoundtrack: environmentIdentifier);
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.Remoting.Messaging;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -250,7 +249,7 @@ namespace Handelabra.Sentinels.View
 				}
 
 				AppDomain.CurrentDomain.AssemblyResolve += OnAssemblyResolve;
-				game = formatter.UnsafeDeserialize(stream, null) as Game;
+				game = formatter.Deserialize(stream) as Game;
 
 				Debug.Log("Successfully loaded game from " + name);
 			}

@@ -3,9 +3,7 @@ using System.Collections;
 using Handelabra.Sentinels.Engine.Model;
 using System.Collections.Generic;
 using System.Linq;
-using Handelabra.Sentinels.Engine.DataAccess;
 using UnityEngine;
-using Handelabra.Sentinels.Setup;
 using ExitGames.Client.Photon.LoadBalancing;
 using Player = ExitGames.Client.Photon.LoadBalancing.Player;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Linq;
 using Handelabra.Sentinels.Engine.Model;
-using Handelabra.Sentinels.Setup;
 using System.Collections.Generic;
 
 namespace Handelabra.Sentinels.View

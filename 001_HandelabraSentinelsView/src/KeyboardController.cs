@@ -231,7 +231,7 @@ namespace Handelabra.Sentinels.View
         /// activeSelf ignores parents, so an item under an inactive parent can still be chosen.
         /// Returns null when no item qualifies, including for an empty array.
         /// </summary>
-        public GameObject SetFocusToFirstAvailable(GameObject[] gameObjects)
+        public GameObject SetFocusToFirstAvailable(params GameObject[] gameObjects)
         {
             foreach(var go in gameObjects)
             {
@@ -378,7 +378,7 @@ namespace Handelabra.Sentinels.View
             }
         }
 
-        protected void MakeNavigatable(GameObject go, KeyboardContext context, bool centerIfNeeded, bool stealFocusOnHover, UICustomKeyNavigation.NavigatorFocusRequestHandler overrideHandler = null, UIEventListener.BoolDelegate onFocus = null)
+        protected void MakeNavigatable(GameObject go, KeyboardContext context, bool centerIfNeeded = false, bool stealFocusOnHover = false, UICustomKeyNavigation.NavigatorFocusRequestHandler overrideHandler = null, UIEventListener.BoolDelegate onFocus = null)
         {
             // Each call adds another component, so a given object should be made navigable only
             // once.

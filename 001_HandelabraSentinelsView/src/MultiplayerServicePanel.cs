@@ -1,5 +1,4 @@
 using Handelabra.Sentinels.Engine.Controller;
-using Handelabra.Sentinels.UI;
 using Handelabra.Sentinels.Engine.Model;
 using UnityEngine;
 

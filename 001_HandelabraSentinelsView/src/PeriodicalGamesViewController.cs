@@ -4,7 +4,6 @@ using Holoville.HOTween;
 using Holoville.HOTween.Core;
 using System.Collections.Generic;
 using System.Linq;
-using Handelabra.Sentinels.AI;
 using Handelabra.Sentinels.Engine.Controller;
 using System;
 

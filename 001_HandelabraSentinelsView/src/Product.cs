@@ -88,6 +88,17 @@ namespace Handelabra.Sentinels.View
 				return _expansionIdentifiers;
 			}
 		}
+
+		/// <summary>
+		/// The expansion whose asset bundle this product downloads: its first listed expansion, or
+		/// null when it lists none.
+		/// </summary>
+		public string Expansion
+		{
+			get {
+				return _expansionIdentifiers.FirstOrDefault();
+			}
+		}
 		
 		public uint? SteamAppID { get; private set; }
 

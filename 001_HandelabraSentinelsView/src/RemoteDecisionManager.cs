@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Handelabra.Sentinels.Engine.Controller;
-using Handelabra.Sentinels.UI;
 using Handelabra.Sentinels.Engine.Model;
 using ExitGames.Client.Photon.LoadBalancing;
 using UnityEngine;

@@ -124,7 +124,8 @@ namespace Handelabra.Sentinels.View
 
         /// <summary>
         /// Tries the ending for the exact result first, then falls back to the generic
-        /// DefeatVictory or DefeatVictoryImminent art chosen by whether the result is a victory.
+        /// VillainDestroyedVictory or HeroesDestroyedDefeat art chosen by whether the result is a
+        /// victory.
         /// </summary>
         public static bool LoadVillainEndingTexture( UITexture texture, GameOverAction action, bool isEffects = false )
         {
@@ -133,7 +134,7 @@ namespace Handelabra.Sentinels.View
             bool loadedTexture = LoadTexture( texture, path, villainTurnTaker.DeckDefinition.ExpansionIdentifier );
             if( !loadedTexture )
             {
-                EndingResult endingResult = action.ResultIsVictory ? EndingResult.DefeatVictory : EndingResult.DefeatVictoryImminent;
+                EndingResult endingResult = action.ResultIsVictory ? EndingResult.VillainDestroyedVictory : EndingResult.HeroesDestroyedDefeat;
                 path = PathForVillainEndingTexture( villainTurnTaker, endingResult, isEffects );
                 loadedTexture = LoadTexture( texture, path, villainTurnTaker.DeckDefinition.ExpansionIdentifier );
             }

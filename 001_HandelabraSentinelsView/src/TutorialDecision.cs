@@ -54,6 +54,26 @@ namespace Handelabra.Sentinels.View
             {
                 EnforcedInteraction = jsonObject.GetBoolean("enforcedInteraction");
             }
+
+            if (jsonObject.ContainsKey("canBeIgnored"))
+            {
+                this.CanBeIgnored = jsonObject.GetBoolean("canBeIgnored");
+            }
+
+            if (jsonObject.ContainsKey("disableButtons"))
+            {
+                this.DisableButtons = jsonObject.GetBoolean("disableButtons");
+            }
+
+            if (jsonObject.ContainsKey("sfx"))
+            {
+                this.SFX = jsonObject.GetString("sfx");
+            }
+
+            if (jsonObject.ContainsKey("endTutorial"))
+            {
+                this.EndTutorialAfter = jsonObject.GetBoolean("endTutorial");
+            }
         }
 
         public SelectionType SelectionType { get; private set; }
@@ -69,6 +89,14 @@ namespace Handelabra.Sentinels.View
         public bool ClearPopupsAfter { get; private set; }
 
         public bool EnforcedInteraction { get; private set; }
+
+        public bool CanBeIgnored { get; private set; }
+
+        public bool DisableButtons { get; private set; }
+
+        public string SFX { get; private set; }
+
+        public bool EndTutorialAfter { get; private set; }
 
         private List<TutorialPopup> _selectionPopups;
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Text;
 using I2.Loc;
 
@@ -106,6 +107,21 @@ namespace Handelabra.Sentinels.View
                 EndTutorial = jsonObject.GetBoolean("endTutorial");
             }
         }
+
+        /// <summary>
+        /// A popup made in code rather than read from the tutorial JSON; Image.Text shows the text
+        /// alone.
+        /// </summary>
+        public TutorialPopup(TutorialImage.Image image, string text, string speakerIdentifier)
+        {
+            Text = text;
+            SpeakerIdentifier = speakerIdentifier;
+        }
+
+        /// <summary>
+        /// Run by the tutorial panel once the popup has been shown.
+        /// </summary>
+        public List<Action> OnEndActions { get; set; }
 
         public string SpeakerIdentifier { get; private set; }
 

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using HOTween;
 using Handelabra;
 using Handelabra.Sentinels.Engine.Model;
 using Handelabra.Sentinels.Engine.Controller;

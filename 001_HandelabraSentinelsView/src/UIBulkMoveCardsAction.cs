@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using HOTween;
 using Handelabra;
 using Handelabra.Sentinels.Engine.Model;
 using Handelabra.Sentinels.Engine.Controller;
@@ -24,12 +23,12 @@ namespace Handelabra.Sentinels.View
 			// Runs before the move, while each card still reports its old location.
 			foreach (Card card in action.CardsToMove)
 			{
-				if (card.Location.Name == LocationName.CardsUnder)
+				if (card.Location.Name == LocationName.UnderCard)
 				{
 					this.cardsToUpdateCardsUnder.Add(card.Location.OwnerCard);
 				}
 			}
-			if (action.Destination.Name == LocationName.CardsUnder)
+			if (action.Destination.Name == LocationName.UnderCard)
 			{
 				this.cardsToUpdateCardsUnder.Add(action.Destination.OwnerCard);
 			}

@@ -176,7 +176,7 @@ namespace Handelabra.Sentinels.View
             cardView.ResolveH = resolveH;
             // The front side is shown before Card is assigned. The back is shown later, only if
             // ShouldShowCardBack holds.
-            cardView.ShowFrontSide();
+            cardView.ShowFrontSide(true);
             cardView.Card = card;
             cardView.UseSmallCardFlippedPrefab = ShouldUseSmallCardFlippedPrefab(card);
 
@@ -326,7 +326,7 @@ namespace Handelabra.Sentinels.View
                 }
             }
 			
-			cardView.UpdateHPView();
+			cardView.UpdateHPView(false);
 			cardView.UpdateCardsUnderAndRepositionContainer();
 			
 			NGUITools.MarkParentAsChanged( cardViewObject );

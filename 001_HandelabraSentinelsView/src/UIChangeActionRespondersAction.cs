@@ -1,4 +1,3 @@
-using HOTween;
 using Handelabra;
 using Handelabra.Sentinels.Engine.Controller;
 using Handelabra.Sentinels.Engine.Model;

@@ -6,7 +6,6 @@ using UnityEngine;
 using Holoville.HOTween;
 using Handelabra.Sentinels.Engine.Model;
 using Object = System.Object;
-using Assets.Scripts.Game;
 
 
 namespace Handelabra.Sentinels.View
@@ -149,8 +148,8 @@ namespace Handelabra.Sentinels.View
 		{
 			if (_card != null)
 			{
-				string heroTurnTexturePath = ResourceHelper.PathForCutoutTexture(_card, DeckDefinition.DeckKind.HeroCharacter, false);
-				string villainTurnTexturePath = ResourceHelper.PathForCutoutTexture(_card, DeckDefinition.DeckKind.VillainCharacter, false);
+				string heroTurnTexturePath = ResourceHelper.PathForCutoutTexture(_card, DeckDefinition.DeckKind.Hero, false);
+				string villainTurnTexturePath = ResourceHelper.PathForCutoutTexture(_card, DeckDefinition.DeckKind.Villain, false);
 
 				// Only reloads when the path changes, so repeated calls for the same card don't
 				// reload the textures; the path is recorded before loading, so a failed load is
@@ -158,12 +157,12 @@ namespace Handelabra.Sentinels.View
 				if (heroTurnTexturePath != _loadedHeroTurnTexturePath)
 				{
 					_loadedHeroTurnTexturePath = heroTurnTexturePath;
-					LoadTextures(heroTurnTexture, heroTurnEffectsTexture, DeckDefinition.DeckKind.HeroCharacter);
+					LoadTextures(heroTurnTexture, heroTurnEffectsTexture, DeckDefinition.DeckKind.Hero);
 				}
 				if (villainTurnTexturePath != _loadedVillainTurnTexturePath)
 				{
 					_loadedVillainTurnTexturePath = villainTurnTexturePath;
-					LoadTextures(villainTurnTexture, villainTurnEffectsTexture, DeckDefinition.DeckKind.VillainCharacter);
+					LoadTextures(villainTurnTexture, villainTurnEffectsTexture, DeckDefinition.DeckKind.Villain);
 				}
 			}
 			else
@@ -204,22 +203,22 @@ namespace Handelabra.Sentinels.View
 		{
 			if (_card != null)
 			{
-				string heroTurnTexturePath = ResourceHelper.PathForCutoutTexture(_card, DeckDefinition.DeckKind.HeroCharacter, false);
-				string villainTurnTexturePath = ResourceHelper.PathForCutoutTexture(_card, DeckDefinition.DeckKind.VillainCharacter, false);
+				string heroTurnTexturePath = ResourceHelper.PathForCutoutTexture(_card, DeckDefinition.DeckKind.Hero, false);
+				string villainTurnTexturePath = ResourceHelper.PathForCutoutTexture(_card, DeckDefinition.DeckKind.Villain, false);
 
 				// Loads run one after another, base before effects, each waiting for the previous
 				// coroutine to finish.
 				if (heroTurnTexturePath != _loadedHeroTurnTexturePath)
 				{
 					_loadedHeroTurnTexturePath = heroTurnTexturePath;
-					yield return StartCoroutine(ResourceHelper.LoadCutoutTextureAsync(this, heroTurnTexture, _card, DeckDefinition.DeckKind.HeroCharacter, false));
-					yield return StartCoroutine(ResourceHelper.LoadCutoutTextureAsync(this, heroTurnEffectsTexture, _card, DeckDefinition.DeckKind.HeroCharacter, true));
+					yield return StartCoroutine(ResourceHelper.LoadCutoutTextureAsync(this, heroTurnTexture, _card, DeckDefinition.DeckKind.Hero, false));
+					yield return StartCoroutine(ResourceHelper.LoadCutoutTextureAsync(this, heroTurnEffectsTexture, _card, DeckDefinition.DeckKind.Hero, true));
 				}
 				if (villainTurnTexturePath != _loadedVillainTurnTexturePath)
 				{
 					_loadedVillainTurnTexturePath = villainTurnTexturePath;
-					yield return StartCoroutine(ResourceHelper.LoadCutoutTextureAsync(this, villainTurnTexture, _card, DeckDefinition.DeckKind.VillainCharacter, false));
-					yield return StartCoroutine(ResourceHelper.LoadCutoutTextureAsync(this, villainTurnEffectsTexture, _card, DeckDefinition.DeckKind.VillainCharacter, true));
+					yield return StartCoroutine(ResourceHelper.LoadCutoutTextureAsync(this, villainTurnTexture, _card, DeckDefinition.DeckKind.Villain, false));
+					yield return StartCoroutine(ResourceHelper.LoadCutoutTextureAsync(this, villainTurnEffectsTexture, _card, DeckDefinition.DeckKind.Villain, true));
 				}
 			}
 		}
@@ -230,11 +229,11 @@ namespace Handelabra.Sentinels.View
 			{
 				_preloadedCutouts = new List<KeyValuePair<string, Texture2D>>();
 				
-				string heroTurnTexturePath = ResourceHelper.PathForCutoutTexture(_card, DeckDefinition.DeckKind.HeroCharacter, false);
-				string heroTurnEffectsTexturePath = ResourceHelper.PathForCutoutTexture(_card, DeckDefinition.DeckKind.HeroCharacter, true);
+				string heroTurnTexturePath = ResourceHelper.PathForCutoutTexture(_card, DeckDefinition.DeckKind.Hero, false);
+				string heroTurnEffectsTexturePath = ResourceHelper.PathForCutoutTexture(_card, DeckDefinition.DeckKind.Hero, true);
 				
-				string villainTurnTexturePath = ResourceHelper.PathForCutoutTexture(_card, DeckDefinition.DeckKind.VillainCharacter, false);
-				string villainTurnEffectsTexturePath = ResourceHelper.PathForCutoutTexture(_card, DeckDefinition.DeckKind.VillainCharacter, true);
+				string villainTurnTexturePath = ResourceHelper.PathForCutoutTexture(_card, DeckDefinition.DeckKind.Villain, false);
+				string villainTurnEffectsTexturePath = ResourceHelper.PathForCutoutTexture(_card, DeckDefinition.DeckKind.Villain, true);
 				 
 				string[] texturePaths = new string[]{heroTurnTexturePath, heroTurnEffectsTexturePath, villainTurnTexturePath, villainTurnEffectsTexturePath};
 

@@ -129,7 +129,7 @@ namespace Handelabra.Sentinels.View
 
 			UpdateCutoutDepths();
 
-			discardPile.MakeAvailableForDrop(isAvailable: false);
+			discardPile.MakeAvailableForDrop(false);
 			// A flipped hero shows no HUD or piles; UpdatePanelToTarget and CheckForFlipped keep
 			// them hidden afterwards.
 			if (turnTaker.CharacterCard != null && turnTaker.IsHero && turnTaker.CharacterCard.IsFlipped)
@@ -351,7 +351,7 @@ namespace Handelabra.Sentinels.View
 					{
 						var heroTurnTaker = turnTaker as HeroTurnTaker;
 						var playArea = heroTurnTaker.PlayArea;
-						StartCoroutine(cardLocation.SyncCardViewsToLocation(playArea, false, preserveConfiguration: false));
+						StartCoroutine(cardLocation.SyncCardViewsToLocation(playArea, false, false));
 					}
 				}
 				else
@@ -447,7 +447,7 @@ namespace Handelabra.Sentinels.View
 			}
 		}
 
-		public void SetRenderTextureEnabled(bool isEnabled, bool animated)
+		public void SetRenderTextureEnabled(bool isEnabled, bool animated = false)
 		{
 			renderTexturePanel.SetRenderTextureEnabled(isEnabled, animated);
 

@@ -144,7 +144,7 @@ namespace Handelabra.Sentinels.View
                 if (makeDecision.Decision is SelectCardDecision)
                 {
                     var selectCardDecision = makeDecision.Decision as SelectCardDecision;
-                    if (selectCardDecision.SelectionType == SelectionType.RedirectTarget)
+                    if (selectCardDecision.SelectionType == SelectionType.RedirectDamage)
                     {
                         previewEntry = this.AddDamagePreviewEntry();
                         previewEntry.ConfigureWithRedirectDecision(makeDecision);

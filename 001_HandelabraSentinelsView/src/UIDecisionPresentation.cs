@@ -86,6 +86,16 @@ namespace Handelabra.Sentinels.View
 
 		public bool EnforceTutorialInteraction { get; private set; }
 
+		public bool TutorialDisplayOnly { get; set; }
+
+		public string TutorialText { get; set; }
+
+		public bool IsTutorialDisplayOnlyMessageComplete { get; set; }
+
+		public bool CanCloseBeforeCompleted { get; set; }
+
+		public bool DisableButtons { get; set; }
+
 		public UIDecisionPresentation(IDecision decision, IEnumerable<IDecision> decisionGroup)
 		{
 			this.Decision = decision;
@@ -193,7 +203,7 @@ namespace Handelabra.Sentinels.View
 							actionDescription = "deciding which card should modify damage amount first";
 							voteDescription = "which should modify damage amount first";
 						}
-						else if (selectCardDecision.SecondarySelectionType == SelectionType.ChangeDamageType)
+						else if (selectCardDecision.SecondarySelectionType == SelectionType.DamageType)
 						{
 							this.Question = "Which should change damage type first?";
 							actionDescription = "deciding which card should change damage type first";
@@ -236,7 +246,7 @@ namespace Handelabra.Sentinels.View
 						this.Question = "select the card whose " + damageDescription;
 						break;
 					}
-					case SelectionType.RedirectableAttack:
+					case SelectionType.DealDamageSelf:
 					{
 						actionDescription = "selecting " + ordRep + " target to deal itself damage";
 						voteDescription = string.Format("{0} target to deal itself damage", ordRep);
@@ -355,14 +365,14 @@ namespace Handelabra.Sentinels.View
 						this.Question = "Select " + ordRep + " card to move next to";
 						break;
 					}
-					case SelectionType.MoveCardBelowCard:
+					case SelectionType.MoveCardToUnderCard:
 					{
 						actionDescription = "selecting " + ordRep + " card to move under";
 						voteDescription = string.Format("{0} card to move under", ordRep);
 						this.Question = "Select " + ordRep + " card to move under";
 						break;
 					}
-					case SelectionType.MoveCardOnTopOfDeck:
+					case SelectionType.MoveCardOnDeck:
 						if (selectCardDecision.SelectionTypeOrdinal != null)
 						{
 							// SelectionTypeOrdinal counts from zero, so 0 means the very top and 1
@@ -395,7 +405,7 @@ namespace Handelabra.Sentinels.View
 						this.Question = "Select " + ordRep + " card to put on the very bottom of the deck";
 						break;
 					}
-					case SelectionType.ReturnCardToHand:
+					case SelectionType.MoveCardToHand:
 					{
 						actionDescription = "selecting " + ordRep + " card to put in hand";
 						voteDescription = string.Format("{0} card for {1} to put in hand", ordRep, heroName);
@@ -408,7 +418,7 @@ namespace Handelabra.Sentinels.View
 						}
 						break;
 					}
-					case SelectionType.DiscardCardFromPlay:
+					case SelectionType.MoveCardToTrash:
 					{
 						actionDescription = "selecting " + ordRep + " card to put in the trash";
 						voteDescription = string.Format("{0} card for {1} to put in the trash", ordRep, heroName);
@@ -464,7 +474,7 @@ namespace Handelabra.Sentinels.View
 						this.FullCardPrimaryAction = this.GetActionString("Select\nTarget");
 						break;
 					}
-					case SelectionType.ReturnCard:
+					case SelectionType.ReturnToHand:
 					{
 						actionDescription = "selecting " + ordRep + " card to return to hand";
 						voteDescription = string.Format("{0} card for {1} to return to hand", ordRep, heroName);
@@ -472,7 +482,7 @@ namespace Handelabra.Sentinels.View
 						this.FullCardPrimaryAction = this.GetActionString("Return\nCard");
 						break;
 					}
-					case SelectionType.RevealCard_DeckNotDiscard:
+					case SelectionType.SearchDeck:
 					{
 						actionDescription = "selecting " + ordRep + " card from the deck";
 						voteDescription = string.Format("{0} card from deck", ordRep);
@@ -480,7 +490,7 @@ namespace Handelabra.Sentinels.View
 						this.CombineMultipleCardCopies = true;
 						break;
 					}
-					case SelectionType.RevealCard_TrashNotDeck:
+					case SelectionType.SearchTrash:
 					{
 						actionDescription = "selecting " + ordRep + " card from the trash";
 						voteDescription = string.Format("{0} card from the trash", ordRep);
@@ -656,12 +666,12 @@ namespace Handelabra.Sentinels.View
 					actionDescription = "selecting " + ordRep + " player to discard " + numCards;
 					voteDescription = ordRep + " player to discard " + numCards;
 					break;
-				case SelectionType.CardsInPlay:
+				case SelectionType.MostCardsInPlay:
 					this.Question = "Which player is considered to have the " + ordNumCards + "most cards in play?";
 					actionDescription = "choosing which player is considered to have the " + ordNumCards + "most cards in play";
 					voteDescription = "which player is considered to have the " + ordNumCards + "most cards in play";
 					break;
-				case SelectionType.OngoingCardsInPlay:
+				case SelectionType.MostOngoingCardsInPlay:
 					this.Question = "Which player is considered to have the " + ordNumCards + "most ongoing cards in play?";
 					actionDescription = "choosing which player is considered to have the " + ordNumCards + "most ongoing cards in play";
 					voteDescription = "which player is considered to have the " + ordNumCards + "most ongoing cards in play";
@@ -686,7 +696,7 @@ namespace Handelabra.Sentinels.View
 					actionDescription = "selecting whose play area to move this card to";
 					voteDescription = "whose play area to move this card to";
 					break;
-				case SelectionType.RedirectableAttack:
+				case SelectionType.DealDamageSelf:
 					this.Question = "Select " + ordRep + " hero to deal themself damage";
 					actionDescription = "selecting " + ordRep + " hero to deal themself damage";
 					voteDescription = ordRep + " hero to deal themself damage";
@@ -956,7 +966,7 @@ namespace Handelabra.Sentinels.View
 						this.TextForVotingPlayers = string.Format("Should {0} discard {1}?", heroName, cardDecision.Card.Title);
 					}
 					break;
-				case SelectionType.DiscardDeck:
+				case SelectionType.DiscardFromDeck:
 					if (yesNoDecision is YesNoAmountDecision)
 					{
 						YesNoAmountDecision amountDecision = (YesNoAmountDecision)yesNoDecision;
@@ -977,7 +987,7 @@ namespace Handelabra.Sentinels.View
 						this.TextForVotingPlayers = string.Format("Should {0} discard {1}?", heroName, cardDecision.Card.Title);
 					}
 					break;
-				case SelectionType.Discard1CardOrNumberIsReduced:
+				case SelectionType.DiscardCardsToNoEffect:
 					if (yesNoDecision is YesNoAmountDecision)
 					{
 						YesNoAmountDecision amountDecision = yesNoDecision as YesNoAmountDecision;
@@ -1068,7 +1078,7 @@ namespace Handelabra.Sentinels.View
 						this.TextForVotingPlayers = string.Format("Should {0} move a card?", heroName);
 					}
 					break;
-				case SelectionType.MoveCardBelowCard:
+				case SelectionType.MoveCardToUnderCard:
 					if (yesNoDecision is YesNoCardDecision)
 					{
 						YesNoCardDecision cardDecision = (YesNoCardDecision)yesNoDecision;
@@ -1080,7 +1090,7 @@ namespace Handelabra.Sentinels.View
 					this.Question = "Do you want to put a card into play?";
 					this.TextForVotingPlayers = string.Format("Should {0} put a card into play?", heroName);
 					break;
-				case SelectionType.CardUnderCardIntoPlay:
+				case SelectionType.PutUnderCardIntoPlay:
 					if (yesNoDecision is YesNoCardDecision)
 					{
 						YesNoCardDecision cardDecision = (YesNoCardDecision)yesNoDecision;
@@ -1110,15 +1120,15 @@ namespace Handelabra.Sentinels.View
 					this.Question = "Do you want to play the top card?";
 					this.TextForVotingPlayers = string.Format("Should {0} play the top card?", heroName);
 					break;
-				case SelectionType.PlayTopCardOfTheVillainDeck:
+				case SelectionType.PlayTopCardOfVillainDeck:
 					this.Question = "Do you want to play the top card of the villain deck?";
 					this.TextForVotingPlayers = string.Format("Should {0} play the top card of the villain deck?", heroName);
 					break;
-				case SelectionType.PlayTopCardOfTheEnvironmentDeck:
+				case SelectionType.PlayTopCardOfEnvironmentDeck:
 					this.Question = "Do you want to play the top card of the environment deck?";
 					this.TextForVotingPlayers = string.Format("Should {0} play the top card of the environment deck?", heroName);
 					break;
-				case SelectionType.PlayTopCardOfTheVillainDeckWithMessageIfCannot:
+				case SelectionType.PlayTopCardOfVillainDeckAndEnvironmentDeck:
 					this.Question = "Do you want to play the top card of the villain and environment decks?";
 					this.TextForVotingPlayers = string.Format("Should {0} play the top card of the villain and environment decks?", heroName);
 					break;
@@ -1166,7 +1176,7 @@ namespace Handelabra.Sentinels.View
 					this.Question = "Do you want to select a target?";
 					this.TextForVotingPlayers = string.Format("Should {0} select a target?", heroName);
 					break;
-				case SelectionType.ShuffleCardsIntoDeck:
+				case SelectionType.ShuffleTrashIntoDeck:
 					if (yesNoDecision.HeroTurnTakerController == null && yesNoDecision.RequireUnanimous)
 					{
 						this.Question = "Do all players want to shuffle their trash into their deck?";
@@ -1177,7 +1187,7 @@ namespace Handelabra.Sentinels.View
 						this.TextForVotingPlayers = string.Format("Should {0} shuffle their trash into their deck?", heroName);
 					}
 					break;
-				case SelectionType.SkipNextTurn:
+				case SelectionType.SkipTurn:
 					this.Question = "Do you want to skip the rest of your turn?";
 					this.TextForVotingPlayers = string.Format("Should {0} skip the rest of their turn?", heroName);
 					break;
@@ -1269,11 +1279,11 @@ namespace Handelabra.Sentinels.View
 			{
 				switch (location.Name)
 				{
-				case LocationName.PreventExile:
+				case LocationName.NextToCard:
 					return "Next to";
 				case LocationName.OutOfGame:
 					return "Out of Game";
-				case LocationName.InPlay:
+				case LocationName.PlayArea:
 					return "In Play";
 				case LocationName.Deck:
 					// A null toBottom means the side of the deck is unspecified, so the label is

@@ -48,9 +48,9 @@ namespace Handelabra.Sentinels.View
                 }
                 else
                 {
-                    // Losses use the villain's color, except VillainDelayed, which uses
+                    // Losses use the villain's color, except EnvironmentDefeat, which uses
                     // environment overrides and otherwise stays black.
-                    if (action.EndingResult != EndingResult.VillainDelayed)
+                    if (action.EndingResult != EndingResult.EnvironmentDefeat)
                     {
                         colorHex = action.GameController.FindVillainTurnTakerController().CharacterCard.Definition.BackgroundColor;
                     }

@@ -310,7 +310,7 @@ namespace Handelabra.Sentinels.View
                     string message = GameController.GetTryToPlayCardMessage(hero);
                     if (message != null)
                     {
-                        yield return StartCoroutine(GameController.SendMessageAction(message, Priority.Medium));
+                        yield return StartCoroutine(GameController.SendMessageAction(message, Priority.Medium, null));
                     }
                 }
             }
@@ -383,7 +383,7 @@ namespace Handelabra.Sentinels.View
             TurnTaker envTaker = this.GameController.FindEnvironmentTurnTakerController().TurnTaker;
             // A card next to another card maps to the owner card's view, and only while that view
             // exists.
-            if (location.Name == LocationName.CardNextToCard)
+            if (location.Name == LocationName.NextToCard)
             {
                 UICardView uiView = Instance.FindCardViewForCard(location.OwnerCard);
                 if (uiView != null)
@@ -393,25 +393,25 @@ namespace Handelabra.Sentinels.View
             }
             else if (location.OwnerTurnTaker == villainTaker)
             {
-                if (location.Name == LocationName.CardsInPlay)
+                if (location.Name == LocationName.PlayArea)
                 {
                     uiLocation = currentView.villainCardsInPlayArea;
                 }
             }
             else if (location.OwnerTurnTaker == envTaker)
             {
-                if (location.Name == LocationName.CardsInPlay)
+                if (location.Name == LocationName.PlayArea)
                 {
                     uiLocation = currentView.environmentCardsInPlayArea;
                 }
             }
             else if(location.OwnerTurnTaker == GameController.ActiveTurnTaker)
             {
-                if (location.Name == LocationName.CardsInPlay)
+                if (location.Name == LocationName.PlayArea)
                 {
                     uiLocation = currentView.cardsInPlayArea;
                 }
-                else if (location.Name == LocationName.PlayersHand)
+                else if (location.Name == LocationName.Hand)
                 {
                     uiLocation = currentView.handArea;
                 }
@@ -661,7 +661,7 @@ namespace Handelabra.Sentinels.View
                     {
                         var cardController = GameController.FindCardController(card);
                         var can = GameController.CanPlayCard(cardController, selectionType == SelectionType.PlayCardFromDeck);
-                        result = can == CanPlayCardResult.Yes;
+                        result = can == CanPlayCardResult.CanPlay;
                     }
                 }
             }

@@ -47,9 +47,9 @@ namespace Handelabra.Sentinels.View
             Dictionary<string, string> deckSubstitutions = new Dictionary<string, string>() {
                 {"Legacy", "YoungLegacyCharacter"}
             };
-            // The decks dictionary maps a deck to the character card it uses, so Legacy starts
+            // The promo dictionary maps a deck to the character card it uses, so Legacy starts
             // here as YoungLegacyCharacter.
-            var game = new Game(new string[] { "BaronBlade", "Legacy", "Haka", "Tachyon", "InsulaPrimalis" }, decks: deckSubstitutions);
+            var game = new Game(new string[] { "BaronBlade", "Legacy", "Haka", "Tachyon", "InsulaPrimalis" }, promoIdentifiers: deckSubstitutions);
             var lgDT = game.FindTurnTaker("Legacy").ToHero();
             // Several cards can go into play in a single call; both of these start out in Legacy's
             // play area.
@@ -102,7 +102,7 @@ namespace Handelabra.Sentinels.View
         {
             // Bunker uses GIBunkerCharacter in place of his usual character card.
             var roles = new Dictionary<string, string> { { "Bunker", "GIBunkerCharacter" } };
-            var game = new Game(new string[] { "BaronBlade", "Bunker", "Legacy", "Haka", "InsulaPrimalis" }, decks: roles);
+            var game = new Game(new string[] { "BaronBlade", "Bunker", "Legacy", "Haka", "InsulaPrimalis" }, promoIdentifiers: roles);
             var bunkerTT = game.FindTurnTaker("Bunker").ToHero();
             // Three cards go into play together at setup, before the first turn.
             bunkerTT.PutIntoPlay("TurretMode", "FlakCannon", "GrenadeLauncher");
@@ -338,9 +338,7 @@ namespace Handelabra.Sentinels.View
         private Game Pre_HPNotUpdating()
         {
 
-            // Passes hitPoints: 44 to the Game constructor; the hero HP values below are set after
-            // it.
-            var game = new Game(new string[] { "Apostate", "Fanatic", "Legacy", "TheWraith", "Bunker", "RealmOfDiscord" }, false, null, hitPoints: 44);
+            var game = new Game(new string[] { "Apostate", "Fanatic", "Legacy", "TheWraith", "Bunker", "RealmOfDiscord" }, false, null);
             var chaos = game.FindTurnTaker("TheWraith").ToHero();
             chaos.PutIntoPlay("UtilityBelt");
             chaos.PutInHand("ThroatJab");

@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Handelabra;
 using Handelabra.Sentinels.Engine;
+using Model = Handelabra.Sentinels.Engine.Model;
 
 namespace Handelabra.Sentinels.View
 {
@@ -210,7 +211,7 @@ namespace Handelabra.Sentinels.View
             var environment = GameController.FindEnvironmentTurnTakerController();
             // Stacking is done after the game starts, so the named card sits on top of the
             // environment deck for the next draw.
-            environment.TurnTaker.StackDeck(new[] { "CrampedQuartersCombat" }, false, false);
+            environment.TurnTaker.StackDeck(new[] { "CrampedQuartersCombat" }, false);
 
         }
     }

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using HutongGames.PlayMaker;
 using Handelabra.Sentinels.Engine.Model;
-using Handelabra.Sentinels.View.Phases;
-using Handelabra.Sentinels.View.UI;
-using Handelabra.Sentinels.UnitTest;
 using System.Collections;
 namespace Handelabra.Sentinels.View
 {
@@ -119,14 +116,14 @@ namespace Handelabra.Sentinels.View
 					player1.StackDeck(new string[]
 					{
 						"LivingForceField"
-					}, false, false);
+					}, false);
 				}
 				else if (player1.Identifier == "CitizenDawn")
 				{
 					player1.StackDeck(new string[]
 					{
 						"HealingLight"
-					}, false, false);
+					}, false);
 					player1.PutIntoPlay(new string[]
 					{
 						"CitizenSweat",
@@ -143,7 +140,7 @@ namespace Handelabra.Sentinels.View
 						"StrengthOfTheGrave",
 						"CrimsonPin",
 						"CrimsonPin"
-					}, false, false);
+					}, false);
 				}
 				else if (player1.Identifier == "TheChairman")
 				{
@@ -167,7 +164,7 @@ namespace Handelabra.Sentinels.View
 					{
 						"AdaptivePlatingSubroutine",
 						"AdaptivePlatingSubroutine"
-					}, false, false);
+					}, false);
 				}
 				else if (player1.Identifier == "PlagueRat")
 				{
@@ -176,7 +173,7 @@ namespace Handelabra.Sentinels.View
 					{
 						"Infection",
 						"Infection"
-					}, false, false);
+					}, false);
 					player1.PutIntoPlay(new string[]
 					{
 						"AfflictedFrenzy"
@@ -194,7 +191,7 @@ namespace Handelabra.Sentinels.View
 					player1.StackDeck(new string[]
 					{
 						"LostChild"
-					}, false, false);
+					}, false);
 				}
 				else if (player1.Identifier == "TheEnnead")
 				{
@@ -311,7 +308,7 @@ namespace Handelabra.Sentinels.View
 				{
 					"Fortitude",
 					"TheLegacyRing"
-				}, true, false);
+				}, true);
 				// This runs after stacking, so the two cards trashed are the top two at that
 				// point, possibly the ones just stacked.
 				HeroTurnTakerLegacy.PutInTrash(HeroTurnTakerLegacy.Deck.Cards.Take(2).Select((Card c) => c.Identifier).ToArray<string>());
@@ -338,14 +335,14 @@ namespace Handelabra.Sentinels.View
 				// an empty list is stacked.
 				HeroTurnTakerNightMist.StackDeck((from c in HeroTurnTakerNightMist.Deck.Cards
 				where c.IsRelic
-				select c).Select((Card c) => c.Identifier), true, false);
+				select c).Select((Card c) => c.Identifier), true);
 			}
 			if (HeroTurnTakerRa != null)
 			{
 				HeroTurnTakerRa.StackDeck(new string[]
 				{
 					"FlameSpike"
-				}, false, false);
+				}, false);
 				HeroTurnTakerRa.PutIntoPlay(new string[]
 				{
 					"TheStaffOfRa",
@@ -421,7 +418,7 @@ namespace Handelabra.Sentinels.View
 				{
 					"HastyAugmentation",
 					"HastyAugmentation"
-				}, true, false);
+				}, true);
 			}
 			if (HeroTurnTakerVisionary != null)
 			{
@@ -461,7 +458,7 @@ namespace Handelabra.Sentinels.View
 						"UnforgivingWasteland",
 						"AncientLibrary",
 						"ConsBunker"
-					}, false, false);
+					}, false);
 				}
 				else if (player2.Identifier == "InsulaPrimalis")
 				{
@@ -476,21 +473,21 @@ namespace Handelabra.Sentinels.View
 					player2.StackDeck(new string[]
 					{
 						"SupercooledTrisolventVat"
-					}, false, false);
+					}, false);
 				}
 				else if (player2.Identifier == "RealmOfDiscord")
 				{
 					player2.StackDeck(new string[]
 					{
 						"ClaustrophobicDelusion"
-					}, false, false);
+					}, false);
 				}
 				else if (player2.Identifier == "RuinsOfAtlantis")
 				{
 					player2.StackDeck(new string[]
 					{
 						"PhosphorescentChamber"
-					}, false, false);
+					}, false);
 				}
 				else if (player2.Identifier == "TombOfAnubis")
 				{
@@ -506,7 +503,7 @@ namespace Handelabra.Sentinels.View
 					player2.StackDeck(new string[]
 					{
 						"SelfDestructSequence"
-					}, false, false);
+					}, false);
 					player2.PutIntoPlay(new string[]
 					{
 						"VillainousWeaponry"

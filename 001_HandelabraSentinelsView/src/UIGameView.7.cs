@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Fabric;
-using Handelabra.Sentinels.Client;
 using Handelabra.Sentinels.Engine;
 using Handelabra.Sentinels.Engine.Controller;
 using Handelabra.Sentinels.Engine.Model;
@@ -690,15 +688,16 @@ namespace Handelabra.Sentinels.View
 		}
 
 		/// <summary>
-		/// In a room the undo is sent to the other players through MultiplayerManager.SendUndo
-		/// rather than loaded here; only single-player loads the file directly.
+		/// In a room the undo is sent to the other players as a vote through
+		/// MultiplayerManager.SendUndo rather than loaded here; only single-player loads the file
+		/// directly.
 		/// </summary>
 		public void Undo(UndoManager.UndoFile undoFile)
 		{
 			Analytics.LogSelectUndo(undoFile);
 			if (MultiplayerManager.IsInRoom)
 			{
-				MultiplayerManager.SendUndo(undoFile.Key);
+				MultiplayerManager.SendUndo(undoFile.Key, true);
 			}
 			else
 			{

@@ -404,7 +404,7 @@ namespace Handelabra.Sentinels.View
 			if (message is StatusEffectMessageAction)
 			{
 				StatusEffectMessageAction statusEffectMessageAction = message as StatusEffectMessageAction;
-				if (statusEffectMessageAction.State == StatusEffectMessageAction.StatusEffectState.Removed)
+				if (statusEffectMessageAction.State == StatusEffectMessageAction.StatusEffectState.Removing)
 				{
 					StatusEffect statusEffect = statusEffectMessageAction.StatusEffect;
 					if (statusEffect.CardDestroyedExpiryCriteria != null && statusEffect.CardDestroyedExpiryCriteria.HasCriteria && !statusEffect.CardDestroyedExpiryCriteria.Card.IsInPlay)
@@ -595,12 +595,12 @@ namespace Handelabra.Sentinels.View
 					{
 						action = "play cards";
 					}
-					else if (pending.All((IDecision d) => d.SelectionType == SelectionType.PutCardIntoPlay))
+					else if (pending.All((IDecision d) => d.SelectionType == SelectionType.PutIntoPlay))
 					{
 						action = "put cards into play";
 					}
 				}
-				else if (pending.All((IDecision d) => d is YesNoDecision) && pending.All((IDecision d) => d.SelectionType == SelectionType.DiscardTopCard))
+				else if (pending.All((IDecision d) => d is YesNoDecision) && pending.All((IDecision d) => d.SelectionType == SelectionType.DiscardFromDeck))
 				{
 					action = "decide if they want to discard their top card";
 				}
@@ -629,12 +629,12 @@ namespace Handelabra.Sentinels.View
 					{
 						action = "play a card";
 					}
-					else if (decision.SelectionType == SelectionType.PutCardIntoPlay)
+					else if (decision.SelectionType == SelectionType.PutIntoPlay)
 					{
 						action = "put a card into play";
 					}
 				}
-				else if (decision is YesNoDecision && decision.SelectionType == SelectionType.DiscardTopCard)
+				else if (decision is YesNoDecision && decision.SelectionType == SelectionType.DiscardFromDeck)
 				{
 					action = "decide if they want to discard their top card";
 				}
@@ -667,7 +667,7 @@ namespace Handelabra.Sentinels.View
 			{
 				return;
 			}
-			if (presentation.Decision.SelectionType == SelectionType.PlayCard || presentation.Decision.SelectionType == SelectionType.PutCardIntoPlay)
+			if (presentation.Decision.SelectionType == SelectionType.PlayCard || presentation.Decision.SelectionType == SelectionType.PutIntoPlay)
 			{
 				this.currentView.cardsInPlayArea.MakeAvailableForDrop(active);
 			}

@@ -310,7 +310,7 @@ namespace Handelabra.Sentinels.View
         {
             Debug.Log("PresentNaturalDecision: " + presentation);
             var heroController = presentation.Decision.HeroTurnTakerController;
-            var otherHero = heroController != null && !heroController.IsActiveTurnTakerController;
+            var otherHero = heroController != null && !heroController.TurnTaker.IsActiveTurnTaker;
             IEnumerable<UICardView> cardViews = null;
             var choices = presentation.CardChoices;
             if (otherHero)
@@ -377,7 +377,7 @@ namespace Handelabra.Sentinels.View
         IEnumerator ShowNaturalDecision(UIDecisionPresentation presentation, IEnumerable<IDecision> decisionGroup)
         {
             var hero = presentation.Decision.HeroTurnTakerController;
-            var otherHero = hero != null && !hero.IsActiveTurnTakerController;
+            var otherHero = hero != null && !hero.TurnTaker.IsActiveTurnTaker;
             IEnumerable<UICardView> cardViews = PresentNaturalDecision(presentation);
             var tutorialMode = IsTutorialMode;
             if (tutorialMode)
@@ -565,7 +565,7 @@ namespace Handelabra.Sentinels.View
             }
 
             // Check if the hero has skipped a phase
-            if (decision.HeroTurnTakerController != null && decision.HeroTurnTakerController.IsActiveTurnTakerController && GameController.ActiveTurnPhase.CanPerformAction)
+            if (decision.HeroTurnTakerController != null && decision.HeroTurnTakerController.TurnTaker.IsActiveTurnTaker && GameController.ActiveTurnPhase.CanPerformAction)
             {
                 var actionCount = GameController.Game.ActiveTurnPhase.GetPhaseActionCount();
                 string phase = null;
@@ -719,7 +719,7 @@ namespace Handelabra.Sentinels.View
             if (votes.Count == players.Count())
             {
                 var variations = from v in votes.Values
-                                 select new tk<string>(v.UndoFile);
+                                 select v.UndoFile;
                 if (variations.Distinct().Count() == 1)
                 {
                     return votes.Values.First();

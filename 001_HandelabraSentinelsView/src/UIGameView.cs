@@ -6,7 +6,6 @@ using System.Xml.Serialization;
 using Handelabra;
 using Handelabra.Sentinels.Engine.Controller;
 using Handelabra.Sentinels.Engine.Model;
-using Handelabra.Sentinels.View.Unity;
 using Parse;
 using System.IO;
 using UnityEngine;
@@ -203,7 +202,7 @@ namespace Handelabra.Sentinels.View
 	    /// <summary>
 	    /// FindTurnTaker is not checked, so an identifier that is not in the game fails here.
 	    /// </summary>
-	    private void PutIntoPlay(Game game, string ttIdentifier, string[] cardIdentifiers)
+	    private void PutIntoPlay(Game game, string ttIdentifier, params string[] cardIdentifiers)
 	    {
 	        game.FindTurnTaker(ttIdentifier).PutIntoPlay(cardIdentifiers);
 	    }
@@ -212,7 +211,7 @@ namespace Handelabra.Sentinels.View
 	    /// The turn taker is converted with ToHero, so the identifier must belong to a hero. This
 	    /// applies to the hand and trash helpers too.
 	    /// </summary>
-	    private void PutInHand(Game game, string httIdentifier, string[] cardIdentifiers)
+	    private void PutInHand(Game game, string httIdentifier, params string[] cardIdentifiers)
 	    {
 	        game.FindTurnTaker(httIdentifier).ToHero().PutInHand(cardIdentifiers);
 	    }
@@ -225,7 +224,7 @@ namespace Handelabra.Sentinels.View
 	        PutInHand(game, httIdentifier, new [] { cardIdentifiers });
 	    }
 
-	    private void PutInTrash(Game game, string httIdentifier, string[] cardIdentifiers)
+	    private void PutInTrash(Game game, string httIdentifier, params string[] cardIdentifiers)
 	    {
 	        game.FindTurnTaker(httIdentifier).ToHero().PutInTrash(cardIdentifiers);
 	    }
@@ -255,12 +254,12 @@ namespace Handelabra.Sentinels.View
             game.FindTurnTaker(ttIdentifier).FindCard(cardIdentifier).SetHitPoints(points);
         }
 
-        private void StackDeck(Game game, string ttIdentifier, string[] cardIdentifiers)
+        private void StackDeck(Game game, string ttIdentifier, params string[] cardIdentifiers)
         {
             game.FindTurnTaker(ttIdentifier).StackDeck(cardIdentifiers);
         }
 
-        private void StackBottomOfDeck(Game game, string ttIdentifier, string[] cardIdentifiers)
+        private void StackBottomOfDeck(Game game, string ttIdentifier, params string[] cardIdentifiers)
         {
             // Passing true puts the listed cards at the bottom of the deck, not on top.
             game.FindTurnTaker(ttIdentifier).StackDeck(cardIdentifiers, true);

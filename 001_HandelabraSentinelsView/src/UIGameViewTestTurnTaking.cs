@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Handelabra.Sentinels.Engine.Controller;
 using Handelabra.Sentinels.Engine.Model;
-using Handelabra.Sentinels.UnitTest;
 using Handelabra.Sentinels.View;
 
 namespace Handelabra.Sentinels.View

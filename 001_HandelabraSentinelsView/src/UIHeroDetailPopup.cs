@@ -8,8 +8,6 @@ using Handelabra.Sentinels;
 using Handelabra.Sentinels.Engine;
 using Handelabra.Sentinels.Engine.Model;
 using Handelabra.Sentinels.Engine.Controller;
-using Handelabra.Sentinels.UnityClient.Model;
-using Handelabra.Sentinels.UnityClient.View;
 
 namespace Handelabra.Sentinels.View
 {

@@ -203,7 +203,7 @@ public class UIPromoUnlockPanel : MonoBehaviour
 
 		// The card starts at 0.01 scale and grows to 0.5 while turning 720 degrees; Beyond360
 		// makes it spin two full turns instead of taking the short path to zero.
-		_fullCardView = UICardViewFactory.CreateCard(_card, UICardViewFactory.CardType.FullCard, fullCardParent, true, hideModularZone:false,forPopup:true).GetComponent<UICardView>();
+		_fullCardView = UICardViewFactory.CreateCard(_card, UICardViewFactory.CardType.FullCard, fullCardParent, true).GetComponent<UICardView>();
         
         var startingScale = 0.01f;
         var endingScale = 0.5f;
@@ -244,8 +244,8 @@ public class UIPromoUnlockPanel : MonoBehaviour
         Debug.Log("Starting location: "+heroTexture.transform.localPosition);
 
         // Art loads before the slide so the texture does not appear blank while moving.
-        yield return StartCoroutine(ResourceHelper.LoadHeroStartOfGameTextureAsync(this, heroTexture, _card.ParentDeck.Identifier, promoIdentifier:_promoIdentifier, isEffects:false));
-        yield return StartCoroutine(ResourceHelper.LoadHeroStartOfGameTextureAsync(this, heroEffectsTexture, _card.ParentDeck.Identifier, promoIdentifier:_promoIdentifier, isEffects:true));
+        yield return StartCoroutine(ResourceHelper.LoadHeroStartOfGameTextureAsync(this, heroTexture, _card.ParentDeck.Identifier, characterIdentifier:_promoIdentifier, isEffects:false));
+        yield return StartCoroutine(ResourceHelper.LoadHeroStartOfGameTextureAsync(this, heroEffectsTexture, _card.ParentDeck.Identifier, characterIdentifier:_promoIdentifier, isEffects:true));
 
 		yield return StartCoroutine(HOTween.To(heroTexture.transform, 3, new TweenParms().Prop("localPosition", heroTargetLocation).Ease(EaseType.EaseOutCubic)).WaitForCompletion());
 	}
@@ -269,8 +269,8 @@ public class UIPromoUnlockPanel : MonoBehaviour
         villainTexture.transform.localPosition = new Vector3(targetLocation.x - screenWidth/2 - villainTexture.width/2f, targetLocation.y, targetLocation.z);
         Debug.Log("Starting location: "+villainTexture.transform.localPosition);
 
-        yield return StartCoroutine(ResourceHelper.LoadVillainStartOfGameTextureAsync(this, villainTexture, _card.ParentDeck.Identifier, promoIdentifier:_promoIdentifier, isEffects:false));
-        yield return StartCoroutine(ResourceHelper.LoadVillainStartOfGameTextureAsync(this, villainEffectsTexture, _card.ParentDeck.Identifier, promoIdentifier:_promoIdentifier, isEffects:true));
+        yield return StartCoroutine(ResourceHelper.LoadVillainStartOfGameTextureAsync(this, villainTexture, _card.ParentDeck.Identifier, characterIdentifier:_promoIdentifier, isEffects:false));
+        yield return StartCoroutine(ResourceHelper.LoadVillainStartOfGameTextureAsync(this, villainEffectsTexture, _card.ParentDeck.Identifier, characterIdentifier:_promoIdentifier, isEffects:true));
 
 		yield return StartCoroutine(HOTween.To(villainTexture.transform, 3, new TweenParms().Prop("localPosition", targetLocation).Ease(EaseType.EaseOutCubic)).WaitForCompletion());
 	}

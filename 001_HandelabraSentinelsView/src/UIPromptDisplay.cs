@@ -30,7 +30,7 @@ namespace Handelabra.Sentinels.View
                 .DealDamagePanel;
             if (dealDamageAction.HideRequested)
             {
-                dealDamageAction.Hide(skipAnimation: true);
+                dealDamageAction.Hide(true);
             }
 
             NGUITools.SetActive(this.gameObject, true);

@@ -14,7 +14,7 @@ namespace Handelabra.Sentinels.View
 		public override IEnumerator DidApplyActionChanges()
 		{
 			RevealCardsAction action = gameAction as RevealCardsAction;
-			if (action.IsSuccessful && action.RevealedCards != null && action.RevealedCardDisplay == RevealedCardDisplay.ShowFlippedDown)
+			if (action.IsSuccessful && action.RevealedCards != null && action.RevealedCardDisplay == RevealedCardDisplay.ShowRevealedCards)
 			{
 				foreach (Card card in action.RevealedCards)
 				{

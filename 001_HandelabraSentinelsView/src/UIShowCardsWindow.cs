@@ -47,7 +47,7 @@ namespace Handelabra.Sentinels.View
 
             // Deck copies are grouped since the deck is not shown in real order anyway.
             this.cardLocation.CombineMultipleCopies = cardLocation.IsDeck;
-            this.cardLocation.AddCardsFromLocation(cardLocation, false, expanded: true);
+            this.cardLocation.AddCardsFromLocation(cardLocation, false);
 
             if (this.windowTitle != null)
             {
@@ -57,7 +57,7 @@ namespace Handelabra.Sentinels.View
                 {
                     title = title + " (top card on the left)";
                 }
-                else if (cardLocation.Name == LocationName.CharacterCards)
+                else if (cardLocation.Name == LocationName.UnderCard)
                 {
                     title = "cards " + title;
                 }

@@ -175,6 +175,11 @@ namespace Handelabra.Sentinels.View
                     }
                    
                 }
+
+                if (popup.OnEndActions != null)
+                {
+                    popup.OnEndActions.ForEach(a => a());
+                }
             }
         }
 

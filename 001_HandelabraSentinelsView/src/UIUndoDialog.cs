@@ -1,5 +1,4 @@
 using UnityEngine;
-using Anticipate;
 using Handelabra.Sentinels.Engine.Controller;
 using Handelabra.Sentinels.Engine.Model;
 using System.Linq;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Handelabra.Sentinels.Engine.Model;
-using Deck = Handelabra.Sentinels.Engine.Model.Deck;
 using Handelabra.Sentinels.Engine.Controller;
 
 namespace Handelabra.Sentinels.View

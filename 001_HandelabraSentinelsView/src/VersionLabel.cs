@@ -1,4 +1,3 @@
-using Handelabra.Sentinels.Utilities;
 using UnityEngine;
 
 namespace Handelabra.Sentinels.View

@@ -15,6 +15,10 @@ namespace Handelabra.Sentinels.Engine.Controller
         /// </summary>
         AlternateVictory,
         /// <summary>
+        /// Heroes have won by an alternative method with the environment's help.
+        /// </summary>
+        AlternateVictoryEnvironmentDestroyed,
+        /// <summary>
         /// Heroes have prematurely won and may still be defeated after this occurs.
         /// The villain can still be destroyed in this case, so this should should be checked first.
         /// </summary>

@@ -199,7 +199,7 @@ namespace Handelabra.Sentinels.Engine.Controller
 
         public IEnumerator PreventPhaseAction(TurnPhase phase, CardSource cardSource = null)
         {
-            return SetPhaseActionCount(phase, 0, cardSource);
+            return DoAction(cardSource != null ? new PreventPhaseAction(cardSource, phase) : new PreventPhaseAction(this, phase));
         }
 
         #endregion Turn phases

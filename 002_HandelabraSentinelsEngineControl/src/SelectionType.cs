@@ -20,6 +20,7 @@ namespace Handelabra.Sentinels.Engine.Controller
         DiscardFromDeck,
         DiscardHand,
         DiscardCardsToNoEffect,
+        EndOfTurnAction,
         /// <summary>
         /// These three values are tied to one card group's effects.
         /// </summary>
@@ -31,6 +32,8 @@ namespace Handelabra.Sentinels.Engine.Controller
         FlipCardFaceDown,
         FlipCardFaceUp,
         GainHP,
+        HeroTarget,
+        HeroToDealDamage,
         HighestHP,
         IncreaseDamage,
         LowestHP,
@@ -48,7 +51,11 @@ namespace Handelabra.Sentinels.Engine.Controller
         MoveCardToPlayArea,
         MoveCardToTrash,
         MoveCardToUnderCard,
+        MoveCardOntoTheDeck,
+        OtherTriggeredAction,
         PlayCard,
+        PlayCardFromDeck,
+        PlayCardFromHand,
         PlayTopCard,
         /// <summary>
         /// Separate values tell which deck's top card is being played.
@@ -67,13 +74,16 @@ namespace Handelabra.Sentinels.Engine.Controller
         SearchDeck,
         SearchLocation,
         SearchTrash,
+        SelectCardInRunOrder,
         SelectFunction,
         SelectTarget,
         SelectTargetFriendly,
         SelectTargetNoDamage,
+        SequenceOrder,
         SetHP,
         ShuffleTrashIntoDeck,
         SkipTurn,
+        StartOfTurnAction,
         TopOrBottomOfLocation,
         TurnTaker,
         UseIncapacitatedAbility,

@@ -1,7 +1,9 @@
 // Stand-in for the Boomlagoon.JSON library, which is not to be had here. It holds only the members
-// that DeckDefinition and CardDefinition call, and hands the parsing on to System.Text.Json.
+// that DeckDefinition, CardDefinition and the client call, and hands the parsing on to
+// System.Text.Json; ToString writes the value back as JSON text.
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.Json;
 
@@ -44,12 +46,41 @@ namespace Boomlagoon.JSON
 			}
 		}
 
+		public JSONValue(JSONObject obj) { Type = JSONValueType.Object; Obj = obj; }
+		public JSONValue(bool boolean) { Type = JSONValueType.Boolean; Boolean = boolean; }
+		public JSONValue(double number) { Type = JSONValueType.Number; Number = number; }
+		public JSONValue(string str) { Type = JSONValueType.String; Str = str; }
+
+		public static implicit operator JSONValue(JSONObject obj) { return new JSONValue(obj); }
+		public static implicit operator JSONValue(bool boolean) { return new JSONValue(boolean); }
+		public static implicit operator JSONValue(double number) { return new JSONValue(number); }
+		public static implicit operator JSONValue(string str) { return new JSONValue(str); }
+
 		public JSONValueType Type { get; private set; }
 		public string Str { get; private set; }
 		public double Number { get; private set; } = double.NaN;
 		public JSONObject Obj { get; private set; }
 		public JSONArray Array { get; private set; }
 		public bool Boolean { get; private set; }
+
+		public override string ToString()
+		{
+			switch (Type)
+			{
+				case JSONValueType.String:
+					return JsonSerializer.Serialize(Str);
+				case JSONValueType.Number:
+					return Number.ToString("R", CultureInfo.InvariantCulture);
+				case JSONValueType.Object:
+					return Obj.ToString();
+				case JSONValueType.Array:
+					return Array.ToString();
+				case JSONValueType.Boolean:
+					return Boolean ? "true" : "false";
+				default:
+					return "null";
+			}
+		}
 	}
 
 	public class JSONArray : IEnumerable<JSONValue>
@@ -59,6 +90,23 @@ namespace Boomlagoon.JSON
 		public JSONArray(JsonElement element)
 		{
 			_values = element.EnumerateArray().Select(e => new JSONValue(e)).ToList();
+		}
+
+		/// <summary>
+		/// Throws a JsonException on text that is not JSON, and an InvalidOperationException when
+		/// the text is JSON but not an array.
+		/// </summary>
+		public static JSONArray Parse(string text)
+		{
+			using (JsonDocument document = JsonDocument.Parse(text))
+			{
+				return new JSONArray(document.RootElement);
+			}
+		}
+
+		public override string ToString()
+		{
+			return "[" + string.Join(",", _values.Select(v => v.ToString())) + "]";
 		}
 
 		public IEnumerator<JSONValue> GetEnumerator()
@@ -79,6 +127,10 @@ namespace Boomlagoon.JSON
 	{
 		private readonly Dictionary<string, JSONValue> _values = new Dictionary<string, JSONValue>();
 		private readonly List<string> _keys = new List<string>();
+
+		public JSONObject()
+		{
+		}
 
 		public JSONObject(JsonElement element)
 		{
@@ -107,6 +159,27 @@ namespace Boomlagoon.JSON
 		public bool ContainsKey(string key)
 		{
 			return _values.ContainsKey(key);
+		}
+
+		/// <summary>
+		/// Null for a missing key; setting a new key adds it after the existing ones.
+		/// </summary>
+		public JSONValue this[string key]
+		{
+			get { return ContainsKey(key) ? _values[key] : null; }
+			set
+			{
+				if (!_values.ContainsKey(key))
+				{
+					_keys.Add(key);
+				}
+				_values[key] = value;
+			}
+		}
+
+		public override string ToString()
+		{
+			return "{" + string.Join(",", _keys.Select(k => JsonSerializer.Serialize(k) + ":" + _values[k])) + "}";
 		}
 
 		/// <summary>

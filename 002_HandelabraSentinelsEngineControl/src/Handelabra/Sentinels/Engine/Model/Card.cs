@@ -655,7 +655,7 @@ namespace Handelabra.Sentinels.Engine.Model
         /// <summary>
         /// Sets HP directly without any cap at maximum and without a journal entry.
         /// </summary>
-        public void SetHitPoints(int amount)
+        public void SetHitPoints(int? amount)
         {
             HitPoints = amount;
         }

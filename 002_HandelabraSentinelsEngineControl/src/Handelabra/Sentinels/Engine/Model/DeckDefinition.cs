@@ -94,7 +94,11 @@ namespace Handelabra.Sentinels.Engine.Model
 		{
 			Environment,
 			Hero,
-			Villain
+			Villain,
+			/// <summary>
+			/// Names the ending cutout art; no deck list has this kind.
+			/// </summary>
+			Ending
 		}
 
 		public string Name { get; private set; }

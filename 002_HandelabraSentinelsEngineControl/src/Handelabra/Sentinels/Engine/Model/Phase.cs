@@ -13,5 +13,11 @@ namespace Handelabra.Sentinels.Engine.Model
         UseIncapacitatedAbility,
         UsePower,
         End,
+        /// <summary>
+        /// Not steps of a turn: Undefined stands for no phase (before the first turn), and
+        /// OutOfPlay is a name the client's undo file keys may end with.
+        /// </summary>
+        Undefined,
+        OutOfPlay,
     }
 }

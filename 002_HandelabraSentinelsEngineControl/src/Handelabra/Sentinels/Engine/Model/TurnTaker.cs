@@ -214,6 +214,11 @@ namespace Handelabra.Sentinels.Engine.Model
             return GetCardByIdentifier(identifier);
         }
 
+        public IEnumerable<Card> GetCardsByIdentifier(string identifier)
+        {
+            return _cards.Where(c => c.Identifier == identifier);
+        }
+
         /// <summary>
         /// The phase after the given one in this turn, or null after the last phase.
         /// </summary>
@@ -274,6 +279,45 @@ namespace Handelabra.Sentinels.Engine.Model
                 {
                     Log.Warning("PutCards could not find identifier: " + identifier);
                 }
+            }
+        }
+
+        public void PutIntoPlay(params string[] cardIdentifiers)
+        {
+            PutCards(cardIdentifiers, PlayArea, false);
+        }
+
+        public void PutInTrash(params string[] cardIdentifiers)
+        {
+            PutCards(cardIdentifiers, Trash, false);
+        }
+
+        /// <summary>
+        /// Puts the named cards on top of the deck, or at its bottom, taking each from wherever it
+        /// is (a copy in the deck first). The first named card comes out of the deck first.
+        /// </summary>
+        public void StackDeck(IEnumerable<string> cardIdentifiers, bool toBottom = false)
+        {
+            List<Card> stacked = new List<Card>();
+            foreach (string identifier in cardIdentifiers)
+            {
+                Card card = _cards.Where(c => c.Identifier == identifier && !stacked.Contains(c)).OrderBy(c => c.Location == Deck ? 0 : 1).FirstOrDefault();
+                if (card != null)
+                {
+                    stacked.Add(card);
+                }
+                else
+                {
+                    Log.Warning("StackDeck could not find identifier: " + identifier);
+                }
+            }
+            if (!toBottom)
+            {
+                stacked.Reverse();
+            }
+            foreach (Card card in stacked)
+            {
+                MoveCard(card, Deck, toBottom);
             }
         }
 

@@ -1,0 +1,9 @@
+namespace Handelabra.Sentinels.View
+{
+    public enum CardLocationScrollBarDirection
+    {
+        None,
+        Horizontal,
+        Vertical,
+    }
+}

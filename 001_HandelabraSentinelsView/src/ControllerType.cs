@@ -1,0 +1,8 @@
+namespace Handelabra.Sentinels.View
+{
+    public enum ControllerType
+    {
+        Mouse,
+        Keyboard,
+    }
+}

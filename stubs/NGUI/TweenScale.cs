@@ -1,0 +1,20 @@
+// Stand-in for NGUI's TweenScale: tweens the object's local scale.
+using UnityEngine;
+
+public class TweenScale : UITweener
+{
+	public Vector3 from = Vector3.one;
+	public Vector3 to = Vector3.one;
+
+	public Vector3 value { get { return transform.localScale; } set { transform.localScale = value; } }
+
+	protected override void OnUpdate(float factor, bool isFinished) { value = Vector3.Lerp(from, to, factor); }
+
+	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
+	{
+		TweenScale comp = UITweener.Begin<TweenScale>(go, duration);
+		if (duration > 0f) { comp.from = comp.value; comp.to = scale; }
+		else { comp.from = comp.to = scale; comp.value = scale; }
+		return comp;
+	}
+}

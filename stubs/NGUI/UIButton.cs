@@ -1,0 +1,28 @@
+// Stand-in for NGUI's UIButton: runs its onClick delegates when clicked, unless it is disabled.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIButton : UIButtonColor
+{
+	public List<EventDelegate> onClick = new List<EventDelegate>();
+
+	[SerializeField] bool mIsEnabled = true;
+
+	/// <summary>A disabled button shows the disabled state and ignores clicks; like NGUI it also switches its collider.</summary>
+	public override bool isEnabled
+	{
+		get { return enabled && mIsEnabled; }
+		set
+		{
+			mIsEnabled = value;
+			Collider col = GetComponent<Collider>();
+			if (col != null) col.enabled = value;
+			SetState(value ? State.Normal : State.Disabled, true);
+		}
+	}
+
+	protected virtual void OnClick()
+	{
+		if (isEnabled) EventDelegate.Execute(onClick);
+	}
+}

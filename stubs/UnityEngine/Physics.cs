@@ -1,0 +1,14 @@
+// Stands in for Unity's engine API: colliders (NGUI's clicks look for them; there is no physics here).
+namespace UnityEngine
+{
+	public class Collider : Component
+	{
+		public bool enabled = true;
+	}
+
+	public class BoxCollider : Collider
+	{
+		public Vector3 center;
+		public Vector3 size;
+	}
+}
