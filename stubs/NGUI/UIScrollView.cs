@@ -2,6 +2,7 @@
 // nothing is clipped or scrolled on screen.
 using UnityEngine;
 
+[RequireComponent(typeof(UIPanel))]
 public class UIScrollView : MonoBehaviour
 {
 	public delegate void OnDragNotification();

@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using System.Threading.Tasks;
 
@@ -183,7 +184,7 @@ namespace UnityEngine
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (Type t in new Type[] { req.m_Type0, req.m_Type1 })
 					if (t != null && !t.IsAbstract && go.GetComponent(t) == null) AddComponent(go, t);
-			Component c = (Component)Activator.CreateInstance(type, true);
+			Component c = Create(type);
 			c.owner = go;
 			go.components.Add(c);
 			if (holdDepth > 0)
@@ -193,6 +194,19 @@ namespace UnityEngine
 			}
 			else Refresh(c);
 			return c;
+		}
+
+		/// <summary>A script without a constructor that takes no arguments is made without running one (its base
+		/// classes' constructors still run), as Unity makes it.</summary>
+		static Component Create(Type type)
+		{
+			const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+			ConstructorInfo ctor = type.GetConstructor(any, null, Type.EmptyTypes, null);
+			if (ctor != null) return (Component)ctor.Invoke(null);
+			object o = RuntimeHelpers.GetUninitializedObject(type);
+			for (Type t = type.BaseType; ctor == null; t = t.BaseType) ctor = t.GetConstructor(any, null, Type.EmptyTypes, null);
+			ctor.Invoke(o, null);
+			return (Component)o;
 		}
 
 		/// <summary>Holds back Awake/OnEnable of components added until the matching EndHold.</summary>
@@ -273,6 +287,14 @@ namespace UnityEngine
 			if (go != null)
 			{
 				List<Transform> all = new List<Transform>(go.transform.SelfAndDescendants());
+				// As Unity does, the whole hierarchy is disabled before anything in it is destroyed.
+				foreach (Transform t in all)
+					foreach (Component c in t.gameObject.components.ToArray())
+						if (c.enabledState && !c.destroyed)
+						{
+							c.enabledState = false;
+							Messages.Call(c, "OnDisable", null, false);
+						}
 				foreach (Transform t in all)
 					foreach (Component c in t.gameObject.components.ToArray()) DestroyComponent(c);
 				Transform parent = go.transform.parent;
