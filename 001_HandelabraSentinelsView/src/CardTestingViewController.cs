@@ -91,7 +91,8 @@ namespace Handelabra.Sentinels.View
         /// </summary>
         void Start()
         {
-            IEnumerable<string> IDs = DLCHelper.AllDeckIdentifiers;
+            // Villains first, as in any game: some hero cards look up the villain when they are made.
+            IEnumerable<string> IDs = DLCHelper.AllDeckIdentifiers.OrderBy(id => !DeckDefinition.AvailableVillains.Contains(id));
 
             Debug.Log("Identifiers are " + IDs.ToRecursiveString(", "));
 

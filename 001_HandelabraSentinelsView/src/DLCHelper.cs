@@ -336,7 +336,7 @@ namespace Handelabra.Sentinels.View
             Debug.Log("--> DLCHelper.IsProductPurchased: " + productIdentifier + " isOwned: " + Unibiller.GetPurchaseState(productIdentifier));
 #endif
 #endif
-            var result = Unibiller.GetPurchaseState(productIdentifier) == PurchaseState.Purchased;
+            var result = Unibiller.GetPurchaseState(ProductDataModel.FindProduct(productIdentifier).UnibillIdentifier) == PurchaseState.Purchased;
             return result;
         }
 

@@ -178,7 +178,7 @@ namespace Handelabra.Sentinels.View
 
             // A refreshed item with no cached image starts a download.
             bool loadedCachedTexture = UpdateNewsArea();
-            if (!loadedCachedTexture)
+            if (!loadedCachedTexture && NewsHelper.DisplayNewsItem != null)
             {
                 yield return StartCoroutine(DownloadNewsImage());
             }

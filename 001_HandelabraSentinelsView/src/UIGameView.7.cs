@@ -142,6 +142,18 @@ namespace Handelabra.Sentinels.View
 			foreach (TutorialDecision tutorialDecision in decisions)
 			{
 				TutorialDecision decision = tutorialDecision;
+				if (decision.RestrictCardIdentifier != null)
+				{
+					presentation.RestrictChoicesToIdentifier(decision.RestrictCardIdentifier, decision.InteractionHint, decision.EnforcedInteraction);
+				}
+				else if (decision.RestrictAnswerIndex.HasValue)
+				{
+					presentation.RestrictAnswerIndex(decision.RestrictAnswerIndex.Value, decision.InteractionHint, decision.EnforcedInteraction);
+				}
+				else if (decision.RestrictToSkip)
+				{
+					presentation.RestrictToSkip(decision.InteractionHint, decision.EnforcedInteraction);
+				}
 				if (decision.CanBeIgnored)
 				{
 					presentation.CanCloseBeforeCompleted = true;

@@ -45,7 +45,7 @@ namespace Handelabra.Sentinels.View
 
         void OnDisable()
         {
-            if (MultiplayerManager.Instance != null && MultiplayerManager.Instance.Client != null)
+            if (MultiplayerManager.Initialized && MultiplayerManager.Instance.Client != null)
             {
                 MultiplayerManager.Instance.Client.OnTextChatMessage -= HandleTextChatMessage;
             }

@@ -44,12 +44,13 @@ namespace GooglePlayGames
 			return Instance;
 		}
 
-		/// <summary>For tests only: signs this Google Play user in (Authenticate then answers true).</summary>
+		/// <summary>For tests only: signs this Google Play user in (Authenticate then answers true); a null id signs
+		/// nobody in.</summary>
 		public static void SignInForTest(string id, string userName)
 		{
 			user.id = id;
 			user.userName = userName;
-			user.authenticated = true;
+			user.authenticated = id != null;
 		}
 
 		public override string ToString()

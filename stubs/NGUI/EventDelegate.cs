@@ -11,6 +11,8 @@ public class EventDelegate
 
 	public MonoBehaviour target;
 	public string methodName;
+	/// <summary>The values the editor set for the method's arguments, in order (the rest take their defaults).</summary>
+	public object[] parameters;
 	Callback mCallback;
 
 	public EventDelegate() { }
@@ -22,12 +24,13 @@ public class EventDelegate
 	public bool Execute()
 	{
 		if (mCallback != null) { mCallback(); return true; }
-		if (target == null || string.IsNullOrEmpty(methodName)) return false;
-		MethodInfo m = target.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public);
+		if (ReferenceEquals(target, null) || string.IsNullOrEmpty(methodName)) return false;
+		MethodInfo m = target.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public);
 		if (m == null) { Debug.LogError("EventDelegate: " + target.GetType() + " has no public method " + methodName); return false; }
+		if (!m.IsStatic && target == null) return false;
 		ParameterInfo[] ps = m.GetParameters();
 		object[] args = new object[ps.Length];
-		for (int i = 0; i < ps.Length; i++) args[i] = ps[i].HasDefaultValue ? ps[i].DefaultValue : null;
+		for (int i = 0; i < ps.Length; i++) args[i] = parameters != null && i < parameters.Length ? parameters[i] : ps[i].HasDefaultValue ? ps[i].DefaultValue : null;
 		object result = m.Invoke(target, args);
 		if (result is System.Collections.IEnumerator) target.StartCoroutine((System.Collections.IEnumerator)result);
 		return true;

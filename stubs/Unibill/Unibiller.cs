@@ -4,6 +4,7 @@
 #pragma warning disable 0067 // events the client subscribes to that nothing here raises
 using System;
 using System.Collections.Generic;
+using Unibill.Impl;
 
 public enum UnibillState
 {
@@ -29,7 +30,7 @@ public class PurchasableItem
 {
 	public string Id { get; private set; }
 	public PurchaseType PurchaseType { get; private set; }
-	/// <summary>The store's title and price; empty, as there is no store to give them.</summary>
+	/// <summary>The store's title (empty: the client keeps the catalogue's) and price (from the catalogue).</summary>
 	public string localizedTitle = string.Empty;
 	public string localizedPriceString = string.Empty;
 
@@ -65,15 +66,31 @@ public static class Unibiller
 	public static event Action<string, string> onDownloadFailedEvent;
 	public static event Action<string, string> onDownloadCompletedEventString;
 
-	/// <summary>Lists the given products and reports ready.</summary>
+	/// <summary>Lists the given products, with the prices the catalogue (Resources/ProductData) gives them, and
+	/// reports ready. A new start of the store owns nothing.</summary>
 	public static void Initialise(List<Unibill.ProductDefinition> products)
 	{
 		items.Clear();
+		owned.Clear();
+		Dictionary<string, string> prices = new Dictionary<string, string>();
+		UnityEngine.TextAsset catalogue = UnityEngine.Resources.Load<UnityEngine.TextAsset>("ProductData");
+		if (catalogue != null)
+		{
+			foreach (object entry in ((Dictionary<string, object>)catalogue.text.hashtableFromJson()["products"]).Values)
+			{
+				Dictionary<string, object> product = (Dictionary<string, object>)entry;
+				if (product.ContainsKey("googleProductID") && product.ContainsKey("price"))
+				{
+					prices[(string)product["googleProductID"]] = (string)product["price"];
+				}
+			}
+		}
 		foreach (Unibill.ProductDefinition product in products)
 		{
 			if (product.Id != null)
 			{
 				items[product.Id] = new PurchasableItem(product.Id, product.Type);
+				prices.TryGetValue(product.Id, out items[product.Id].localizedPriceString);
 			}
 		}
 		if (onBillerReady != null)

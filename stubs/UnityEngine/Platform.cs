@@ -54,15 +54,25 @@ namespace UnityEngine
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
 	}
 
+	/// <summary>A Java object of the platform: its calls are written to the log (an Android intent, a share) and answer
+	/// nothing; a static field or call asked for is an object named after it, a string field its name.</summary>
 	public class AndroidJavaObject : IDisposable
 	{
-		public AndroidJavaObject(string className, params object[] args) { }
-		public void Call(string methodName, params object[] args) { }
-		public T Call<T>(string methodName, params object[] args) { return default(T); }
-		public void CallStatic(string methodName, params object[] args) { }
-		public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
-		public T Get<T>(string fieldName) { return default(T); }
-		public T GetStatic<T>(string fieldName) { return default(T); }
+		readonly string name;
+		public AndroidJavaObject(string className, params object[] args) { name = args.Length == 0 ? className : Describe(className, args); }
+		static string Describe(string what, object[] args) { return what + "(" + string.Join(", ", args) + ")"; }
+		static T Made<T>(string name)
+		{
+			if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(name);
+			return typeof(T) == typeof(string) ? (T)(object)name : default(T);
+		}
+		public override string ToString() { return name; }
+		public void Call(string methodName, params object[] args) { Debug.Log("Android: " + Describe(name + "." + methodName, args)); }
+		public T Call<T>(string methodName, params object[] args) { Call(methodName, args); return default(T); }
+		public void CallStatic(string methodName, params object[] args) { Call(methodName, args); }
+		public T CallStatic<T>(string methodName, params object[] args) { return Made<T>(Describe(name + "." + methodName, args)); }
+		public T Get<T>(string fieldName) { return Made<T>(name + "." + fieldName); }
+		public T GetStatic<T>(string fieldName) { return Made<T>(name + "." + fieldName); }
 		public void Dispose() { }
 	}
 

@@ -26,6 +26,9 @@ namespace UnityEngine
 		/// <summary>Builds the named scene's objects; returns false when there is no such scene.</summary>
 		public static Func<string, bool> SceneBuilder;
 
+		/// <summary>Builds the prefab that Resources.Load finds under a path when none was registered; null when there is none.</summary>
+		public static Func<string, GameObject> ResourcePrefabBuilder;
+
 		/// <summary>Every Debug message: (text, stack trace, type).</summary>
 		public static event Action<string, string, LogType> LogMessageReceived;
 
@@ -375,7 +378,10 @@ namespace UnityEngine
 		internal static GameObject ResourcePrefab(string path)
 		{
 			GameObject go;
-			return resourcePrefabs.TryGetValue(path, out go) && go != null ? go : null;
+			if (resourcePrefabs.TryGetValue(path, out go) && go != null) return go;
+			go = ResourcePrefabBuilder != null ? ResourcePrefabBuilder(path) : null;
+			if (go != null) RegisterResourcePrefab(path, go);
+			return go;
 		}
 	}
 

@@ -20,6 +20,7 @@ namespace UnityPlayer
 			UnityRuntime.Reset();
 			if (persistentDataPath != null) UnityRuntime.PersistentDataPath = persistentDataPath;
 			UnityRuntime.SceneBuilder = SceneLoader.Load;
+			UnityRuntime.ResourcePrefabBuilder = SceneLoader.ResourcePrefab;
 			UnityRuntime.LogMessageReceived += (text, stack, type) =>
 			{
 				if (type == LogType.Exception || type == LogType.Error) Errors.Add(text + "\n" + stack);
@@ -74,7 +75,7 @@ namespace UnityPlayer
 			string verb = w[0], rest = w.Length > 1 ? w[1].Trim() : "";
 			string[] two = rest.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
 			if (Array.IndexOf(new[] { "click", "call", "drag", "type", "key", "wait" }, verb) < 0)
-				return "commands: click <object>, call <object> <method>, drag <object> <target>, type <object> <text>, key <KeyCode or InputCode>, wait <seconds>, screen, quit";
+				return "commands: click <object>, call <object> <method>, drag <object> <target>, type <object> <text or slider value>, key <KeyCode or InputCode>, wait <seconds>, screen, quit";
 			if (rest.Length == 0 || (two.Length < 2 && (verb == "call" || verb == "drag" || verb == "type"))) return "usage: " + verb + " needs " + (verb == "click" ? "an object" : "more");
 			if (verb == "wait")
 			{
@@ -101,8 +102,11 @@ namespace UnityPlayer
 			if (go == null) return "no object on screen named " + (verb == "click" ? rest : two[0]);
 			if (verb == "click") return Click(go);
 			if (verb == "call") return Call(go, two[1]);
+			UIProgressBar slider = go.GetComponent<UIProgressBar>();
+			if (slider != null) slider.value = float.Parse(two[1], System.Globalization.CultureInfo.InvariantCulture);
+			if (slider != null) return null;
 			UIInput input = go.GetComponent<UIInput>();
-			if (input == null) return two[0] + " is not an input";
+			if (input == null) return two[0] + " is not an input or a slider";
 			UICamera.selectedObject = go;
 			input.value = two[1];
 			input.Submit();

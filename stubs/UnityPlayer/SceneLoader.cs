@@ -123,22 +123,27 @@ namespace UnityPlayer
 			if (field == null) throw new ArgumentException("scene table: no field " + left);
 			if (op == "->")
 			{
+				int paren = right.IndexOf('(');
+				string argument = paren > 0 ? right.Substring(paren + 1).TrimEnd(')') : null;
+				if (paren > 0) right = right.Substring(0, paren);
 				int d = right.LastIndexOf('.');
 				GameObject target = FindPath(right.Substring(0, d), roots);
 				string method = right.Substring(d + 1);
 				MonoBehaviour handler = null;
 				foreach (MonoBehaviour m in target.GetComponents<MonoBehaviour>())
-					if (m.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public) != null) { handler = m; break; }
+					if (m.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public) != null) { handler = m; break; }
 				if (handler == null) throw new ArgumentException("scene table: no public " + right);
-				((List<EventDelegate>)field.GetValue(owner)).Add(new EventDelegate(handler, method));
+				EventDelegate del = new EventDelegate(handler, method);
+				if (argument != null) del.parameters = new object[] { argument };
+				((List<EventDelegate>)field.GetValue(owner)).Add(del);
 				return;
 			}
 			if (right == "null") { leftNull.Add((owner, field.Name)); return; }
 			Type ft = field.FieldType;
 			if (op == "+=")
 			{
-				Type element = ft.GetGenericArguments()[0];
-				if (field.GetValue(owner) == null) field.SetValue(owner, Activator.CreateInstance(ft));
+				Type element = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
+				if (field.GetValue(owner) == null) field.SetValue(owner, ft.IsArray ? Array.CreateInstance(element, 0) : Activator.CreateInstance(ft));
 				int count;
 				bool made = int.TryParse(right, out count);
 				for (int i = 1; i <= (made ? count : 1); i++)
@@ -149,7 +154,15 @@ namespace UnityPlayer
 						target.transform.SetParent(go.transform, false);
 						if (element != typeof(GameObject) && element != typeof(Transform)) target.AddComponent(element);
 					}
-					((IList)field.GetValue(owner)).Add(Reference(target, element));
+					if (!ft.IsArray) ((IList)field.GetValue(owner)).Add(Reference(target, element));
+					else
+					{
+						// An array grows by one: the entries so far, then this one.
+						Array old = (Array)field.GetValue(owner), grown = Array.CreateInstance(element, old.Length + 1);
+						old.CopyTo(grown, 0);
+						grown.SetValue(Reference(target, element), old.Length);
+						field.SetValue(owner, grown);
+					}
 				}
 				return;
 			}
@@ -275,6 +288,13 @@ namespace UnityPlayer
 
 		// ---- prefabs
 
+		/// <summary>UnityRuntime.ResourcePrefabBuilder: the prefab Resources.Load finds under a path ("Help/help_rules_intro"),
+		/// from the table's prefab entry of that name; null when there is none.</summary>
+		public static GameObject ResourcePrefab(string path)
+		{
+			return SceneTable.Prefabs.ContainsKey(path) ? Prefab(path, typeof(GameObject)) : null;
+		}
+
 		/// <summary>The prefab a "...Prefab" field names ("Type.field" in the table where a name means more than one),
 		/// built once from the table's entry (a bare object carrying the field's type when the table has none) and
 		/// kept dormant with UnityRuntime.MarkAsPrefab.</summary>
@@ -282,7 +302,7 @@ namespace UnityPlayer
 		{
 			GameObject p;
 			if (prefabs.TryGetValue(name, out p) && p != null) return p;
-			p = new GameObject(name.Substring(name.IndexOf('.') + 1));
+			p = new GameObject(name.Substring(Math.Max(name.IndexOf('.'), name.LastIndexOf('/')) + 1));
 			UnityRuntime.MarkAsPrefab(p);
 			prefabs[name] = p;
 			declared.Remove(p);

@@ -1,8 +1,9 @@
 // Stand-in for Unity's player: the scenes and prefabs the editor would have saved, as lines that SceneLoader reads.
 //   Path: Type Type "text"     an object (root or child) carrying components; "inactive"; the text of its UILabel
 //   Path.field = Path|value    wiring the editor made (a reference, a number, a name, or null: left empty on purpose)
-//   Path.list += Path|N        an entry of a list field (or N new children named after it, carrying its type)
+//   Path.list += Path|N        an entry of a list or array field (or N new children named after it, carrying its type)
 //   Path.onClick -> Path.M     an editor-wired EventDelegate calling the public method M of a script on that object
+//   Path.onClick -> Path.M(a)  the same, with the argument the editor set (a string)
 // Every other public field of a Unity type is filled by SceneLoader as the editor would.
 using System.Collections.Generic;
 
@@ -19,6 +20,42 @@ namespace UnityPlayer
 				MenuController: MenuController
 				MainMenu: UIRoot MainMenuViewController MainMenuKeyboardController
 				MainMenu/OptionsPanel: OptionsPanelController inactive
+				MainMenu/OptionsButton: UIButton BoxCollider ShowOnClick
+				MainMenu/OptionsButton/Label: UILabel ""options""
+				MainMenu/OptionsButton.objectToShow = MainMenu/OptionsPanel
+				MainMenu/OptionsPanel/CloseOptionsButton: UIButton BoxCollider HideOnClick
+				MainMenu/OptionsPanel/CloseOptionsButton/Label: UILabel ""close""
+				MainMenu/OptionsPanel/CloseOptionsButton.objectToHide = MainMenu/OptionsPanel
+				MainMenu/OptionsPanel/CloseOptionsButton.SupportBackButton = true
+				MainMenu.OptionsHideOnClick = MainMenu/OptionsPanel/CloseOptionsButton
+				MainMenu/OptionsPanel/NewGameCutsceneCheckbox: OptionsCheckbox UIToggle UIButton BoxCollider
+				MainMenu/OptionsPanel/NewGameCutsceneCheckbox/Label: UILabel ""game intro""
+				MainMenu/OptionsPanel/NewGameCutsceneCheckbox.PlayerPrefsKey = ShowGameIntro
+				MainMenu/OptionsPanel/NewGameCutsceneCheckbox.DefaultValue = true
+				MainMenu/OptionsPanel/PageFlipsCheckbox: OptionsCheckbox UIToggle UIButton BoxCollider
+				MainMenu/OptionsPanel/PageFlipsCheckbox/Label: UILabel ""page flips""
+				MainMenu/OptionsPanel/PageFlipsCheckbox.PlayerPrefsKey = UsePageFlipTransition
+				MainMenu/OptionsPanel/PageFlipsCheckbox.DefaultValue = true
+				MainMenu/OptionsPanel/AutoDrawCardCheckbox: OptionsCheckbox UIToggle UIButton BoxCollider
+				MainMenu/OptionsPanel/AutoDrawCardCheckbox/Label: UILabel ""draw cards automatically""
+				MainMenu/OptionsPanel/AutoDrawCardCheckbox.PlayerPrefsKey = AutoDraw
+				MainMenu/OptionsPanel/AutoDrawCardCheckbox.DefaultValue = true
+				MainMenu/OptionsPanel/FullScreenCheckbox: OptionsCheckbox UIToggle UIButton BoxCollider
+				MainMenu/OptionsPanel/FullScreenCheckbox/Label: UILabel ""full screen""
+				MainMenu/OptionsPanel/FullScreenCheckbox.PlayerPrefsKey = FullScreen
+				MainMenu/OptionsPanel/FullScreenCheckbox.DefaultValue = true
+				MainMenu/OptionsPanel/MusicSlider: UISlider OptionsSlider BoxCollider
+				MainMenu/OptionsPanel/MusicSlider.PlayerPrefsKey = MusicVolume
+				MainMenu/OptionsPanel/MusicSlider.DefaultValue = 1
+				MainMenu/OptionsPanel/EffectsSlider: UISlider OptionsSlider BoxCollider
+				MainMenu/OptionsPanel/EffectsSlider.PlayerPrefsKey = EffectsVolume
+				MainMenu/OptionsPanel/EffectsSlider.DefaultValue = 1
+				MainMenu/OptionsPanel/AnimationSlider: UISlider OptionsSlider BoxCollider
+				MainMenu/OptionsPanel/AnimationSlider.PlayerPrefsKey = AnimationSpeed
+				MainMenu/OptionsPanel/AnimationSlider.DefaultValue = 0.5
+				MainMenu/OptionsPanel/CardDisplayTimeSlider: UISlider OptionsSlider BoxCollider
+				MainMenu/OptionsPanel/CardDisplayTimeSlider.PlayerPrefsKey = FullCardDuration
+				MainMenu/OptionsPanel/CardDisplayTimeSlider.DefaultValue = 0.5
 				MainMenu/FeedbackPanel: FeedbackPanelController inactive
 				MainMenu/ExpansionInfoPanel: ExpansionInfoPanel inactive
 				MainMenu/MultiplayerPublicBetaMessage: inactive
@@ -49,7 +86,14 @@ namespace UnityPlayer
 				DLCManager: DLCManager
 				MainMenu/StoreButton: UIButton BoxCollider
 				MainMenu/StoreButton/Label: UILabel ""expansion packs""
-				MainMenu/StoreButton.onClick -> MainMenu/ExpansionInfoPanel.GetExpansionPacks
+				MainMenu/StoreButton.onClick -> MenuController.PushViewController(DLCStore)
+				MainMenu/PeriodicalGameButton: UIButton BoxCollider
+				MainMenu/PeriodicalGameButton/PeriodicalGameButtonLabel: UILabel ""weekly one-shots""
+				MainMenu.PeriodicalGameButtonLabel = MainMenu/PeriodicalGameButton/PeriodicalGameButtonLabel
+				MainMenu/PeriodicalGameButton.onClick -> MenuController.PushViewController(PeriodicalGames)
+				MainMenu/MultiplayerButton: UIButton BoxCollider
+				MainMenu/MultiplayerButton/Label: UILabel ""multiplayer""
+				MainMenu/MultiplayerButton.onClick -> MenuController.PushViewController(MultiplayerMenu)
 				MainMenu/BuyFullGameButton: UIButton BoxCollider UIBuyFullGameButton
 				MainMenu/BuyFullGameButton/Label: UILabel ""buy the full game""
 				MainMenu/NewsButton/NewsButtonLabel: UILabel
@@ -81,9 +125,27 @@ namespace UnityPlayer
 				MainMenu/FeedbackPanel.SendButtonLabel = MainMenu/FeedbackPanel/SendButton/SendButtonLabel
 				MainMenu/FeedbackPanel/CloseButton.objectToHide = MainMenu/FeedbackPanel
 				MainMenu/FeedbackPanel/SendButton.onClick -> MainMenu/FeedbackPanel.SendPressed
+				MainMenu/DeckBrowserButton: UIButton BoxCollider
+				MainMenu/DeckBrowserButton/Label: UILabel ""deck browser""
+				MainMenu/DeckBrowserButton.onClick -> MenuController.PushViewController(DeckBrowserMenu)
+				MainMenu/HelpButton: UIButton BoxCollider
+				MainMenu/HelpButton/Label: UILabel ""help""
+				MainMenu/HelpButton.onClick -> MenuController.PushViewController(Help)
+				MainMenu/LearnToPlayButton: UIButton BoxCollider
+				MainMenu/LearnToPlayButton/Label: UILabel ""learn to play""
+				MainMenu/LearnToPlayButton.onClick -> MenuController.PushViewController(LearnToPlayMenu)
+				MainMenu/InviteButton: UIButton BoxCollider
+				MainMenu/InviteButton/Label: UILabel ""invite friends""
+				MainMenu/InviteButton.onClick -> MainMenu.FacebookInvitePressed
+				MainMenu/EmailButton: UIButton BoxCollider EmailFeedback
+				MainMenu/EmailButton/Label: UILabel ""email us""
 			",
 			["PeriodicalGames"] = @"
+				MenuController: MenuController
 				PeriodicalGamesRoot: UIRoot
+				PeriodicalGamesRoot/BackButton: UIButton BoxCollider BackButton
+				PeriodicalGamesRoot/BackButton/Label: UILabel ""back""
+				PeriodicalGamesRoot/BackButton.onClick -> MenuController.PopViewController
 				PeriodicalGamesRoot/SelectedPeriodicalView: PeriodicalView
 				PeriodicalGamesRoot/HeroGrid: UIGrid
 				PeriodicalGamesRoot/LoadingPanel: UIPanel inactive
@@ -95,9 +157,15 @@ namespace UnityPlayer
 				PeriodicalGamesViewController.LoadingPanel = PeriodicalGamesRoot/LoadingPanel
 			" + Buttons("PeriodicalGamesRoot", "PeriodicalGamesViewController", true, "NewerButton newer ShowNewer", "OlderButton older ShowOlder",
 				"PlayLocalButton play PlayLocal", "PlayOnlineQuickButton quick_play_online PlayOnlineQuick", "PlayOnlineCustomButton custom_game_online PlayOnlineCustom",
-				"GetExpansionsButton get_expansion_packs ShowDLCStore", "ToggleAwardDisplayButton local_/_online_award ToggleAwardDisplay"),
+				"GetExpansionsButton get_expansion_packs ShowDLCStore", "ToggleAwardDisplayButton local_/_online_award ToggleAwardDisplay")
+				+ "PeriodicalGamesRoot/ToggleAwardDisplayButton: inactive\n",
 			["MultiplayerMenu"] = @"
+				MenuController: MenuController
+				MultiplayerManager: MultiplayerManager
 				MultiplayerMenu: UIRoot MultiplayerMenuViewController
+				MultiplayerMenu/BackButton: UIButton BoxCollider BackButton
+				MultiplayerMenu/BackButton/Label: UILabel ""back""
+				MultiplayerMenu/BackButton.onClick -> MenuController.PopViewController
 				MultiplayerMenu/StatusLabel: UILabel
 				MultiplayerMenu/ConnectingPanel: UIPanel
 				MultiplayerMenu/ConnectingPanel/Label: UILabel ""connecting...""
@@ -141,6 +209,10 @@ namespace UnityPlayer
 				MultiplayerMenu.PeriodicalGameView = MultiplayerMenu/PeriodicalGameContainer/PeriodicalGameView
 				MultiplayerMenu/FindGamePanel/RoomNameTextBox.onSubmit -> MultiplayerMenu.JoinNamedGame
 				MultiplayerMenu/PlayerNameEditPanel/PlayerNameTextBox.onSubmit -> MultiplayerMenu.PlayerNameChanged
+				MultiplayerMenu/MultiplayerSettingsDialog/AutoDrawToggle: UIToggle UIButton BoxCollider
+				MultiplayerMenu/MultiplayerSettingsDialog/AutoDrawToggle/Label: UILabel ""auto draw""
+				MultiplayerMenu/MultiplayerSettingsDialog/OpenHandsToggle: UIToggle UIButton BoxCollider
+				MultiplayerMenu/MultiplayerSettingsDialog/OpenHandsToggle/Label: UILabel ""open hands""
 				MultiplayerMenu/MultiplayerSettingsDialog/CreateGameButton: UIButton BoxCollider
 				MultiplayerMenu/MultiplayerSettingsDialog/CreateGameButton/Label: UILabel ""create game""
 				MultiplayerMenu/MultiplayerSettingsDialog/CreateGameButton.onClick -> MultiplayerMenu.CreateCustomGame
@@ -155,7 +227,11 @@ namespace UnityPlayer
 				"CustomGameButton custom_game CustomGame", "QuickPlayPeriodicalButton weekly_one-shot QuickPlayPeriodicalGame")
 				+ Buttons("MultiplayerMenu/FindGamePanel", "MultiplayerMenu", false, "JoinButton join JoinNamedGame"),
 			["DLCStore"] = @"
+				MenuController: MenuController
 				DLCStore: UIRoot DLCStoreViewController
+				DLCStore/BackButton: UIButton BoxCollider BackButton
+				DLCStore/BackButton/Label: UILabel ""back""
+				DLCStore/BackButton.onClick -> MenuController.PopViewController
 				DLCStore/ProductScrollView: UIPanel UIScrollView
 				DLCStore/ProductScrollView/Grid: UIGrid
 				DLCStore/TitleLabel: UILabel
@@ -182,13 +258,16 @@ namespace UnityPlayer
 				DLCStore/ConfirmationPanel/ConfirmBuyButton.onClick -> DLCStore.ConfirmBuy
 			",
 			["DeckBrowserMenu"] = @"
+				MenuController: MenuController
 				DeckBrowserMenu: UIRoot DeckBrowserMenuViewController DeckBrowserMenuKeyboardController
 				DeckBrowserMenu/ScrollView: UIScrollView UIPanel
 				DeckBrowserMenu/ScrollView/Grid: UIGrid
 				DeckBrowserMenu/BackButton: UIButton BoxCollider BackButton
 				DeckBrowserMenu/BackButton/Label: UILabel ""back""
+				DeckBrowserMenu/BackButton.onClick -> MenuController.PopViewController
 			",
 			["DeckBrowserDetail"] = @"
+				MenuController: MenuController
 				DeckBrowserDetail: UIRoot DeckBrowserDetailViewController DeckBrowserDetailKeyboardController
 				DeckBrowserDetail/TextPanel: UIPanel
 				DeckBrowserDetail/TextPanel/TextScrollView: UIScrollView
@@ -215,8 +294,10 @@ namespace UnityPlayer
 				DeckBrowserDetail/PreviousButton.onClick -> DeckBrowserDetail.ShowPreviousDeck
 				DeckBrowserDetail/NextButton.onClick -> DeckBrowserDetail.ShowNextDeck
 				DeckBrowserDetail/VariantsButton.onClick -> DeckBrowserDetail.VariantsPressed
+				DeckBrowserDetail/BackButton.onClick -> MenuController.PopViewController
 			",
 			["Help"] = @"
+				MenuController: MenuController
 				HelpRoot: UIRoot HelpViewController HelpKeyboardController
 				HelpRoot/HelpPanel: HelpPanel
 				HelpRoot/HelpPanel/PageSprite: UISprite
@@ -238,6 +319,7 @@ namespace UnityPlayer
 				HelpRoot/PreviousPageButton.onClick -> HelpRoot/HelpPanel.ShowPreviousPage
 				HelpRoot/NextPageButton.onClick -> HelpRoot/HelpPanel.ShowNextPage
 				HelpRoot/PlayTutorialButton.onClick -> HelpRoot.PlayTutorial
+				HelpRoot/BackButton.onClick -> MenuController.PopViewController
 			",
 			["LearnToPlayMenu"] = @"
 				MenuController: MenuController
@@ -260,17 +342,22 @@ namespace UnityPlayer
 				LearnToPlayMenuRoot/NoTutorialPanel/FreestyleButton/Label: UILabel ""play without the tutorial""
 				LearnToPlayMenuRoot/MainPanel/PlayTutorialButton.onClick -> LearnToPlayMenuRoot.PlayTutorialPressed
 				LearnToPlayMenuRoot/MainPanel/QuitButton.onClick -> LearnToPlayMenuRoot.Quit
+				LearnToPlayMenuRoot/MainPanel/TrailerButton: UIButton BoxCollider
+				LearnToPlayMenuRoot/MainPanel/TrailerButton/Label: UILabel ""watch the trailer""
+				LearnToPlayMenuRoot/MainPanel/TrailerButton.onClick -> MenuController.PushViewController(LearnToPlayTrailer)
 				LearnToPlayMenuRoot/ContinueGamePanel/ContinueButton.onClick -> LearnToPlayMenuRoot.ContinueGame
 				LearnToPlayMenuRoot/ContinueGamePanel/DoNotContinueButton.onClick -> LearnToPlayMenuRoot.DoNotContinue
 				LearnToPlayMenuRoot/NoTutorialPanel/TutorialButton.onClick -> LearnToPlayMenuRoot.StartTutorial
 				LearnToPlayMenuRoot/NoTutorialPanel/FreestyleButton.onClick -> LearnToPlayMenuRoot.StartFreestyle
 			",
 			["LearnToPlayTrailer"] = @"
+				MenuController: MenuController
 				LearnToPlayTrailer: UIRoot LearnToPlayTrailerViewController AudioSource
 				LearnToPlayTrailer/BackButton: UIButton BoxCollider BackButton
 				LearnToPlayTrailer/BackButton/Label: UILabel ""back""
 				LearnToPlayTrailer.MovieAudio = LearnToPlayTrailer
 				LearnToPlayTrailer/BackButton.onClick -> LearnToPlayTrailer.StopMovie
+				LearnToPlayTrailer/BackButton.onClick -> MenuController.PopViewController
 			",
 			["LearnToPlayEndGameVillains"] = LearnToPlayEndGame("you won! more villains wait for you in the full game."),
 			["LearnToPlayEndGameHeroes"] = LearnToPlayEndGame("the villain won this time. more heroes wait for you in the full game."),
@@ -340,6 +427,13 @@ namespace UnityPlayer
 				NewGameData: NewGameDataContainer
 				GameSetupRoot/FullCardPanel: UIFullCardPanel
 				GameSetupRoot/VariantInfoPanel: VariantInfoPanel inactive
+				GameSetupRoot/VariantInfoPanel/DescriptionLabel: UILabel ""this variant is locked: a game that meets its unlock condition unlocks it.""
+				GameSetupRoot/VariantInfoPanel/CloseVariantInfoButton: UIButton BoxCollider HideOnClick
+				GameSetupRoot/VariantInfoPanel/CloseVariantInfoButton/Label: UILabel ""close""
+				GameSetupRoot/VariantInfoPanel/CloseVariantInfoButton.objectToHide = GameSetupRoot/VariantInfoPanel
+				GameSetupRoot/AdvancedCheckbox: UIToggle UIButton BoxCollider
+				GameSetupRoot/AdvancedCheckbox/Label: UILabel ""advanced""
+				GameSetupRoot/AdvancedCheckbox.onChange -> GameSetupRoot.ToggleAdvanced
 				GameSetupRoot/AvailableVillainsArea: AvailableDecksArea UIWidget GameSetupDropHandler
 				GameSetupRoot/AvailableHeroesArea: AvailableDecksArea UIWidget GameSetupDropHandler
 				GameSetupRoot/AvailableEnvironmentsArea: AvailableDecksArea UIWidget GameSetupDropHandler
@@ -353,7 +447,29 @@ namespace UnityPlayer
 				GameSetupRoot/ErrorLabel: UILabel inactive
 				GameSetupRoot/FixedScenarioTitleLabel: UILabel inactive
 				GameSetupRoot/MultiplayerInfoContainer: UIWidget inactive
-				GameSetupRoot/ReadyButton: UIButton inactive
+				MenuController: MenuController
+				GameSetupRoot/BackButton: UIButton BoxCollider BackButton
+				GameSetupRoot/BackButton/Label: UILabel ""back""
+				GameSetupRoot/BackButton.onClick -> MenuController.PopViewController
+				GameSetupRoot/MultiplayerInfoContainer/RoomNameLabel: UILabel
+				GameSetupRoot/MultiplayerInfoContainer/PlayerGrid: UIGrid
+				GameSetupRoot/MultiplayerInfoContainer/ReadyButton: UIButton BoxCollider
+				GameSetupRoot/MultiplayerInfoContainer/ReadyButton/ReadyButtonLabel: UILabel ""ready!""
+				GameSetupRoot.RoomNameLabel = GameSetupRoot/MultiplayerInfoContainer/RoomNameLabel
+				GameSetupRoot.PlayerGrid = GameSetupRoot/MultiplayerInfoContainer/PlayerGrid
+				GameSetupRoot.ReadyButton = GameSetupRoot/MultiplayerInfoContainer/ReadyButton
+				GameSetupRoot.ReadyButtonLabel = GameSetupRoot/MultiplayerInfoContainer/ReadyButton/ReadyButtonLabel
+				GameSetupRoot/MultiplayerInfoContainer/ReadyButton.onClick -> GameSetupRoot.FightClick
+				GameSetupRoot/MultiplayerInfoContainer/RequiredExpansions: RequiredExpansionsUpdater
+				GameSetupRoot/MultiplayerInfoContainer/RequiredExpansions/specialMessage: UILabel
+				GameSetupRoot/MultiplayerInfoContainer/ChatButton: UITextChatButton UIButton BoxCollider
+				GameSetupRoot/MultiplayerInfoContainer/ChatButton/UnreadLabel: UILabel
+				GameSetupRoot/MultiplayerInfoContainer/ChatWindow: UIPanel
+				GameSetupRoot/MultiplayerInfoContainer/ChatWindow/ChatLogLabel: UILabel
+				GameSetupRoot/MultiplayerInfoContainer/ChatWindow/ChatInput: UIInput
+				GameSetupRoot/MultiplayerInfoContainer/ChatButton.ChatWindow = GameSetupRoot/MultiplayerInfoContainer/ChatWindow
+				GameSetupRoot/MultiplayerInfoContainer/ChatButton.ChatLogLabel = GameSetupRoot/MultiplayerInfoContainer/ChatWindow/ChatLogLabel
+				GameSetupRoot/MultiplayerInfoContainer/ChatButton.ChatInput = GameSetupRoot/MultiplayerInfoContainer/ChatWindow/ChatInput
 				GameSetupRoot.FightButtonLabel = GameSetupRoot/FightButton/FightButtonLabel
 				GameSetupRoot/FightButton.onClick -> GameSetupRoot.FightClick
 				GameSetupRoot/RandomButton.onClick -> GameSetupRoot.RandomClick
@@ -401,7 +517,12 @@ namespace UnityPlayer
 				GameView/KeyboardController: GameViewKeyboardController
 				GameView/FeedbackPanel: FeedbackPanelController inactive
 				GameView/TutorialPanel: UITutorialPanel inactive
-				GameView/StopTutorialButton: UIButton inactive
+				GameView/TutorialPanel/TapToContinueButton: UIButton BoxCollider
+				GameView/TutorialPanel/TapToContinueButton/Label: UILabel ""tap to continue""
+				GameView/TutorialPanel/TapToContinueButton.onClick -> GameView/TutorialPanel.ContinueTapped
+				GameView/StopTutorialButton: UIButton BoxCollider inactive
+				GameView/StopTutorialButton/Label: UILabel ""stop tutorial""
+				GameView/StopTutorialButton.onClick -> GameView.StopTutorialPressed
 				GameView/decisionWindow: UIDecisionWindow UIPanel inactive
 				GameView/powerConfirmDialog: UIPowerConfirmDialog UIPanel inactive
 				GameView/heroDetailPopup: UIHeroDetailPopup inactive
@@ -414,13 +535,61 @@ namespace UnityPlayer
 				GameView/yesNoDialog/YesButton.onClick -> GameView/yesNoDialog.YesButtonClicked
 				GameView/yesNoDialog/NoButton.onClick -> GameView/yesNoDialog.NoButtonClicked
 				GameView/UndoDialog: UIUndoDialog inactive
+				GameView/UndoDialog/Grid: UIGrid
+				GameView/UndoDialog/CloseUndoButton: UIButton BoxCollider HideOnClick
+				GameView/UndoDialog/CloseUndoButton/Label: UILabel ""close""
+				GameView/UndoDialog/CloseUndoButton.objectToHide = GameView/UndoDialog
+				GameView/hudBar/undoButton: UIButton BoxCollider
+				GameView/hudBar/undoButton/Label: UILabel ""undo""
+				GameView/hudBar/undoButton.onClick -> GameView/hudBar.ShowUndo
 				GameView/HelpPanelContainer: UIPanel inactive
 				GameView/HelpPanelContainer/HelpPanel: HelpPanel
 				GameView.HelpPanel = GameView/HelpPanelContainer/HelpPanel
 				GameView/MenuPanel: UIPanel inactive
+				GameView/PromoUnlockPanel: UIPromoUnlockPanel
+				GameView/PromoUnlockPanel/container: UIPanel inactive
+				GameView/PromoUnlockPanel/container/announcementLabel: UILabel
+				GameView/PromoUnlockPanel/container/showCardPanel: UIPanel
+				GameView/PromoUnlockPanel/container/heroTexture: UITexture
+				GameView/PromoUnlockPanel/container/heroEffectsTexture: UITexture TweenAlpha
+				GameView/PromoUnlockPanel/container/villainTexture: UITexture
+				GameView/PromoUnlockPanel/container/villainEffectsTexture: UITexture TweenAlpha
+				GameView/PromoUnlockPanel/container/ContinueButton: UIButton BoxCollider
+				GameView/PromoUnlockPanel/container/ContinueButton/Label: UILabel ""continue""
+				GameView/PromoUnlockPanel/container/ShareButton: UIButton BoxCollider
+				GameView/PromoUnlockPanel/container/ShareButton/ShareButtonLabel: UILabel ""share""
+				GameView/PromoUnlockPanel/container/ShareResultLabel: UILabel inactive
+				GameView/PromoUnlockPanel/container/ContinueButton.onClick -> GameView/PromoUnlockPanel.Hide
+				GameView/PromoUnlockPanel/container/ShareButton.onClick -> GameView/PromoUnlockPanel.Share
+				GameActionFactory.PromoUnlockPanel = GameView/PromoUnlockPanel
+				GameView/PromoUnlockPanel.announcementLabel = GameView/PromoUnlockPanel/container/announcementLabel
+				GameView/PromoUnlockPanel.showCardPanel = GameView/PromoUnlockPanel/container/showCardPanel
+				GameView/PromoUnlockPanel.heroTexture = GameView/PromoUnlockPanel/container/heroTexture
+				GameView/PromoUnlockPanel.heroEffectsTexture = GameView/PromoUnlockPanel/container/heroEffectsTexture
+				GameView/PromoUnlockPanel.villainTexture = GameView/PromoUnlockPanel/container/villainTexture
+				GameView/PromoUnlockPanel.villainEffectsTexture = GameView/PromoUnlockPanel/container/villainEffectsTexture
+				GameView/PromoUnlockPanel.ContinueButton = GameView/PromoUnlockPanel/container/ContinueButton
+				GameView/PromoUnlockPanel.ShareButton = GameView/PromoUnlockPanel/container/ShareButton
+				GameView/PromoUnlockPanel.ShareButtonLabel = GameView/PromoUnlockPanel/container/ShareButton/ShareButtonLabel
+				GameView/PromoUnlockPanel.ShareResultLabel = GameView/PromoUnlockPanel/container/ShareResultLabel
+				MenuController: MenuController
+				GameView/hudBar/menuButton: UIButton BoxCollider
+				GameView/hudBar/menuButton/Label: UILabel ""menu""
+				GameView/hudBar/menuButton.onClick -> GameView/hudBar.ShowMenu
+				GameView/MenuPanel/ResumeButton: UIButton BoxCollider
+				GameView/MenuPanel/ResumeButton/Label: UILabel ""resume""
+				GameView/MenuPanel/ResumeButton.onClick -> GameView.HideMenu
+				GameView/MenuPanel/RestartButton: UIButton BoxCollider
+				GameView/MenuPanel/RestartButton/Label: UILabel ""restart""
+				GameView/MenuPanel/RestartButton.onClick -> GameView.RestartGamePressed
+				GameView/MenuPanel/MainMenuButton: UIButton BoxCollider
+				GameView/MenuPanel/MainMenuButton/Label: UILabel ""main menu""
+				GameView/MenuPanel/MainMenuButton.onClick -> MenuController.PopToRootViewController
 				GameView/DamageTypeDialog: UIDamageTypeDialog UIPanel inactive
 				GameView/ShowHiddenDecisionDialogButton: UIButton inactive
-				GameView/ConfirmRestartButton: UIButton inactive
+				GameView/ConfirmRestartButton: UIButton BoxCollider inactive
+				GameView/ConfirmRestartButton/Label: UILabel ""restart the game from the start?""
+				GameView/ConfirmRestartButton.onClick -> GameView.RestartConfirmPressed
 				GameView/ActionHintPanel: UIPanel inactive
 				GameView/ActionHintPanel/ActionHintLabel: UILabel
 				GameView.ActionHintLabel = GameView/ActionHintPanel/ActionHintLabel
@@ -444,7 +613,9 @@ namespace UnityPlayer
 				EndGame/EndingEffectsTexture: UITexture TweenAlpha
 				EndGame/EnvironmentEndingEffectsTexture: UITexture TweenAlpha
 				EndGame/LearnToPlayPanel: UIPanel inactive
-				EndGame/LearnToPlayPanel/LearnToPlayNextButton: UIButton
+				EndGame/LearnToPlayPanel/LearnToPlayNextButton: UIButton BoxCollider
+				EndGame/LearnToPlayPanel/LearnToPlayNextButton/Label: UILabel ""next""
+				EndGame/LearnToPlayPanel/LearnToPlayNextButton.onClick -> EndGame.LearnToPlayNextScreen
 				EndGame.LearnToPlayNextButton = EndGame/LearnToPlayPanel/LearnToPlayNextButton
 				EndGame/TryAgainButton: UIButton BoxCollider
 				EndGame/TryAgainButton/Label: UILabel ""try again""
@@ -455,6 +626,12 @@ namespace UnityPlayer
 				EndGame/TryAgainButton.onClick -> EndGame.TryAgainPressed
 				EndGame/NewGameButton.onClick -> EndGame.NewGamePressed
 				EndGame/MainMenuButton.onClick -> EndGame.MainMenuPressed
+				Camera: Camera
+				EndGame/ShareButton: UIButton BoxCollider
+				EndGame/ShareButton/ShareButtonLabel: UILabel ""Share""
+				EndGame/ShareResultLabel: UILabel inactive
+				EndGame.ShareButtonLabel = EndGame/ShareButton/ShareButtonLabel
+				EndGame/ShareButton.onClick -> EndGame.SharePressed
 			",
 		};
 
@@ -517,6 +694,7 @@ namespace UnityPlayer
 			@: UICardView UIWidget UIShowFullCard UIDepthManagedDragDropItem UICardDragDrop UIDragScrollView BoxCollider
 			@/CardBodyArea: UICardBodyArea UIWidget
 			@/resizeWidget: UIWidget BoxCollider ShowForDuration
+			@/CardFrontSide: UISprite
 		";
 
 		/// <summary>The prefabs, by the name of the fields that hold them.</summary>
@@ -539,11 +717,19 @@ namespace UnityPlayer
 			["AnimatedArrowSingleClickPrefab"] = "AnimatedArrowSingleClickPrefab: UIWidget",
 			["AnimatedArrowDoubleClickPrefab"] = "AnimatedArrowDoubleClickPrefab: UIWidget",
 			["AnimatedArrowDragUpPrefab"] = "AnimatedArrowDragUpPrefab: UIWidget",
+			// The help pages that HelpPanel loads from Resources (help_<section>_<page>).
+			["Help/help_rules_intro"] = "@: UIWidget\n@/Label: UILabel \"heroes work together against a villain in an environment. the villain, each hero and the environment take turns in that order, round after round.\"",
+			["Help/help_rules_turn"] = "@: UIWidget\n@/Label: UILabel \"the turn: first what happens at the start of the turn, then play a card, use a power, draw a card, and what happens at the end of the turn.\"",
+			["Help/help_gameplay_target-selection"] = "@: UIWidget\n@/Label: UILabel \"choosing targets: click the cards that light up, then confirm.\"",
+			["Help/help_gameplay_undo"] = "@: UIWidget\n@/Label: UILabel \"undo: the undo button takes the game back to the start of the current turn.\"",
 			// The small card of the setup screen.
 			["CardPrefab"] = @"
 				CardPrefab: UICardView GameSetupCardView UIShowFullCard UIDepthManagedDragDropItem UIDragScrollView BoxCollider
 				CardPrefab.dragScrollView = CardPrefab
 				CardPrefab.SourceArea = null
+				CardPrefab/VariantsButton: UIButton BoxCollider
+				CardPrefab/VariantsButton/Label: UILabel ""variants""
+				CardPrefab/VariantsButton.onClick -> CardPrefab.VariantsClicked
 			",
 			["SmallHeroCardPrefab"] = Card,
 			["SmallHeroHPCardPrefab"] = Card,
@@ -558,6 +744,12 @@ namespace UnityPlayer
 			["FullVillainCharacterCardPrefab"] = Card,
 			["FullVillainCardPrefab"] = Card,
 			["FullEnvironmentCardPrefab"] = Card,
+			// The full cards of their own (UICardViewFactory's SpecialFullCardPrefabs), from Resources/Prefabs.
+			["Prefabs/FullCard_Anubis"] = Card,
+			["Prefabs/FullCard_LostInThePast"] = Card,
+			["Prefabs/FullCard_SafeHouse"] = Card,
+			["Prefabs/FullCard_SelfDestructSequence"] = Card,
+			["Prefabs/FullCard_TheShrineOfTheEnnead"] = Card,
 			["EndGameView.HeroCellPrefab"] = "HeroCellPrefab: EndGameTurnTakerCell",
 			["HeroCellPrefab"] = @"
 				HeroCellPrefab: GameIntroHeroCell
@@ -577,6 +769,18 @@ namespace UnityPlayer
 				HeroCellPrefab: PeriodicalHeroCell
 				HeroCellPrefab/HeroSprite: UISprite
 			",
+			["GameListEntryPrefab"] = @"
+				GameListEntryPrefab: MultiplayerGameListEntry UIButton BoxCollider
+				GameListEntryPrefab/NameLabel: UILabel
+				GameListEntryPrefab/ComicNumber: UILabel
+				GameListEntryPrefab.HeroSprites += 5
+				GameListEntryPrefab.onClick -> GameListEntryPrefab.JoinRoom
+			",
+			["requiredExpansionsPrefab"] = "requiredExpansionsPrefab: RequiredExpansionsToggle UISprite UIButton BoxCollider",
+			["PlayerMarkerPrefab"] = @"
+				PlayerMarkerPrefab: UIPlayerMarker UIWidget
+				PlayerMarkerPrefab/ReadyIndicator: UISprite inactive
+			",
 			["ProductCellPrefab"] = @"
 				ProductCellPrefab: DLCStoreProductCell UIWidget UIButton BoxCollider
 				ProductCellPrefab/TitleLabel: UILabel
@@ -587,6 +791,17 @@ namespace UnityPlayer
 				DamageTypeButtonPrefab/Label: UILabel
 				DamageTypeButtonPrefab.Button = DamageTypeButtonPrefab
 				DamageTypeButtonPrefab.AllowClick = true
+			",
+			// The undo dialog: a header per turn taker, an item per undo point under it.
+			["UIUndoDialog.ItemPrefab"] = @"
+				ItemPrefab: UIUndoTurnTakerItem UIWidget
+				ItemPrefab/NameLabel: UILabel
+				ItemPrefab/Grid: UIGrid
+			",
+			["UIUndoTurnTakerItem.ItemPrefab"] = @"
+				ItemPrefab: UIUndoFileItem UIButton BoxCollider
+				ItemPrefab/NameLabel: UILabel
+				ItemPrefab.onClick -> ItemPrefab.LoadUndo
 			",
 			["DealDamageInfoBoxPrefab"] = "DealDamageInfoBoxPrefab: UIDealDamageInfoBox",
 			["DamagePreviewEntryPrefab"] = "DamagePreviewEntryPrefab: UIDamagePreviewEntry UIWidget",

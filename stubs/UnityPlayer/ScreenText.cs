@@ -33,6 +33,9 @@ namespace UnityPlayer
 		/// <summary>The object a command names: "Name", "Parent/Name" or either with "#n" for the n-th of the same name.</summary>
 		public static GameObject Find(string spec)
 		{
+			// A name that holds "#n" itself (a room named "Bob's Room #7") is that object.
+			GameObject named = Objects().FirstOrDefault(go => EndsWith(PathOf(go.transform), spec));
+			if (named != null) return named;
 			int n = 1, hash = spec.LastIndexOf('#');
 			if (hash > 0 && int.TryParse(spec.Substring(hash + 1), out n)) spec = spec.Substring(0, hash);
 			else n = 1;
@@ -97,7 +100,7 @@ namespace UnityPlayer
 			return b.ToString();
 		}
 
-		/// <summary>A button with its label, an input with its value, a label with its text; null for anything else.</summary>
+		/// <summary>A button with its label (a checkbox with on or off), an input or a slider (that takes drags) with its value, a label with its text; null for anything else.</summary>
 		static string Item(GameObject go)
 		{
 			UIButton button = go.GetComponent<UIButton>();
@@ -106,8 +109,11 @@ namespace UnityPlayer
 				List<string> texts = new List<string>();
 				LabelsOf(go.transform, texts);
 				string text = string.Join(" / ", texts);
-				return "[@]" + (text.Length > 0 ? " \"" + text + "\"" : "") + (button.isEnabled ? "" : " (disabled)");
+				UIToggle toggle = go.GetComponent<UIToggle>();
+				return "[@]" + (text.Length > 0 ? " \"" + text + "\"" : "") + (button.isEnabled ? "" : " (disabled)") + (toggle == null ? "" : toggle.value ? " (on)" : " (off)");
 			}
+			UISlider bar = go.GetComponent<UISlider>();
+			if (bar != null && go.GetComponent<Collider>() != null) return "@ = " + bar.value.ToString(System.Globalization.CultureInfo.InvariantCulture);
 			UIInput input = go.GetComponent<UIInput>();
 			if (input != null) return "@ = \"" + Flat(input.value) + "\"";
 			UILabel label = go.GetComponent<UILabel>();

@@ -1,0 +1,176 @@
+using System.IO;
+using Handelabra.Sentinels.View;
+using UnityPlayer;
+using Xunit;
+
+namespace Handelabra.Sentinels.Tests
+{
+    /// <summary>
+    /// The deck browser, help, learn to play with its tutorial, feedback, the demo menu, the card tester and the Android
+    /// splash, played through the player as a user plays them.
+    /// </summary>
+    public class LearnAndHelpTests
+    {
+        static string folder;
+
+        static Player NewPlayer()
+        {
+            folder = Path.Combine(Path.GetTempPath(), "learn-help-tests", Path.GetRandomFileName());
+            Player player = new Player(folder);
+            player.Step = 0.25f;
+            player.SettleSeconds = 3f;
+            PlayerPrefsX.SetFloat(GameConstants.AnimationSpeedKey, 0f);
+            PlayerPrefsX.SetFloat(GameConstants.TextDurationKey, 0f);
+            PlayerPrefsX.SetFloat(GameConstants.FullCardDurationKey, 0f);
+            return player;
+        }
+
+        [Fact]
+        public void TheDeckBrowserShowsADecksTextsAndCards()
+        {
+            Player player = NewPlayer();
+            player.Start("MainMenu");
+            Assert.Contains("[BaronBlade] \"Baron Blade\"", player.Run("click DeckBrowserButton"));
+            string detail = player.Run("click BaronBlade");
+            Assert.Contains("NameLabel: Baron Blade", detail);
+            Assert.Contains("VitalsLabel: Villain, 40 HP", detail);
+            Assert.Contains("CardBacklashField/TitleLabel: backlash field", player.Run("click ToggleButton"));
+            Assert.Contains("CardCitizenDawnCharacter/", player.Run("click NextButton"));
+            Assert.StartsWith("== DeckBrowserMenu ==", player.Run("click BackButton"));
+        }
+
+        [Fact]
+        public void HelpTurnsItsPages()
+        {
+            Player player = NewPlayer();
+            player.Start("MainMenu");
+            Assert.Contains("CategoryLabel: Rules", player.Run("click HelpButton"));
+            Assert.Contains("the turn", player.Run("click NextPageButton").ToLowerInvariant());
+            Assert.Contains("CategoryLabel: Gameplay", player.Run("click GameplayButton"));
+        }
+
+        static string StartTutorial(Player player)
+        {
+            player.Start("MainMenu");
+            player.Run("click NewGameButton");
+            Assert.StartsWith("== GameIntro", player.Run("click PlayTutorialButton"));
+            player.Run("click StartGameButton");
+            return player.Run("wait 10");
+        }
+
+        [Fact]
+        public void ATutorialStepWaitsForTheExpectedChoiceAndRefusesAnother()
+        {
+            Player player = NewPlayer();
+            string screen = StartTutorial(player);
+            Assert.Contains("Drag Back Fist Strike up to play it.", screen);
+            screen = player.Run("drag CardFlyingSmash cardsInPlayArea");
+            Assert.Contains("ActionHintLabel: Legacy, Drag a card up to play it.", screen);
+            Assert.DoesNotContain("table/CardFlyingSmash", screen);
+            Assert.Contains("table/CardBackFistStrike", player.Run("drag CardBackFistStrike cardsInPlayArea"));
+        }
+
+        [Fact]
+        public void TheTutorialOfferCanBeDeclinedForNowOrForever()
+        {
+            Player player = NewPlayer();
+            player.Start("MainMenu");
+            Assert.Contains("[NeverButton] \"never\"", player.Run("click NewGameButton"));
+            Assert.StartsWith("== SetupGame", player.Run("click NotNowButton"));
+            player.Start("MainMenu");
+            player.Run("click NewGameButton");
+            player.Run("click NeverButton");
+            player.Start("MainMenu");
+            Assert.StartsWith("== SetupGame", player.Run("click NewGameButton"));
+        }
+
+        [Fact]
+        public void LearnToPlayStartsTheTutorialGame()
+        {
+            Player player = NewPlayer();
+            Assert.Contains("[PlayTutorialButton] \"learn to play\"", player.Start("LearnToPlayMenu"));
+            Assert.Contains("[StartGameButton]", player.Run("click PlayTutorialButton"));
+            player.Run("click StartGameButton");
+            Assert.Contains("Drag Back Fist Strike up to play it.", player.Run("wait 10"));
+        }
+
+        [Fact]
+        public void TheLearnToPlayEndGameInfoOffersAnotherGame()
+        {
+            Player player = NewPlayer();
+            Assert.Contains("more heroes wait for you", player.Start("LearnToPlayEndGameHeroes"));
+            Assert.Contains("[FreestyleButton]", player.Run("click PlayAgainButton"));
+            Assert.StartsWith("== GameIntro", player.Run("click FreestyleButton"));
+        }
+
+        static string SendFeedback(Player player)
+        {
+            string board = Path.Combine(folder, "Trello", "YOUR_TRELLO_BOARD_ID");
+            Directory.CreateDirectory(Path.Combine(board, "YOUR_TRELLO_LIST_ID"));
+            File.WriteAllText(Path.Combine(board, "members.txt"), "tester\n");
+            player.Start("MainMenu");
+            player.Run("click FeedbackButton");
+            player.Run("type TrelloNameInput tester");
+            player.Run("type SubjectInput it broke");
+            player.Run("type DescriptionInput it broke badly");
+            Assert.Contains("StatusLabel: Feedback sent successfully!", player.Run("click SendButton"));
+            string card = Directory.GetFiles(Path.Combine(board, "YOUR_TRELLO_LIST_ID"), "*.txt")[0];
+            Assert.Contains("Name: it broke", File.ReadAllText(card));
+            return Path.ChangeExtension(card, null);
+        }
+
+        [Fact]
+        public void FeedbackSendsACardWithTheZippedLogs()
+        {
+            Player player = NewPlayer();
+            File.WriteAllText(Path.Combine(folder, "debug-1.txt"), "a log");
+            File.WriteAllText(GameSerializer.GetLogFilePath(), "the game's log");
+            string attachments = SendFeedback(player);
+            Assert.True(File.Exists(Path.Combine(attachments, "multiplayer-debug.zip")));
+            Assert.True(File.Exists(Path.Combine(attachments, Path.GetFileName(GameSerializer.GetLogFilePath()))));
+        }
+
+        [Fact]
+        public void FeedbackWithTheLogMissingStillSendsTheCard()
+        {
+            Player player = NewPlayer();
+            Assert.False(File.Exists(GameSerializer.GetLogFilePath()));
+            Assert.False(Directory.Exists(SendFeedback(player)));
+        }
+
+        [Fact]
+        public void TheMenusInviteAndMailAndTheEndGameShares()
+        {
+            Player player = NewPlayer();
+            player.Start("MainMenu");
+            player.Run("click InviteButton");
+            player.Run("click EmailButton");
+            Assert.Empty(player.Errors);
+            player.Start("EndGame");
+            Assert.Contains("ShareResultLabel: Screenshot shared!", player.Run("click ShareButton"));
+        }
+
+        [Fact]
+        public void TheDemoMenuAndTheCardTesterRun()
+        {
+            Player player = NewPlayer();
+            Assert.Contains("DemoDurationLabel: 10", player.Start("DemoMenu"));
+            Assert.Contains("DemoDurationLabel: 11", player.Run("click IncreaseDurationButton"));
+            Assert.StartsWith("== GameIntro", player.Run("click PlayFixedDemoButton"));
+            player.Start("CardTesting");
+            Assert.Contains("flak cannon", player.Run("type identifierInput FlakCannon"));
+        }
+
+        [Fact]
+        public void TheAndroidSplashRefusesTheLicence()
+        {
+            Player player = NewPlayer();
+            string screen = player.Start("SplashScreen");
+            Assert.Contains("[LicenseRetryButton] \"retry\"", screen);
+            Assert.Contains("[StoreButton] \"store\"", screen);
+            screen = player.Run("click LicenseRetryButton");
+            Assert.StartsWith("== SplashScreen ==", screen);
+            Assert.Contains("[LicenseRetryButton]", screen);
+        }
+    }
+}

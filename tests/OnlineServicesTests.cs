@@ -1,0 +1,267 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Handelabra.Sentinels.View;
+using Parse;
+using UnityPlayer;
+using Xunit;
+
+namespace Handelabra.Sentinels.Tests
+{
+    /// <summary>
+    /// The client's online jobs played through the player on their stand-ins: the DLC store on the billing stand-in,
+    /// news and weekly one-shots on the Parse stand-in, multiplayer on the Photon stand-in.
+    /// </summary>
+    public class OnlineServicesTests
+    {
+        static Player NewPlayer()
+        {
+            Player player = new Player(Path.Combine(Path.GetTempPath(), "online-tests", Path.GetRandomFileName()));
+            player.Step = 0.25f;
+            player.SettleSeconds = 3f;
+            return player;
+        }
+
+        [Fact]
+        public void TheStoreListsTheCatalogueBuyingAnswersUnpaidAndRestoreFindsNothing()
+        {
+            Player player = NewPlayer();
+            Assert.DoesNotContain("BuyFullGameButton", player.Start("MainMenu"));
+            string store = player.Run("click StoreButton");
+            Assert.Contains("[ProductCellPrefab(Clone)#2] \"Expansion Pack 2\"", store);
+            Assert.Contains("DescriptionLabel: Expansion Pack 1: 13 heroes, 7 villains and 6 environments.", store);
+            Assert.Contains("PriceLabel: $2.99", player.Run("click ProductCellPrefab(Clone)#2"));
+            store = player.Run("click BuyButton");
+            Assert.Contains("StatusLabel: Transaction failed.", store);
+            Assert.Contains("[BuyButton] \"buy\"", store);
+            store = player.Run("click RestorePurchasesButton");
+            Assert.Contains("PriceLabel: $2.99", store);
+            Assert.Contains("[BuyButton] \"buy\"", store);
+        }
+
+        [Fact]
+        public void APurchaseAnsweredUnpaidLeavesTheDeckLocked()
+        {
+            Player player = NewPlayer();
+            player.Start("MainMenu");
+            player.Run("click StoreButton");
+            player.Run("click ProductCellPrefab(Clone)#2");
+            Assert.Contains("StatusLabel: Transaction failed.", player.Run("click BuyButton"));
+            player.Run("click BackButton");
+            player.Run("click NewGameButton");
+            string setup = player.Run("click NotNowButton");
+            Assert.Contains("BaronBlade/TitleLabel", setup);
+            Assert.DoesNotContain("Ambuscade/", setup);
+        }
+
+        [Fact]
+        public void AnOwnedExpansionsDecksAreInTheSetup()
+        {
+            Player player = NewPlayer();
+            player.Start("MainMenu");
+            Unibiller.MarkOwnedForTest("expansionpack2");
+            player.Run("click NewGameButton");
+            string setup = player.Run("click NotNowButton");
+            Assert.Contains("Ambuscade/TitleLabel: ambuscade", setup);
+            Assert.DoesNotContain("AkashBhuta/", setup);
+        }
+
+        static void SaveNews(string title, string buildKey = null, int build = 0)
+        {
+            ParseObject item = new ParseObject("NewsItem");
+            item["title"] = title;
+            item["description"] = "about " + title;
+            item["weight"] = 1;
+            item["buttonTitle"] = "read " + title;
+            item["buttonURL"] = "https://news.example/" + title;
+            if (buildKey != null) item[buildKey] = build;
+            item.SaveAsync();
+        }
+
+        /// <summary>The main menu's news, then after each of some clicks of next (the stand-in's store keeps what
+        /// other tests saved, so the news shown are looked for among all of them).</summary>
+        static string AllNews(Player player)
+        {
+            string screens = player.Start("MainMenu");
+            for (int i = 0; i < 6; i++) screens += player.Run("click NextNewsButton");
+            return screens;
+        }
+
+        [Fact]
+        public void NewsFittingThisBuildIsShownWithNextAndAction()
+        {
+            SaveNews("alpha");
+            SaveNews("beta", "minBuild", 1);
+            Player player = NewPlayer();
+            string screens = AllNews(player);
+            Assert.Contains("NewsHeadingLabel: alpha", screens);
+            Assert.Contains("NewsDescriptionLabel: about beta", screens);
+            string title = System.Text.RegularExpressions.Regex.Match(player.Run("screen"), "NewsHeadingLabel: (.*)").Groups[1].Value;
+            Assert.Contains("[NewsButton] \"read " + title + "\"", player.Run("screen"));
+            Assert.Contains("[CloseWebButton] \"close\"", player.Run("click NewsButton"));
+            Assert.Equal("https://news.example/" + title, UnityEngine.GameObject.Find("NewsWebPanel").GetComponent<UniWebView>().url);
+            Assert.DoesNotContain("CloseWebButton", player.Run("click CloseWebButton"));
+        }
+
+        [Fact]
+        public void ANewsItemOutsideThisBuildsRangeIsLeftOut()
+        {
+            SaveNews("old", "maxBuild", CurrentBundleVersion.versionCode - 1);
+            SaveNews("future", "minBuild", CurrentBundleVersion.versionCode + 1);
+            SaveNews("current", "maxBuild", CurrentBundleVersion.versionCode);
+            string screens = AllNews(NewPlayer());
+            Assert.Contains("NewsHeadingLabel: current", screens);
+            Assert.DoesNotContain("NewsHeadingLabel: old", screens);
+            Assert.DoesNotContain("NewsHeadingLabel: future", screens);
+        }
+
+        static void SavePeriodical(string title, int daysAgo)
+        {
+            ParseObject scenario = new ParseObject("Scenario");
+            scenario["villains"] = new List<object> { "BaronBlade" };
+            scenario["heroes"] = new List<object> { "Bunker", "Fanatic", "TheWraith" };
+            scenario["environments"] = new List<object> { "Megalopolis" };
+            scenario["randomSeed"] = 1;
+            ParseObject periodical = new ParseObject("Periodical");
+            periodical["title"] = title;
+            periodical["description"] = "the " + title + " challenge";
+            periodical["scenario"] = scenario;
+            periodical["startDate"] = DateTime.UtcNow.AddDays(-daysAgo);
+            periodical["endDate"] = DateTime.UtcNow.AddDays(7 - daysAgo);
+            periodical.SaveAsync();
+        }
+
+        [Fact]
+        public void WeeklyOneShotsAreListedAndOnePlaysItsScenario()
+        {
+            SavePeriodical("last week", 8);
+            SavePeriodical("this week", 1);
+            Player player = NewPlayer();
+            player.Start("MainMenu");
+            string screen = player.Run("click PeriodicalGameButton");
+            Assert.Contains("TitleLabel: this week", screen);
+            Assert.Contains("TimeLabel: Current Issue", screen);
+            screen = player.Run("click OlderButton");
+            Assert.Contains("TitleLabel: last week", screen);
+            Assert.Contains("TimeLabel: Back Issue", screen);
+            player.Run("click NewerButton");
+            Assert.Contains("[StartGameButton] \"start game\"", player.Run("click PlayLocalButton"));
+            player.Run("click StartGameButton");
+            screen = player.Run("click StartGameButton");
+            foreach (string panel in new[] { "Villain Panel BaronBlade/", "Hero Panel Bunker/", "Hero Panel Fanatic/", "Hero Panel TheWraith/", "Environment Panel Megalopolis/" })
+                Assert.Contains(panel, screen);
+        }
+    
+        /// <summary>The test's own client, the second player: signed in as Bob and connected to the Photon stand-in.</summary>
+        static SentinelsClient Bob(Player player)
+        {
+            SentinelsClient bob = new SentinelsClient();
+            bob.NickName = "g\u001fb2\u001fBob";
+            bob.Connect();
+            Pump(player, bob);
+            bob.OpJoinLobby(SentinelsClient.DefaultLobby);
+            Pump(player, bob);
+            return bob;
+        }
+
+        /// <summary>Frames pass for the player while the test's client takes what reached it.</summary>
+        static string Pump(Player player, SentinelsClient bob)
+        {
+            for (int i = 0; i < 4; i++)
+            {
+                bob.Service();
+                player.Run("wait 0.25");
+            }
+            return player.Run("screen");
+        }
+
+        [Fact]
+        public void MultiplayerNeedsASignInThatOnlyATestMakes()
+        {
+            GooglePlayGames.PlayGamesPlatform.SignInForTest(null, null);
+            Player player = NewPlayer();
+            player.Start("MainMenu");
+            string menu = player.Run("click MultiplayerButton");
+            Assert.Contains("DetailsLabel: Google Play login is required for multiplayer. Please try again.", menu);
+            Assert.DoesNotContain("QuickPlayButton", player.Run("click LoginButton"));
+            GooglePlayGames.PlayGamesPlatform.SignInForTest("g1", "Alice");
+            menu = player.Run("click LoginButton");
+            Assert.Contains("NameLabel: Alice", menu);
+            Assert.Contains("[QuickPlayButton] \"quick play\"", menu);
+        }
+
+        [Fact]
+        public void QuickPlayAndACustomGameOpenRoomsTheOtherClientSees()
+        {
+            Player player = NewPlayer();
+            player.Start("MainMenu");
+            SentinelsClient bob = Bob(player);
+            GooglePlayGames.PlayGamesPlatform.SignInForTest("g1", "Alice");
+            player.Run("click MultiplayerButton");
+            string setup = player.Run("click QuickPlayButton");
+            string room = System.Text.RegularExpressions.Regex.Match(setup, "RoomNameLabel: (.*#\\d+)").Groups[1].Value;
+            Assert.Contains("NameLabel: Alice", setup);
+            Assert.Contains("specialMessage: there are no expansion packs installed.", setup);
+            Pump(player, bob);
+            Assert.True(bob.RoomInfoList.ContainsKey(room));
+            player.Run("click BackButton");
+            Assert.Contains("[CreateGameButton] \"create game\"", player.Run("click CustomGameButton"));
+            Assert.Contains("[OpenHandsToggle] \"open hands\" (on)", player.Run("click OpenHandsToggle"));
+            string custom = player.Run("click CreateGameButton");
+            string name = System.Text.RegularExpressions.Regex.Match(custom, "RoomNameLabel: (.*)").Groups[1].Value;
+            Pump(player, bob);
+            bob.OpJoinRoom(name);
+            Assert.Contains("NameLabel: Bob", Pump(player, bob));
+            Assert.Equal(true, bob.CurrentRoom.CustomProperties[SentinelsClient.RoomOpenHandsKey]);
+        }
+
+        [Fact]
+        public void TheRoomListJoinsTheOtherClientsRoom()
+        {
+            Player player = NewPlayer();
+            player.Start("MainMenu");
+            SentinelsClient bob = Bob(player);
+            bob.CreateRoom("Bob's Room #7", null, null);
+            Pump(player, bob);
+            GooglePlayGames.PlayGamesPlatform.SignInForTest("g1", "Alice");
+            Assert.Contains("[Bob's Room #7] \"Bob's Room / 7\"", player.Run("click MultiplayerButton"));
+            player.Run("click Bob's Room #7");
+            string setup = Pump(player, bob);
+            Assert.Contains("RoomNameLabel: Bob's Room #7", setup);
+            Assert.Contains("NameLabel: Bob", setup);
+            Assert.Contains("NameLabel: Alice", setup);
+            List<string> heard = new List<string>();
+            bob.OnTextChatMessage += m => heard.Add(m.Text);
+            player.Run("click ChatButton");
+            player.Run("type ChatInput hello bob");
+            bob.OpRaiseEvent(SentinelsClient.TextChatMessageEventCode, new TextChatMessage("hi alice", bob.LocalPlayer.ID).ToHashtable(), true, null);
+            Assert.Contains("ChatLogLabel: Alice: hello bob | Bob: hi alice", Pump(player, bob));
+            Assert.Equal(new[] { "hello bob" }, heard);
+        }
+
+        [Fact]
+        public void ARemoteAnswerForADecisionThatIsNotPendingIsNotApplied()
+        {
+            Player player = NewPlayer();
+            player.Start("MainMenu");
+            SentinelsClient bob = Bob(player);
+            bob.CreateRoom("Rule Room #3", null, null);
+            Pump(player, bob);
+            GooglePlayGames.PlayGamesPlatform.SignInForTest("g1", "Alice");
+            player.Run("click MultiplayerButton");
+            player.Run("click Rule Room #3");
+            Pump(player, bob);
+            var answer = new RemoteDecisionAnswer("not-pending", 0, false, false, bob.LocalPlayer.ID, false, false);
+            var options = new ExitGames.Client.Photon.LoadBalancing.RaiseEventOptions { Receivers = ExitGames.Client.Photon.LoadBalancing.ReceiverGroup.All };
+            bob.OpRaiseEvent((byte)RemoteGameEvents.OnFinalDecisionAnswer, answer.ToHashtable(), true, options);
+            Pump(player, bob);
+            Engine.Controller.GameController game = TestGame.Create(new[] { "BaronBlade", "Bunker", "Fanatic", "TheWraith", "Megalopolis" });
+            var pending = new Engine.Controller.YesNoDecision(game, (Engine.Controller.HeroTurnTakerController)game.FindTurnTakerController("Bunker"), Engine.Controller.SelectionType.AmbiguousDecision);
+            RemoteDecisionManager decisions = MultiplayerManager.Instance.DecisionManager;
+            Assert.Null(decisions.ApplyRemoteAnswersToDecisions(new Engine.Controller.IDecision[] { pending }));
+            Assert.False(pending.Completed);
+            Assert.Contains(decisions.RemoteDecisionAnswers, a => a.DecisionIdentifier == "not-pending");
+        }
+    }
+}
