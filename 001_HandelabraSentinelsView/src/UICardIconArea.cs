@@ -18,7 +18,7 @@ namespace Handelabra.Sentinels.View
             if ((card.IsCharacter && card.IsFlipped) || UICardViewFactory.ShouldShowCardBack(card, overrideFlipped))
             {
                 icons.AddRange(card.Definition.FlippedIcons);
-                if (card.Owner.Game.IsAdvanced)
+                if (card.Owner.Game == null || card.Owner.Game.IsAdvanced)
                 {
                     icons.AddRange(card.Definition.FlippedAdvancedIcons);
                 }
@@ -33,7 +33,7 @@ namespace Handelabra.Sentinels.View
             else
             {
                 icons.AddRange(card.Definition.Icons);
-                if (card.Owner.Game.IsAdvanced)
+                if (card.Owner.Game == null || card.Owner.Game.IsAdvanced)
                 {
                     icons.AddRange(card.Definition.AdvancedIcons);
                 }

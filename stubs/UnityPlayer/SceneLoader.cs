@@ -42,7 +42,8 @@ namespace UnityPlayer
 				string line = raw.Trim();
 				if (line.Length == 0 || line.StartsWith("//")) continue;
 				int colon = line.IndexOf(':');
-				int op = line.IndexOfAny(new[] { '=', '-', '+' });
+				int eq = line.IndexOf('='), arrow = line.IndexOf("->", StringComparison.Ordinal);
+				int op = eq < 0 ? arrow : arrow < 0 ? eq : Math.Min(eq, arrow);   // names may hold '-' ("help_gameplay_target-selection")
 				if (colon > 0 && (op < 0 || colon < op)) MakeObject(line.Substring(0, colon).Trim(), line.Substring(colon + 1).Trim(), roots, prefab);
 				else wiring.Add(SplitWiring(line));
 			}

@@ -524,8 +524,20 @@ namespace UnityPlayer
 				GameView/StopTutorialButton/Label: UILabel ""stop tutorial""
 				GameView/StopTutorialButton.onClick -> GameView.StopTutorialPressed
 				GameView/decisionWindow: UIDecisionWindow UIPanel inactive
+				GameView/decisionWindow/DamagePreviewNextButton: UIButton BoxCollider ShowDamagePreviewPage
+				GameView/decisionWindow/DamagePreviewNextButton/Label: UILabel ""next damage""
+				GameView/decisionWindow/DamagePreviewNextButton.NextPage = true
+				GameView/decisionWindow/DamagePreviewPreviousButton: UIButton BoxCollider ShowDamagePreviewPage
+				GameView/decisionWindow/DamagePreviewPreviousButton/Label: UILabel ""previous damage""
+				GameView/decisionWindow/DamagePreviewPreviousButton.PreviousPage = true
 				GameView/powerConfirmDialog: UIPowerConfirmDialog UIPanel inactive
 				GameView/heroDetailPopup: UIHeroDetailPopup inactive
+				GameView/heroDetailPopup/CloseHeroDetailButton: UIButton BoxCollider
+				GameView/heroDetailPopup/CloseHeroDetailButton/Label: UILabel ""close""
+				GameView/heroDetailPopup/CloseHeroDetailButton.onClick -> GameView.HideHeroDetailPopup
+				GameView/heroDetailPopup/NextHeroButton: UIButton BoxCollider
+				GameView/heroDetailPopup/NextHeroButton/Label: UILabel ""next hero""
+				GameView/heroDetailPopup/NextHeroButton.onClick -> GameView/heroDetailPopup.ShowNextHero
 				GameView/showCardsWindow: UIShowCardsWindow inactive
 				GameView/yesNoDialog: UIYesNoDialog UIPanel inactive
 				GameView/yesNoDialog/YesButton: UISprite UIButton BoxCollider
@@ -546,6 +558,20 @@ namespace UnityPlayer
 				GameView/HelpPanelContainer/HelpPanel: HelpPanel
 				GameView.HelpPanel = GameView/HelpPanelContainer/HelpPanel
 				GameView/MenuPanel: UIPanel inactive
+				GameView/hudBar/helpButton: UIButton BoxCollider
+				GameView/hudBar/helpButton/Label: UILabel ""help""
+				GameView/hudBar/helpButton.onClick -> GameView/hudBar.ShowHelp
+				GameView/HelpPanelContainer/CloseHelpButton: UIButton BoxCollider HideOnClick
+				GameView/HelpPanelContainer/CloseHelpButton/Label: UILabel ""close""
+				GameView/HelpPanelContainer/CloseHelpButton.objectToHide = GameView/HelpPanelContainer
+				GameView/hudBar/effectsButton: UIButton BoxCollider
+				GameView/hudBar/effectsButton/Label: UILabel ""effects""
+				GameView/hudBar/effectsButton.onClick -> GameView/hudBar.ShowEffectsList
+				GameView/EffectListPanel: UIEffectListPanel inactive
+				GameView/EffectListPanel/Table: UITable
+				GameView/EffectListPanel/CloseEffectsButton: UIButton BoxCollider HideOnClick
+				GameView/EffectListPanel/CloseEffectsButton/Label: UILabel ""close""
+				GameView/EffectListPanel/CloseEffectsButton.objectToHide = GameView/EffectListPanel
 				GameView/PromoUnlockPanel: UIPromoUnlockPanel
 				GameView/PromoUnlockPanel/container: UIPanel inactive
 				GameView/PromoUnlockPanel/container/announcementLabel: UILabel
@@ -722,6 +748,10 @@ namespace UnityPlayer
 			["Help/help_rules_turn"] = "@: UIWidget\n@/Label: UILabel \"the turn: first what happens at the start of the turn, then play a card, use a power, draw a card, and what happens at the end of the turn.\"",
 			["Help/help_gameplay_target-selection"] = "@: UIWidget\n@/Label: UILabel \"choosing targets: click the cards that light up, then confirm.\"",
 			["Help/help_gameplay_undo"] = "@: UIWidget\n@/Label: UILabel \"undo: the undo button takes the game back to the start of the current turn.\"",
+			["Help/help_gameplay_playing-cards"] = "@: UIWidget\n@/Label: UILabel \"playing cards: on your turn, drag a card from your hand up into play.\"",
+			["Help/help_gameplay_using-powers"] = "@: UIWidget\n@/Label: UILabel \"using powers: click a card with a power, then the power's button.\"",
+			["Help/help_gameplay_turn-villain"] = "@: UIWidget\n@/Label: UILabel \"the villain's turn: the villain plays the top card of its deck; answer what its cards ask.\"",
+			["Help/help_gameplay_turn-environment"] = "@: UIWidget\n@/Label: UILabel \"the environment's turn: the environment plays the top card of its deck.\"",
 			// The small card of the setup screen.
 			["CardPrefab"] = @"
 				CardPrefab: UICardView GameSetupCardView UIShowFullCard UIDepthManagedDragDropItem UIDragScrollView BoxCollider
@@ -802,6 +832,11 @@ namespace UnityPlayer
 				ItemPrefab: UIUndoFileItem UIButton BoxCollider
 				ItemPrefab/NameLabel: UILabel
 				ItemPrefab.onClick -> ItemPrefab.LoadUndo
+			",
+			["EffectEntryPrefab"] = @"
+				EffectEntryPrefab: UIEffectEntry UIWidget UIButton BoxCollider
+				EffectEntryPrefab/DescriptionLabel: UILabel
+				EffectEntryPrefab.Button = EffectEntryPrefab
 			",
 			["DealDamageInfoBoxPrefab"] = "DealDamageInfoBoxPrefab: UIDealDamageInfoBox",
 			["DamagePreviewEntryPrefab"] = "DamagePreviewEntryPrefab: UIDamagePreviewEntry UIWidget",

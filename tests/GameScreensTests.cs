@@ -1,0 +1,256 @@
+using System.IO;
+using System.Text.RegularExpressions;
+using Handelabra.Sentinels.View;
+using UnityPlayer;
+using Xunit;
+
+namespace Handelabra.Sentinels.Tests
+{
+    /// <summary>
+    /// Continue, undo, the end-game screen, options, setup choices, the game view's panels and promo unlocks, through
+    /// the player as a user plays them.
+    /// </summary>
+    public class GameScreensTests
+    {
+        static Player NewPlayer(string folder)
+        {
+            Player player = new Player(folder);
+            player.Step = 0.25f;
+            player.SettleSeconds = 3f;
+            PlayerPrefsX.SetFloat(GameConstants.AnimationSpeedKey, 0f);
+            PlayerPrefsX.SetFloat(GameConstants.TextDurationKey, 0f);
+            PlayerPrefsX.SetFloat(GameConstants.FullCardDurationKey, 0f);
+            return player;
+        }
+
+        static string NewFolder() { return Path.Combine(Path.GetTempPath(), "game-screens-tests", Path.GetRandomFileName()); }
+
+        /// <summary>A seeded game (of Baron Blade, Bunker, Fanatic, The Wraith and Megalopolis unless other decks are
+        /// named), after the villain's opening.</summary>
+        static string StartGame(Player player, int seed = 1, params string[] decks)
+        {
+            player.Start("MainMenu");
+            player.Run("click NewGameButton");
+            player.Run("click NotNowButton");
+            NewGameDataContainer.Instance.RandomSeed = seed;
+            foreach (string deck in decks.Length > 0 ? decks : new[] { "BaronBlade", "Bunker", "Fanatic", "TheWraith", "Megalopolis" })
+                player.Run("click " + deck);
+            player.Run("click FightButton");
+            player.Run("click StartGameButton");
+            player.Run("click StartGameButton");
+            return player.Run("wait 5");
+        }
+
+        /// <summary>Answers what the game asks (the first listed answer, no to a yes/no question, the first card of the
+        /// hand played, the first card offered then confirm, else skip) until the screen shows the pattern.</summary>
+        static string PlayUntil(Player player, string screen, string pattern)
+        {
+            string last = null;
+            for (int i = 0; i < 100 && !Regex.IsMatch(screen, pattern); i++)
+            {
+                Match m = Regex.Match(screen, @"\[((buttonPrefab|DamageTypeButtonPrefab)\(Clone\)(#1)?)\]");
+                Match card = Regex.Match(screen, @"(?m)^\s*(Card\w+?\d+)/");
+                Match drag = Regex.Match(screen, @"Drag a card up to play it[^$]*?\n\s*(Card[A-Za-z]+)/TitleLabel");
+                string command = m.Success ? "click " + m.Groups[1].Value : screen.Contains("[NoButton]") ? "click NoButton"
+                    : drag.Success && last != "drag " + drag.Groups[1].Value + " cardsInPlayArea" ? "drag " + drag.Groups[1].Value + " cardsInPlayArea"
+                    : card.Success ? (last == "click " + card.Groups[1].Value ? "click ConfirmButton" : "click " + card.Groups[1].Value)
+                    : screen.Contains("[skipButton]") ? "click skipButton" : "wait 5";
+                screen = player.Run(last = command);
+            }
+            return screen;
+        }
+
+        [Fact]
+        public void ContinueResumesAGameLeftMidWayAtItsPhase()
+        {
+            string folder = NewFolder();
+            Player player = NewPlayer(folder);
+            PlayUntil(player, StartGame(player), "Bunker, Drag a card");
+            player = NewPlayer(folder);
+            Assert.Contains("[ContinueButton] \"continue\"", player.Start("MainMenu"));
+            string game = player.Run("click ContinueButton");
+            Assert.Contains("ActionHintLabel: Bunker, Drag a card up to play it.", game);
+            Assert.Contains("Hero Panel Bunker/characterPanelHud/hpLabel: 28", game);
+            Assert.Contains("Hero Panel Bunker/characterPanelHud/cardsInPlayLabel: 2", player.Run("drag CardMaintenanceUnit cardsInPlayArea"));
+        }
+
+        [Fact]
+        public void UndoRestoresAnEarlierPointAndDropsTheLaterOnes()
+        {
+            Player player = NewPlayer(NewFolder());
+            PlayUntil(player, StartGame(player), "Bunker, Drag a card");
+            string dialog = player.Run("click undoButton");
+            Assert.Contains("NameLabel#1: Baron Blade", dialog);
+            Assert.Contains("[99 undo-0001-01-01-Bunker-PlayCard] \"Play a Card\"", dialog);
+            string restored = player.Run("click 99 undo-0001-00-01-BaronBlade-PlayCard");
+            Assert.Contains("titleLabel: Select the 1st player to discard a card", restored);
+            Assert.Contains("Hero Panel Bunker/characterPanelHud/hpLabel: 30", restored);
+            dialog = player.Run("click undoButton");
+            Assert.Contains("[99 undo-0001-00-01-BaronBlade-PlayCard]", dialog);
+            Assert.DoesNotContain("Bunker-PlayCard", dialog);
+            player.Run("click CloseUndoButton");
+            Assert.Contains("ActionHintLabel: Bunker, Drag a card up to play it.", PlayUntil(player, player.Run("screen"), "Bunker, Drag a card"));
+        }
+
+        [Fact]
+        public void OptionsChangeTheSettingsTheGameReadsAndHoldOnTheNextStart()
+        {
+            string folder = NewFolder();
+            Player player = NewPlayer(folder);
+            player.Start("MainMenu");
+            Assert.Contains("[NewGameCutsceneCheckbox] \"game intro\" (on)", player.Run("click OptionsButton"));
+            player.Run("click NewGameCutsceneCheckbox");
+            Assert.Contains("MusicSlider = 0.25", player.Run("type MusicSlider 0.25"));
+            player = NewPlayer(folder);
+            player.Start("MainMenu");
+            Assert.Equal(0.25f, PlayerPrefsX.GetFloat(GameConstants.MusicVolumeKey, 1f));
+            string options = player.Run("click OptionsButton");
+            Assert.Contains("[NewGameCutsceneCheckbox] \"game intro\" (off)", options);
+            Assert.Contains("MusicSlider = 0.25", options);
+            player.Run("click CloseOptionsButton");
+            player.Run("click NewGameButton");
+            player.Run("click NotNowButton");
+            foreach (string deck in new[] { "BaronBlade", "Bunker", "Fanatic", "TheWraith", "Megalopolis" })
+                player.Run("click " + deck);
+            Assert.StartsWith("== GameView ==", player.Run("click FightButton"));   // no game intro
+        }
+
+        [Fact]
+        public void TheGameMenuRestartsTheGameOrGoesBackToTheMainMenu()
+        {
+            Player player = NewPlayer(NewFolder());
+            PlayUntil(player, StartGame(player), "Bunker, Drag a card");
+            Assert.Contains("[RestartButton] \"restart\"", player.Run("click menuButton"));
+            Assert.DoesNotContain("[RestartButton]", player.Run("click ResumeButton"));
+            player.Run("click menuButton");
+            Assert.Contains("[ContinueButton] \"continue\"", player.Run("click MainMenuButton"));
+            Assert.Contains("Bunker, Drag a card", player.Run("click ContinueButton"));
+            player.Run("click menuButton");
+            player.Run("click RestartButton");
+            string restarted = player.Run("click ConfirmRestartButton");
+            Assert.Contains("PhaseLabel: START OF GAME", restarted);
+            Assert.Contains("Hero Panel Bunker/characterPanelHud/hpLabel: 30", restarted);
+        }
+
+        [Fact]
+        public void SetupPlaysFiveHeroesInAdvancedModeAndKeepsALockedPromoOut()
+        {
+            Player player = NewPlayer(NewFolder());
+            player.Start("MainMenu");
+            player.Run("click NewGameButton");
+            player.Run("click NotNowButton");
+            player.Run("click Bunker");
+            Assert.Contains("Bunker/VariantNameLabel: GI Bunker", player.Run("click Bunker/VariantsButton"));
+            Assert.Contains("DescriptionLabel: this variant is locked", player.Run("click Bunker"));
+            player.Run("click CloseVariantInfoButton");
+            Assert.Contains("[AdvancedCheckbox] \"advanced\" (on)", player.Run("click AdvancedCheckbox"));
+            foreach (string deck in new[] { "BaronBlade", "AbsoluteZero", "Fanatic", "TheVisionary", "TheWraith", "Megalopolis" })
+                player.Run("click " + deck);
+            player.Run("click FightButton");
+            player.Run("click StartGameButton");
+            string game = player.Run("click StartGameButton");
+            Assert.Equal(5, Regex.Matches(game, @"Hero Panel \w+/characterPanelHud/hpLabel").Count);
+            Assert.Contains("CardBunkerCharacter/TitleLabel: bunker", game);
+            Assert.NotNull(ScreenText.Find("VillainLayout5Players"));
+            Assert.True(UIGameView.Instance.GameController.Game.IsAdvanced);
+        }
+
+        [Fact]
+        public void SetupPlaysFourHeroesInTheirLayout()
+        {
+            Player player = NewPlayer(NewFolder());
+            string game = StartGame(player, 1, "BaronBlade", "AbsoluteZero", "Bunker", "Fanatic", "TheWraith", "Megalopolis");
+            Assert.Equal(4, Regex.Matches(game, @"Hero Panel \w+/characterPanelHud/hpLabel").Count);
+            Assert.NotNull(ScreenText.Find("HeroLayout4Players"));
+        }
+
+        [Fact]
+        public void RandomPicksAVillainHeroesAndAnEnvironment()
+        {
+            Player player = NewPlayer(NewFolder());
+            player.Start("MainMenu");
+            player.Run("click NewGameButton");
+            string setup = player.Run("click NotNowButton");
+            Assert.DoesNotMatch(@"SelectedHeroesArea\]\n  ", setup);
+            setup = player.Run("click RandomButton");
+            Assert.Matches(@"\[SelectedVillainArea\]\n  \[?\w+/", setup);
+            Assert.Matches(@"\[SelectedEnvironmentArea\]\n  \[?\w+/", setup);
+            player.Run("click FightButton");
+            player.Run("click StartGameButton");
+            Assert.InRange(Regex.Matches(player.Run("click StartGameButton"), @"Hero Panel \w+/characterPanelHud/hpLabel").Count, 3, 5);
+        }
+
+        [Fact]
+        public void TheEndGameScreenShowsACellPerTurnTakerAndTryAgainPlaysTheSameDecks()
+        {
+            Player player = NewPlayer(NewFolder());
+            // Seeded so that Wagner Mars Base's self-destruct sequence comes out at once and ends the game.
+            string game = StartGame(player, 4, "BaronBlade", "Bunker", "Fanatic", "TheWraith", "WagnerMarsBase");
+            string end = PlayUntil(player, game, "== EndGame ==");
+            Assert.Contains("EndGame/DescriptionLabel: you lose!", end);
+            Assert.Matches(@"NameLabel#1: Bunker\nHPLabel#1: \d+\nNameLabel#2: Fanatic\nHPLabel#2: \d+\nNameLabel#3: The Wraith", end);
+            Assert.Contains("VillainCell/NameLabel: Baron Blade", end);
+            Assert.Contains("[NewGameButton] \"new game\"", end);
+            string again = player.Run("click TryAgainButton");
+            Assert.StartsWith("== GameView ==", again);
+            foreach (string panel in new[] { "Hero Panel Bunker/characterPanelHud/hpLabel: 30", "Hero Panel Fanatic/", "Hero Panel TheWraith/", "Environment Panel WagnerMarsBase/" })
+                Assert.Contains(panel, again);
+        }
+
+        [Fact]
+        public void APromoUnlockedInAGameIsShownAndThenOfferedInTheSetup()
+        {
+            Player player = NewPlayer(NewFolder());
+            StartGame(player, 45);   // Bunker starts with all three mode cards in hand
+            player.Run("drag CardUpgradeMode cardsInPlayArea");
+            player.Run("drag CardRechargeMode cardsInPlayArea");
+            PlayUntil(player, player.Run("screen"), "destroy Recharge Mode");
+            player.Run("click YesButton");
+            PlayUntil(player, player.Run("screen"), "Bunker, Drag a card");
+            string unlocked = player.Run("drag CardTurretMode cardsInPlayArea");
+            Assert.Contains("announcementLabel: You've just unlocked a variant card!", unlocked);
+            Assert.Contains("CardGIBunkerCharacter/TitleLabel: gi bunker", unlocked);
+            player.Run("click ContinueButton");
+            player.Run("click menuButton");
+            player.Run("click MainMenuButton");
+            player.Run("click NewGameButton");
+            player.Run("click NotNowButton");
+            player.Run("click Bunker");
+            string setup = player.Run("click Bunker/VariantsButton");
+            Assert.DoesNotContain("VariantNameLabel", setup);   // unlocked: shown as the card itself
+            foreach (string deck in new[] { "BaronBlade", "Fanatic", "TheWraith", "Megalopolis" })
+                player.Run("click " + deck);
+            player.Run("click FightButton");
+            player.Run("click StartGameButton");
+            Assert.Contains("CardGIBunkerCharacter/TitleLabel: gi bunker", player.Run("click StartGameButton"));
+        }
+    
+        [Fact]
+        public void TheDamagePreviewShowsTheDamageATargetWouldTakeAndWhy()
+        {
+            Player player = NewPlayer(NewFolder());
+            PlayUntil(player, StartGame(player), "Fanatic, Drag a card");
+            Assert.Contains("titleLabel: Fanatic, Select a target to be dealt damage", player.Run("drag CardSmiteTheTransgressor cardsInPlayArea"));
+            Assert.Contains("DamageAmountLabel: 2", player.Run("click CardMobileDefensePlatform1"));
+            string preview = player.Run("click CardBaronBladeCharacter0");
+            Assert.Contains("DamageAmountLabel: 0", preview);   // the platform keeps Baron Blade from damage
+            Assert.Contains("CardTitleLabel: mobile defense platform", preview);
+        }
+
+        [Fact]
+        public void TheGameViewPanelsShowHelpEffectsAFullCardAndAHerosDetails()
+        {
+            Player player = NewPlayer(NewFolder());
+            StartGame(player);
+            Assert.Contains("help_gameplay_turn-villain(Clone)/Label: the villain's turn", player.Run("click helpButton"));
+            player.Run("click CloseHelpButton");
+            Assert.Contains("[EffectEntryPrefab(Clone)#2] \"There is 1 Mobile Defense Platform in play.\"", player.Run("click effectsButton"));
+            Assert.Contains("CardPoweredRemoteTurret/TitleLabel: powered remote turret", player.Run("click EffectEntryPrefab(Clone)#2"));
+            Assert.DoesNotContain("CardPoweredRemoteTurret", player.Run("click BlockingButton"));
+            player.Run("click CloseEffectsButton");
+            Assert.Contains("CardAbsolution/TitleLabel: absolution", player.Run("click Hero Panel Fanatic"));   // Fanatic's hand
+            Assert.Contains("CardInfraredEyepiece/TitleLabel: infrared eyepiece", player.Run("click NextHeroButton"));
+            Assert.DoesNotContain("CardInfraredEyepiece", player.Run("click CloseHeroDetailButton"));
+        }
+    }
+}
