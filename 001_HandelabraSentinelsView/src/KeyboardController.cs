@@ -47,7 +47,8 @@ namespace Handelabra.Sentinels.View
 
         protected void AssumeInstance()
         {
-            enabled = false;
+            _instance = this;
+            enabled = true;
         }
 
         private void Awake()

@@ -1,5 +1,5 @@
 // Stand-in for NGUI's UICamera: the static input state the client reads, and Notify, through which
-// the player delivers clicks, presses, drags and keys (as NGUI's camera does after a raycast).
+// the player delivers clicks, presses, drags and keys (as NGUI's camera does after a raycast or a key press).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -36,10 +36,21 @@ public class UICamera : MonoBehaviour
 	void OnEnable() { list.Add(this); }
 	void OnDisable() { list.Remove(this); }
 
-	/// <summary>Sends an NGUI event (OnClick, OnPress, OnDrag, OnDrop, OnKey...) to every script on an active object.</summary>
+	static int notifying;
+
+	/// <summary>Sends an NGUI event (OnClick, OnPress, OnDrag, OnDrop, OnKey...) to every script on an active object.
+	/// Events sent from handlers nest at most 10 deep (hover that takes the keyboard focus hovers again).</summary>
 	public static void Notify(GameObject go, string funcName, object obj)
 	{
-		if (go != null && go.activeInHierarchy)
-			go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
+		if (go == null || !go.activeInHierarchy || notifying > 10) return;
+		notifying++;
+		try { go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver); }
+		finally { notifying--; }
+	}
+
+	/// <summary>A key pressed: the arrow keys go to the selected object as OnKey, to move the selection.</summary>
+	public static void Key(KeyCode key)
+	{
+		if (key >= KeyCode.UpArrow && key <= KeyCode.LeftArrow) Notify(selectedObject, "OnKey", key);
 	}
 }

@@ -84,7 +84,7 @@ namespace UnityPlayer
 			}
 			if (verb == "key")
 			{
-				if (Enum.TryParse(rest, out KeyCode key)) UnityRuntime.PressKey(key);
+				if (Enum.TryParse(rest, out KeyCode key)) { UnityRuntime.PressKey(key); UICamera.Key(key); }
 				else UnityRuntime.PressButton(rest);
 				return null;
 			}
