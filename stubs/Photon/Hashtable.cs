@@ -8,6 +8,24 @@ namespace ExitGames.Client.Photon
 	/// <summary>A dictionary whose indexer gives null for a missing key.</summary>
 	public class Hashtable : Dictionary<object, object>
 	{
+		/// <summary>Takes in one entry of a property table if its key is a string (a custom property): null removes it.</summary>
+		internal bool SetCustomProperty(KeyValuePair<object, object> pair)
+		{
+			if (!(pair.Key is string))
+			{
+				return false;
+			}
+			if (pair.Value == null)
+			{
+				Remove(pair.Key);
+			}
+			else
+			{
+				this[pair.Key] = pair.Value;
+			}
+			return true;
+		}
+
 		public new object this[object key]
 		{
 			get

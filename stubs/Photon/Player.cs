@@ -61,16 +61,9 @@ namespace ExitGames.Client.Photon.LoadBalancing
 			}
 			foreach (KeyValuePair<object, object> pair in properties)
 			{
-				if (pair.Key is string)
+				if (CustomProperties.SetCustomProperty(pair))
 				{
-					if (pair.Value == null)
-					{
-						CustomProperties.Remove(pair.Key);
-					}
-					else
-					{
-						CustomProperties[pair.Key] = pair.Value;
-					}
+					continue;
 				}
 				else if (pair.Key is byte && (byte)pair.Key == WellKnownKey.PlayerName)
 				{
