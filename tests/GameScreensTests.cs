@@ -187,7 +187,7 @@ namespace Handelabra.Sentinels.Tests
             // Seeded so that Wagner Mars Base's self-destruct sequence comes out at once and ends the game.
             string game = StartGame(player, 4, "BaronBlade", "Bunker", "Fanatic", "TheWraith", "WagnerMarsBase");
             string end = PlayUntil(player, game, "== EndGame ==");
-            Assert.Contains("EndGame/DescriptionLabel: you lose!", end);
+            Assert.Contains("DescriptionLabel: you lose!", end);
             Assert.Matches(@"NameLabel#1: Bunker\nHPLabel#1: \d+\nNameLabel#2: Fanatic\nHPLabel#2: \d+\nNameLabel#3: The Wraith", end);
             Assert.Contains("VillainCell/NameLabel: Baron Blade", end);
             Assert.Contains("[NewGameButton] \"new game\"", end);
@@ -251,6 +251,34 @@ namespace Handelabra.Sentinels.Tests
             Assert.Contains("CardAbsolution/TitleLabel: absolution", player.Run("click Hero Panel Fanatic"));   // Fanatic's hand
             Assert.Contains("CardInfraredEyepiece/TitleLabel: infrared eyepiece", player.Run("click NextHeroButton"));
             Assert.DoesNotContain("CardInfraredEyepiece", player.Run("click CloseHeroDetailButton"));
+        }
+
+        [Fact]
+        public void FastForwardATemporaryCardASkippedTurnAndTheCardsWindow()
+        {
+            Player player = NewPlayer(NewFolder());
+            PlayerPrefsX.SetFloat(GameConstants.FullCardDurationKey, 1f);   // a played card stays until dismissed
+            // Seeded so that Wagner Mars Base's self-destruct sequence comes out at once.
+            StartGame(player, 4, "BaronBlade", "Bunker", "Fanatic", "TheWraith", "WagnerMarsBase");
+            Assert.NotNull(ScreenText.Find("TemporaryFullCardPanel/CardMobileDefensePlatform"));
+            player.Run("click TemporaryFullCardPanel");
+            Assert.Null(ScreenText.Find("TemporaryFullCardPanel/CardMobileDefensePlatform"));
+            Assert.Contains("[FastForwardButton] \"fast forward\"\n", player.Run("wait 5"));
+            Assert.NotNull(ScreenText.Find("TemporaryFullCardPanel/CardBladeBattalion"));
+            PlayerPrefsX.SetFloat(GameConstants.FullCardDurationKey, 0f);
+            Assert.Contains("ActionHintLabel: Bunker, Drag a card", player.Run("hold FastForwardButton 1"));   // dismissed, the game goes on
+            string asked = PlayUntil(player, player.Run("screen"), @"\[YesButton\]");
+            Assert.Contains("titleLabel: Bunker, Do you want to skip the rest of your turn?", asked);
+            Assert.Contains("[table/CardSelfDestructSequence/CardsUnderWidget] \"2\"", asked);
+            player.Run("click YesButton");
+            string next = player.Run("wait 10");   // Bunker's turn is skipped: Fanatic is asked
+            Assert.Contains("titleLabel: Fanatic, Do you want to skip the rest of your turn?", next);
+            Assert.Contains("[table/CardSelfDestructSequence/CardsUnderWidget] \"3\"", next);
+            string under = player.Run("click table/CardSelfDestructSequence/CardsUnderWidget");
+            Assert.Contains("windowTitle: cards under Self Destruct Sequence", under);
+            Assert.Contains("CardOxygenLeak/TitleLabel: oxygen leak", under);
+            Assert.DoesNotContain("windowTitle", player.Run("click CloseCardsButton"));
+            Assert.Contains("windowTitle: Bunker's deck (not actual order)", player.Run("click Hero Panel Bunker/deckPile"));
         }
     }
 }

@@ -1,5 +1,10 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using Handelabra.Sentinels.Engine.Controller;
 using Handelabra.Sentinels.View;
+using Parse;
 using UnityPlayer;
 using Xunit;
 
@@ -94,13 +99,68 @@ namespace Handelabra.Sentinels.Tests
             Assert.Contains("Drag Back Fist Strike up to play it.", player.Run("wait 10"));
         }
 
+        /// <summary>Ends the game in the game view as the engine does when it is won or lost.</summary>
+        static string EndTheGame(Player player, EndingResult result)
+        {
+            GameController game = UIGameView.Instance.GameController;
+            UnityEngine.UnityRuntime.RunOnMainThread(() => UIGameView.Instance.StartCoroutine(game.GameOver(result, "")));
+            return player.Run("wait 1");
+        }
+
         [Fact]
-        public void TheLearnToPlayEndGameInfoOffersAnotherGame()
+        public void TheLearnToPlayEditionsEndGameLeadsToItsInfoScreenAndAnotherGame()
         {
             Player player = NewPlayer();
-            Assert.Contains("more heroes wait for you", player.Start("LearnToPlayEndGameHeroes"));
+            player.Start("LearnToPlayMenu");
+            player.Run("click PlayTutorialButton");
+            player.Run("click StartGameButton");
+            string end = EndTheGame(player, EndingResult.HeroesDestroyedDefeat);
+            Assert.Contains("[LearnToPlayNextButton] \"next\"", end);
+            Assert.Contains("more heroes wait for you", player.Run("click LearnToPlayNextButton"));
             Assert.Contains("[FreestyleButton]", player.Run("click PlayAgainButton"));
             Assert.StartsWith("== GameIntro", player.Run("click FreestyleButton"));
+        }
+
+        /// <summary>What quitting the program clears: the one-shots and awards the client keeps in memory.</summary>
+        static void ForgetOneShots()
+        {
+            foreach (FieldInfo f in typeof(ScenarioManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+                f.SetValue(null, f.FieldType == typeof(Dictionary<string, Periodical>) ? new Dictionary<string, Periodical>() : null);
+        }
+
+        [Fact]
+        public void AWonOneShotShowsItsAwardAndKeepsIt()
+        {
+            ParseObject scenario = new ParseObject("Scenario"), periodical = new ParseObject("Periodical");
+            scenario["villains"] = new List<object> { "BaronBlade" };
+            scenario["heroes"] = new List<object> { "Bunker", "Fanatic", "TheWraith" };
+            scenario["environments"] = new List<object> { "Megalopolis" };
+            periodical["title"] = "today's";
+            periodical["scenario"] = scenario;
+            periodical["startDate"] = DateTime.UtcNow.AddMinutes(-1);
+            periodical["endDate"] = DateTime.UtcNow.AddDays(7);
+            periodical.SaveAsync();
+            try
+            {
+                Player player = NewPlayer();
+                Assert.Contains("[PeriodicalGameButton] \"new weekly one-shot!\"", player.Start("MainMenu"));
+                player.Run("click PeriodicalGameButton");
+                player.Run("click PlayLocalButton");
+                player.Run("click StartGameButton");
+                player.Run("click StartGameButton");
+                string end = EndTheGame(player, EndingResult.VillainDestroyedVictory);
+                Assert.Contains("TitleLabel: today's", end);
+                Assert.Contains("AwardLabel: Mint", end);
+                ForgetOneShots();   // a new start reads the awards file
+                Assert.Contains("[PeriodicalGameButton] \"weekly one-shots\"", player.Start("MainMenu"));
+                Assert.Contains("AwardLabel: Mint", player.Run("click PeriodicalGameButton"));
+            }
+            finally
+            {
+                periodical.DeleteAsync();
+                scenario.DeleteAsync();
+                ForgetOneShots();
+            }
         }
 
         static string SendFeedback(Player player)

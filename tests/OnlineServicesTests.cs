@@ -13,8 +13,16 @@ namespace Handelabra.Sentinels.Tests
     /// The client's online jobs played through the player on their stand-ins: the DLC store on the billing stand-in,
     /// news and weekly one-shots on the Parse stand-in, multiplayer on the Photon stand-in.
     /// </summary>
-    public class OnlineServicesTests
+    public class OnlineServicesTests : IDisposable
     {
+        /// <summary>After each test: the Photon stand-in's cloud (its clients and rooms) and the rooms' past players
+        /// are cleared, so no room of one test shows in the next one's list.</summary>
+        public void Dispose()
+        {
+            ExitGames.Client.Photon.LoadBalancing.LoadBalancingClient.ResetCloudForTest();
+            MultiplayerManager.PlayersEverInCurrentRoom.Clear();
+        }
+
         static Player NewPlayer()
         {
             Player player = new Player(Path.Combine(Path.GetTempPath(), "online-tests", Path.GetRandomFileName()));
@@ -262,6 +270,183 @@ namespace Handelabra.Sentinels.Tests
             Assert.Null(decisions.ApplyRemoteAnswersToDecisions(new Engine.Controller.IDecision[] { pending }));
             Assert.False(pending.Completed);
             Assert.Contains(decisions.RemoteDecisionAnswers, a => a.DecisionIdentifier == "not-pending");
+        }
+
+        /// <summary>Alice (the player) opens a custom room and plays Bunker and The Wraith against Baron Blade in
+        /// Megalopolis; Bob (the test's client) joins and asks the room's master for Fanatic. Returns the game view.</summary>
+        static string TwoPlayerGame(Player player, out SentinelsClient bob)
+        {
+            player.Start("MainMenu");
+            bob = Bob(player);
+            GooglePlayGames.PlayGamesPlatform.SignInForTest("g1", "Alice");
+            player.Run("click MultiplayerButton");
+            player.Run("click CustomGameButton");
+            string name = System.Text.RegularExpressions.Regex.Match(player.Run("click CreateGameButton"), "RoomNameLabel: (.*)").Groups[1].Value;
+            Pump(player, bob);
+            bob.OpJoinRoom(name);
+            Pump(player, bob);
+            bob.CurrentRoom.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { SentinelsClient.RoomRandomSeedKey, 7 } });
+            foreach (string deck in new[] { "BaronBlade", "Bunker", "TheWraith", "Megalopolis" })
+                player.Run("click " + deck);
+            var toMaster = new ExitGames.Client.Photon.LoadBalancing.RaiseEventOptions { Receivers = ExitGames.Client.Photon.LoadBalancing.ReceiverGroup.MasterClient };
+            bob.OpRaiseEvent((byte)RemoteGameEvents.OnRequestStartControllingHero, new ExitGames.Client.Photon.Hashtable { { "h", "Fanatic" } }, true, toMaster);
+            bob.LocalPlayer.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "r", true } });
+            Assert.Contains("Fanatic/PlayerMarkerContainer/PlayerMarkerPrefab(Clone)/NameLabel: Bob", Pump(player, bob));
+            Assert.Contains("[StartGameButton]", player.Run("click ReadyButton"));
+            player.Run("click StartGameButton");
+            string game = player.Run("click StartGameButton");
+            Assert.Contains("heroPanelLocations3/PlayerMarker/NameLabel: Bob", game);
+            return game;
+        }
+
+        static readonly ExitGames.Client.Photon.LoadBalancing.RaiseEventOptions ToAll = new ExitGames.Client.Photon.LoadBalancing.RaiseEventOptions { Receivers = ExitGames.Client.Photon.LoadBalancing.ReceiverGroup.All };
+
+        /// <summary>Alice plays her heroes' first turns up to Fanatic's (Bob's) first card; Bob votes as Alice does
+        /// on shared decisions. The final answers Bob hears go into seen.</summary>
+        static string PlayAlicesHeroes(Player player, SentinelsClient bob, List<RemoteDecisionAnswer> seen)
+        {
+            bob.OnRemoteDecisionAnswered += (answer, isVote, isFinal) =>
+            {
+                if (isFinal) seen.Add(answer);
+                if (isVote && answer.PlayerID != bob.LocalPlayer.ID)
+                    bob.OpRaiseEvent((byte)RemoteGameEvents.OnVoteDecisionAnswer, new RemoteDecisionAnswer(answer.DecisionIdentifier, answer.AnswerIndex, false, false, bob.LocalPlayer.ID, false, false).ToHashtable(), true, ToAll);
+            };
+            string game = Pump(player, bob);
+            for (int i = 0; i < 8 && !game.Contains("Fanatic is choosing"); i++)
+            {
+                System.Text.RegularExpressions.Match drag = System.Text.RegularExpressions.Regex.Match(game, @"Drag a card up to play it[^$]*?\n\s*(Card[A-Za-z]+)/TitleLabel");
+                player.Run(game.Contains("ConfirmPanel/Card") ? "click ConfirmButton" : game.Contains("ConfirmButtonLabel: vote") ? "click " + System.Text.RegularExpressions.Regex.Match(game, @"(?m)^(Card\w+?\d+)/").Groups[1].Value : drag.Success ? "drag " + drag.Groups[1].Value + " cardsInPlayArea" : "click skipButton");
+                game = Pump(player, bob);
+            }
+            return game;
+        }
+
+        [Fact]
+        public void TwoClientsPlayOneGameEachAnsweringForItsOwnHeroes()
+        {
+            Player player = NewPlayer();
+            SentinelsClient bob;
+            TwoPlayerGame(player, out bob);
+            List<RemoteDecisionAnswer> seen = new List<RemoteDecisionAnswer>();
+            string game = PlayAlicesHeroes(player, bob, seen);
+            Assert.Contains("ActionHintLabel: Fanatic is choosing a card to play...", game);
+            Assert.Equal(new[] { "1-1", "1-2", "2", "3", "4", "5" }, seen.Select(a => a.DecisionIdentifier));
+            Assert.True(seen[3].Skipped);   // Bunker's power, skipped by Alice's click
+            string fanatics = "6";   // Bob's own copy of the game numbers Fanatic's decision the same way
+            var toMaster = new ExitGames.Client.Photon.LoadBalancing.RaiseEventOptions { Receivers = ExitGames.Client.Photon.LoadBalancing.ReceiverGroup.MasterClient };
+            bob.OpRaiseEvent((byte)RemoteGameEvents.OnDecisionAnswer, new RemoteDecisionAnswer(fanatics, 0, false, false, bob.LocalPlayer.ID, true, false).ToHashtable(), true, toMaster);
+            game = Pump(player, bob);
+            Assert.Contains("Hero Panel Fanatic/characterPanelHud/cardsInPlayLabel: 2", game);   // Bob's card played
+            Assert.Contains("ActionHintLabel: Fanatic is choosing a power to use...", game);
+            Assert.Equal(fanatics, seen.Last().DecisionIdentifier);   // sent back to all as the final answer
+        }
+
+        [Fact]
+        public void AKickedPlayerLeavesTheRoomAndCannotJoinItAgain()
+        {
+            Player player = NewPlayer();
+            player.Start("MainMenu");
+            SentinelsClient bob = Bob(player);
+            bob.CreateRoom("Kick Room #2", null, null);
+            Pump(player, bob);
+            GooglePlayGames.PlayGamesPlatform.SignInForTest("g1", "Alice");
+            player.Run("click MultiplayerButton");
+            player.Run("click Kick Room #2");
+            Pump(player, bob);
+            // Bob, the room's master, kicks Alice as KickPlayerFromRoom does: her name into C6, the kick event to her alone.
+            ExitGames.Client.Photon.LoadBalancing.Player alice = bob.CurrentRoom.Players.Values.First(p => !p.IsLocal);
+            bob.CurrentRoom.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { SentinelsClient.RoomKickedPlayersKey, alice.NickName } });
+            bob.OpRaiseEvent((byte)RemoteGameEvents.OnPlayerKicked, null, true, new ExitGames.Client.Photon.LoadBalancing.RaiseEventOptions { TargetActors = new[] { alice.ID } });
+            Pump(player, bob);
+            Assert.Single(bob.CurrentRoom.Players);
+            Assert.DoesNotContain("[Kick Room #2]", player.Run("click BackButton"));
+            player.Run("click FindGameButton");
+            Assert.Contains("FindGameErrorLabel: Could not join the game because you have been kicked.", player.Run("type RoomNameTextBox Kick Room #2"));
+        }
+        [Fact]
+        public void AnUndoBothPlayersVoteForIsSentToAllAndLoaded()
+        {
+            Player player = NewPlayer();
+            SentinelsClient bob;
+            TwoPlayerGame(player, out bob);
+            Assert.Contains("ActionHintLabel: Fanatic is choosing a card to play...", PlayAlicesHeroes(player, bob, new List<RemoteDecisionAnswer>()));
+            List<RemoteUndo> heard = new List<RemoteUndo>();
+            bob.OnRemoteUndo += (undo, isVote) => { if (!isVote) heard.Add(undo); };
+            string point = System.Text.RegularExpressions.Regex.Match(player.Run("click undoButton"), @"\[(\d+ (undo-[^\]]*TheWraith[^\]]*))\]").Groups[1].Value;
+            player.Run("click " + point);
+            Pump(player, bob);
+            Assert.Empty(heard);   // Alice's vote alone does not carry it
+            string key = point.Substring(point.IndexOf(' ') + 1);
+            bob.OpRaiseEvent((byte)RemoteGameEvents.OnVoteUndo, new RemoteUndo(key, bob.LocalPlayer.ID).ToHashtable(), true, ToAll);
+            string game = Pump(player, bob);
+            Assert.Equal(key, Assert.Single(heard).UndoFile);
+            Assert.Contains("ActionHintLabel: The Wraith, Drag a card up to play it.", game);   // back at her play
+        }
+
+        [Fact]
+        public void TryAgainOnTheEndGameScreenPlaysAgainOnceBothPlayersVoteForIt()
+        {
+            Player player = NewPlayer();
+            SentinelsClient bob;
+            TwoPlayerGame(player, out bob);
+            Engine.Controller.GameController game = UIGameView.Instance.GameController;
+            UnityEngine.UnityRuntime.RunOnMainThread(() => UIGameView.Instance.StartCoroutine(game.GameOver(Engine.Controller.EndingResult.HeroesDestroyedDefeat, "")));
+            Assert.Contains("[TryAgainButton] \"try again\"", Pump(player, bob));
+            Assert.Equal(true, bob.CurrentRoom.CustomProperties["go"]);
+            Assert.Contains("Grid/PlayerMarkerPrefab(Clone)/NameLabel: Alice", player.Run("click TryAgainButton"));   // her vote
+            Pump(player, bob);
+            Assert.Equal((byte)2, bob.CurrentRoom.Players.Values.First(p => !p.IsLocal).CustomProperties["x"]);
+            bob.LocalPlayer.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "x", (byte)2 } });
+            string again = Pump(player, bob);
+            Assert.StartsWith("== GameView ==", again);
+            Assert.Contains("heroPanelLocations3/PlayerMarker/NameLabel: Bob", again);
+            Assert.Null(bob.CurrentRoom.CustomProperties["go"]);   // cleared by the room's master for all
+        }
+        [Fact]
+        public void APlayerWhoLeavesAGameRejoinsWatchesAndRegainsHerHeroes()
+        {
+            Player player = NewPlayer();
+            SentinelsClient bob;
+            TwoPlayerGame(player, out bob);
+            PlayAlicesHeroes(player, bob, new List<RemoteDecisionAnswer>());
+            bob.OnRequestRegainControlOfHero += (id, hero, promo) =>   // Bob, now the room's master, hands them back
+            {
+                ExitGames.Client.Photon.LoadBalancing.Player alice = bob.CurrentRoom.GetPlayer(id);
+                alice.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "h", string.Join(",", alice.GetCommaSeparatedProperty("h").Concat(new[] { hero })) } });
+            };
+            player.Run("click menuButton");
+            player.Run("click MainMenuButton");
+            Pump(player, bob);
+            Assert.Single(bob.CurrentRoom.Players);
+            Assert.Contains("[AbandonButton] \"abandon\"", player.Run("click MultiplayerButton"));
+            string game = player.Run("click RejoinButton");   // the game as she left it, watched: no hero is hers
+            Assert.Contains("ActionHintLabel: Fanatic is choosing a card to play...", game);
+            Assert.DoesNotContain("PlayerMarker/NameLabel: Alice", game);
+            game = Pump(player, bob);
+            Assert.Contains("heroPanelLocations1/PlayerMarker/NameLabel: Alice", game);
+            Assert.Contains("heroPanelLocations2/PlayerMarker/NameLabel: Alice", game);
+        }
+
+        [Fact]
+        public void AGameSentForResyncIsLoadedAfterOKAndTheGameIsSentToWhoAsks()
+        {
+            Player player = NewPlayer();
+            SentinelsClient bob;
+            TwoPlayerGame(player, out bob);
+            List<RemoteDecisionAnswer> seen = new List<RemoteDecisionAnswer>();
+            PlayAlicesHeroes(player, bob, seen);
+            ExitGames.Client.Photon.Hashtable sent = null;
+            bob.OnSyncResponse += (key, id, bytes, answers) => sent = new ExitGames.Client.Photon.Hashtable { { "k", key }, { "b", bytes }, { "d", answers.Select(a => a.ToHashtable()).ToArray() } };
+            int alice = bob.CurrentRoom.Players.Keys.First(id => id != bob.LocalPlayer.ID);
+            var toAlice = new ExitGames.Client.Photon.LoadBalancing.RaiseEventOptions { TargetActors = new[] { alice } };
+            bob.OpRaiseEvent((byte)RemoteGameEvents.OnSyncRequest, "undo-0001-02-01-TheWraith-PlayCard", true, toAlice);
+            Pump(player, bob);
+            Assert.Equal(seen.Count, ((ExitGames.Client.Photon.Hashtable[])sent["d"]).Length);   // her game's file, with the answers she applied
+            bob.OpRaiseEvent((byte)RemoteGameEvents.OnSyncResponse, sent, true, toAlice);   // sent back as Bob's game
+            Assert.Contains("Their game has arrived: press OK to continue from it.", Pump(player, bob));
+            string game = player.Run("click OKButton");   // from Fanatic's play back to The Wraith's
+            Assert.Contains("hudBar/NameLabel: The Wraith", game);
+            Assert.Contains("PhaseLabel: Play a Card", game);
         }
     }
 }

@@ -21,7 +21,20 @@ namespace Handelabra.Sentinels.View
 
         private void Start()
         {
+            GameSetupViewController.OnFinishedSetup += GameSetupFinishedSetup;
+        }
 
+        private void Update()
+        {
+            AssureNavigationItemHasFocus();
+            OnConfirmButtonClickOnItem();
+            ListenForControllerType();
+
+            // Setup cards carry no UIButton: Confirm clicks the focused card, which picks or puts back its deck.
+            if (Input.GetButtonDown(InputCode.Confirm.ToString()) && IsGameSetupCardView(GameObjectWithKeyboardFocus))
+            {
+                UICamera.Notify(GameObjectWithKeyboardFocus, "OnClick", null);
+            }
         }
 
         /// <summary>

@@ -38,14 +38,9 @@ namespace Handelabra.Sentinels.View
 
 		public KeyboardHintPolicy ShowHintPolicy = KeyboardHintPolicy.All;
 
-		/// <summary>
-		/// Disabled after start so Update runs only once re-enabled, presumably by
-		/// KeyboardController.
-		/// </summary>
 		protected override void Start()
 		{
 			base.Start();
-			enabled = false;
 		}
 
 		private void OnDestroy()

@@ -49,6 +49,7 @@ namespace Handelabra.Sentinels.View
 			foreach (var buttonText in presentation.ButtonTitles)
 			{
 				var button = AddItem(buttonText);
+				ApplyKeyBinding(button.Button, index + 1);
 
 				// Without ButtonIndexes a button answers with its own position; with them, the
 				// entry at that position is the answer sent.

@@ -80,6 +80,7 @@ namespace Handelabra.Sentinels.View
             foreach (string buttonTitle in presentation.ButtonTitles)
             {
                 var button = AddItem(buttonTitle);
+                ApplyKeyBinding(button.Button, i + 1);
 
                 //Get index of current item
                 j = i;

@@ -6,5 +6,5 @@ public class UISprite : UIBasicSprite
 	[SerializeField] UIAtlas mAtlas;
 
 	public UIAtlas atlas { get { return mAtlas; } set { mAtlas = value; } }
-	public string spriteName;
+	public string spriteName = "";   // a serialized string, which Unity never loads as null
 }

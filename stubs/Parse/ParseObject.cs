@@ -118,5 +118,12 @@ namespace Parse
 			ParseStore.Save(this);
 			return Task.FromResult(true);
 		}
+
+		/// <summary>Removes this object from the store.</summary>
+		public Task DeleteAsync()
+		{
+			ParseStore.Objects(ClassName).Remove(ObjectId);
+			return Task.FromResult(true);
+		}
 	}
 }

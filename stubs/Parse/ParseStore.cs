@@ -49,7 +49,7 @@ namespace Parse
 			return new string(Enumerable.Range(0, 10).Select(i => letters[random.Next(letters.Length)]).ToArray());
 		}
 
-		private static Dictionary<string, Dictionary<string, object>> Objects(string className)
+		public static Dictionary<string, Dictionary<string, object>> Objects(string className)
 		{
 			Dictionary<string, Dictionary<string, object>> objects;
 			if (!classes.TryGetValue(className, out objects))

@@ -90,6 +90,12 @@ namespace ExitGames.Client.Photon.LoadBalancing
 			get { return PhotonCloud.PlayersInRoomsCount; }
 		}
 
+		/// <summary>Empties the in-process cloud, so a test's rooms and clients do not reach the next test.</summary>
+		public static void ResetCloudForTest()
+		{
+			PhotonCloud.Reset();
+		}
+
 		public bool Connect()
 		{
 			DisconnectedCause = DisconnectCause.None;

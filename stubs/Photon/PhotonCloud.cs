@@ -66,6 +66,13 @@ namespace ExitGames.Client.Photon.LoadBalancing
 			get { return rooms.Sum(r => r.Active.Count()); }
 		}
 
+		/// <summary>Forgets every client and room, as a cloud started afresh (for tests run in one process).</summary>
+		public static void Reset()
+		{
+			clients.Clear();
+			rooms.Clear();
+		}
+
 		// -- Connection and lobby
 
 		public static bool Connect(LoadBalancingClient client)

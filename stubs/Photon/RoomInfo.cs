@@ -83,8 +83,9 @@ namespace ExitGames.Client.Photon.LoadBalancing
 		/// <summary>Updates this view at once and sends the change to the room's other players.</summary>
 		public void SetCustomProperties(Hashtable propertiesToSet)
 		{
-			CacheProperties(propertiesToSet);
+			// Sent before it is cached: a caller may pass this room's own table, whose null entries caching removes.
 			PhotonCloud.SetRoomProperties(Client, propertiesToSet);
+			CacheProperties(propertiesToSet);
 		}
 	}
 }

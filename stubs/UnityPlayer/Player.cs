@@ -1,5 +1,5 @@
 // Stand-in for Unity's player: the frame loop and the input. Unity runs frames and turns the mouse and keyboard into
-// NGUI events; here typed commands (click, call, drag, type, key, wait) do that, and after each one frames run until
+// NGUI events; here typed commands (click, call, drag, type, key, hold, wait) do that, and after each one frames run until
 // the screen settles and the screen is printed as text.
 using System;
 using System.Collections.Generic;
@@ -74,12 +74,22 @@ namespace UnityPlayer
 		{
 			string verb = w[0], rest = w.Length > 1 ? w[1].Trim() : "";
 			string[] two = rest.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
-			if (Array.IndexOf(new[] { "click", "call", "drag", "type", "key", "wait" }, verb) < 0)
-				return "commands: click <object>, call <object> <method>, drag <object> <target>, type <object> <text or slider value>, key <KeyCode or InputCode>, wait <seconds>, screen, quit";
-			if (rest.Length == 0 || (two.Length < 2 && (verb == "call" || verb == "drag" || verb == "type"))) return "usage: " + verb + " needs " + (verb == "click" ? "an object" : "more");
-			if (verb == "wait")
+			if (Array.IndexOf(new[] { "click", "call", "drag", "type", "key", "wait", "hold" }, verb) < 0)
+				return "commands: click <object>, call <object> <method>, drag <object> <target>, type <object> <text or slider value>, key <KeyCode or InputCode>, hold <object> <seconds>, wait <seconds>, screen, quit";
+			if (rest.Length == 0 || (two.Length < 2 && (verb == "call" || verb == "drag" || verb == "type" || verb == "hold"))) return "usage: " + verb + " needs " + (verb == "click" ? "an object" : "more");
+			if (verb == "wait") return Wait(rest);
+			if (verb == "hold")
 			{
-				for (float t = 0; t < float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture); t += Step) UnityRuntime.RunFrame(Step);
+				// Names may hold spaces: the seconds are the last word.
+				int last = rest.LastIndexOf(' ');
+				GameObject held = ScreenText.Find(rest.Substring(0, last));
+				if (held == null) return "no object on screen named " + rest.Substring(0, last);
+				if (!Clickable(held)) return held.name + " does not take presses now";
+				UICamera.currentTouchID = -1;
+				UICamera.currentTouch.current = held;
+				UICamera.Notify(held, "OnPress", true);
+				Wait(rest.Substring(last + 1));
+				UICamera.Notify(held, "OnPress", false);
 				return null;
 			}
 			if (verb == "key")
@@ -110,6 +120,13 @@ namespace UnityPlayer
 			UICamera.selectedObject = go;
 			input.value = two[1];
 			input.Submit();
+			return null;
+		}
+
+		/// <summary>Lets game time pass, frame by frame.</summary>
+		string Wait(string seconds)
+		{
+			for (float t = 0; t < float.Parse(seconds, System.Globalization.CultureInfo.InvariantCulture); t += Step) UnityRuntime.RunFrame(Step);
 			return null;
 		}
 

@@ -18,12 +18,17 @@ namespace UnityPlayer
 		static readonly Dictionary<GameObject, List<GameObject>> declared = new Dictionary<GameObject, List<GameObject>>();
 		static readonly HashSet<(Component, string)> leftNull = new HashSet<(Component, string)>();
 		static readonly HashSet<GameObject> filled = new HashSet<GameObject>();
+		static string edition;
 
 		/// <summary>UnityRuntime.SceneBuilder: builds the named scene; false when the table has no such scene.</summary>
 		public static bool Load(string scene)
 		{
 			string lines;
 			if (!SceneTable.Scenes.TryGetValue(scene, out lines)) return false;
+			// The scene loaded in the player's first frame is the build's first scene: it names the edition.
+			if (Time.frameCount <= 1) edition = scene;
+			string extra;
+			if (SceneTable.Editions.TryGetValue(edition + "/" + scene, out extra)) lines += "\n" + extra;
 			declared.Clear();
 			leftNull.Clear();
 			filled.Clear();
@@ -89,7 +94,7 @@ namespace UnityPlayer
 			}
 			foreach (string name in rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
 			{
-				if (name == "inactive") { go.SetActive(false); continue; }
+				if (name == "inactive" || name == "active") { go.SetActive(name == "active"); continue; }
 				Type type = TypeNamed(name);
 				if (go.GetComponent(type) == null) go.AddComponent(type);
 			}
@@ -172,6 +177,7 @@ namespace UnityPlayer
 			else if (typeof(UnityEngine.Object).IsAssignableFrom(ft)) value = Reference(FindPath(right, roots), ft);
 			else if (ft == typeof(string)) value = right.Trim('"');
 			else if (ft.IsEnum) value = Enum.Parse(ft, right);
+			else if (ft == typeof(Vector3)) { float[] v = Array.ConvertAll(right.Split(','), s => float.Parse(s, CultureInfo.InvariantCulture)); value = new Vector3(v[0], v[1], v[2]); }
 			else value = Convert.ChangeType(right, Nullable.GetUnderlyingType(ft) ?? ft, CultureInfo.InvariantCulture);
 			field.SetValue(owner, value);
 		}

@@ -1,6 +1,6 @@
 // Stand-in for Unity's player: the scenes and prefabs the editor would have saved, as lines that SceneLoader reads.
-//   Path: Type Type "text"     an object (root or child) carrying components; "inactive"; the text of its UILabel
-//   Path.field = Path|value    wiring the editor made (a reference, a number, a name, or null: left empty on purpose)
+//   Path: Type Type "text"     an object (root or child) carrying components; "inactive" ("active"); its UILabel's text
+//   Path.field = Path|value    wiring the editor made (a reference, a number, a name, a position x,y,z, or null: left empty on purpose)
 //   Path.list += Path|N        an entry of a list or array field (or N new children named after it, carrying its type)
 //   Path.onClick -> Path.M     an editor-wired EventDelegate calling the public method M of a script on that object
 //   Path.onClick -> Path.M(a)  the same, with the argument the editor set (a string)
@@ -13,6 +13,13 @@ namespace UnityPlayer
 	{
 		/// <summary>The scene the player opens first, as the PC build does: the main menu.</summary>
 		public const string FirstScene = "MainMenu";
+
+		/// <summary>An edition's lines ("first scene/scene"): a build that starts with that first scene saves its scenes
+		/// so. The learn-to-play edition's end-game screen shows its learn-to-play panel.</summary>
+		public static readonly Dictionary<string, string> Editions = new Dictionary<string, string>
+		{
+			["LearnToPlayMenu/EndGame"] = "EndGame/LearnToPlayPanel: active",
+		};
 
 		public static readonly Dictionary<string, string> Scenes = new Dictionary<string, string>
 		{
@@ -225,7 +232,8 @@ namespace UnityPlayer
 				MultiplayerMenu/SteamServicePanel: SteamServicePanel inactive
 			" + Buttons("MultiplayerMenu/ConnectedPanel", "MultiplayerMenu", false, "QuickPlayButton quick_play QuickPlay", "FindGameButton find_game FindGame",
 				"CustomGameButton custom_game CustomGame", "QuickPlayPeriodicalButton weekly_one-shot QuickPlayPeriodicalGame")
-				+ Buttons("MultiplayerMenu/FindGamePanel", "MultiplayerMenu", false, "JoinButton join JoinNamedGame"),
+				+ Buttons("MultiplayerMenu/FindGamePanel", "MultiplayerMenu", false, "JoinButton join JoinNamedGame")
+				+ Buttons("MultiplayerMenu/RejoinGamePanel", "MultiplayerMenu", false, "RejoinButton rejoin RejoinGame", "AbandonButton abandon AbandonRejoinGame"),
 			["DLCStore"] = @"
 				MenuController: MenuController
 				DLCStore: UIRoot DLCStoreViewController
@@ -423,7 +431,7 @@ namespace UnityPlayer
 				CardTesting/RandomCharacterButton.onClick -> CardTesting.RandomCharacterCard
 			",
 			["SetupGame"] = @"
-				GameSetupRoot: UIRoot GameSetupViewController GameSetupKeyboardController
+				GameSetupRoot: UIRoot GameSetupKeyboardController GameSetupViewController
 				NewGameData: NewGameDataContainer
 				GameSetupRoot/FullCardPanel: UIFullCardPanel
 				GameSetupRoot/VariantInfoPanel: VariantInfoPanel inactive
@@ -440,6 +448,12 @@ namespace UnityPlayer
 				GameSetupRoot/SelectedVillainArea: DeckSelectionArea UIButton GameSetupDropHandler
 				GameSetupRoot/SelectedHeroesArea: DeckSelectionArea UIButton GameSetupDropHandler
 				GameSetupRoot/SelectedEnvironmentArea: DeckSelectionArea UIButton GameSetupDropHandler
+				GameSetupRoot/AvailableVillainsArea.localPosition = 0,300,0
+				GameSetupRoot/AvailableEnvironmentsArea.localPosition = 0,-300,0
+				GameSetupRoot/SelectedVillainArea.localPosition = 800,300,0
+				GameSetupRoot/SelectedHeroesArea.localPosition = 800,0,0
+				GameSetupRoot/SelectedEnvironmentArea.localPosition = 800,-300,0
+				GameSetupRoot/FightButton.localPosition = 800,-500,0
 				GameSetupRoot/FightButton: UIButton BoxCollider
 				GameSetupRoot/FightButton/FightButtonLabel: UILabel ""fight!""
 				GameSetupRoot/RandomButton: UIButton BoxCollider
@@ -524,6 +538,8 @@ namespace UnityPlayer
 				GameView/StopTutorialButton/Label: UILabel ""stop tutorial""
 				GameView/StopTutorialButton.onClick -> GameView.StopTutorialPressed
 				GameView/decisionWindow: UIDecisionWindow UIPanel inactive
+				GameView/decisionWindow/AutoDecideButton: UIButton UIDecisionAnswer BoxCollider inactive
+				GameView/decisionWindow.AutoDecideAnswer = GameView/decisionWindow/AutoDecideButton
 				GameView/decisionWindow/DamagePreviewNextButton: UIButton BoxCollider ShowDamagePreviewPage
 				GameView/decisionWindow/DamagePreviewNextButton/Label: UILabel ""next damage""
 				GameView/decisionWindow/DamagePreviewNextButton.NextPage = true
@@ -538,7 +554,14 @@ namespace UnityPlayer
 				GameView/heroDetailPopup/NextHeroButton: UIButton BoxCollider
 				GameView/heroDetailPopup/NextHeroButton/Label: UILabel ""next hero""
 				GameView/heroDetailPopup/NextHeroButton.onClick -> GameView/heroDetailPopup.ShowNextHero
-				GameView/showCardsWindow: UIShowCardsWindow inactive
+				GameView/showCardsWindow: UIFadePanel UIShowCardsWindow UIPanel inactive
+				GameView/showCardsWindow/windowTitle: UILabel
+				GameView/showCardsWindow/cardLocation: UICardLocation UIWidget UIDepthManagedDragDropContainer
+				GameView/showCardsWindow/CloseCardsButton: UIButton BoxCollider
+				GameView/showCardsWindow/CloseCardsButton/Label: UILabel ""close""
+				GameView/showCardsWindow.button = GameView/showCardsWindow/CloseCardsButton
+				GameView/showCardsWindow.fadePanel = GameView/showCardsWindow
+				GameView/showCardsWindow.fadeMax = 1
 				GameView/yesNoDialog: UIYesNoDialog UIPanel inactive
 				GameView/yesNoDialog/YesButton: UISprite UIButton BoxCollider
 				GameView/yesNoDialog/YesButton/Label: UILabel ""yes""
@@ -608,10 +631,14 @@ namespace UnityPlayer
 				GameView/MenuPanel/RestartButton: UIButton BoxCollider
 				GameView/MenuPanel/RestartButton/Label: UILabel ""restart""
 				GameView/MenuPanel/RestartButton.onClick -> GameView.RestartGamePressed
-				GameView/MenuPanel/MainMenuButton: UIButton BoxCollider
+				GameView/MenuPanel/MainMenuButton: UIButton BoxCollider LeaveRoomOnClick
+				GameView/MenuPanel/MainMenuButton.WillReturnLater = true
 				GameView/MenuPanel/MainMenuButton/Label: UILabel ""main menu""
 				GameView/MenuPanel/MainMenuButton.onClick -> MenuController.PopToRootViewController
-				GameView/DamageTypeDialog: UIDamageTypeDialog UIPanel inactive
+				GameView/DamageTypeDialog: UIDamageTypeDialog UIPanel KeyboardContextSwitcher inactive
+				GameView/DamageTypeDialog.Context = DecisionList
+				GameView/DamageTypeDialog.ConsiderActiveWhenEnabled = null
+				GameView/DamageTypeDialog.Panel = null
 				GameView/ShowHiddenDecisionDialogButton: UIButton inactive
 				GameView/ConfirmRestartButton: UIButton BoxCollider inactive
 				GameView/ConfirmRestartButton/Label: UILabel ""restart the game from the start?""
@@ -626,7 +653,11 @@ namespace UnityPlayer
 				GameView/hudBar: UIHudBar
 				GameView/hudBar/skipButton: UIButton BoxCollider inactive
 				GameView/hudBar/skipButton/Label: UILabel
-				GameView/TemporaryFullCardPanel: UIPanel UIDepthManagedDragDropContainer
+				GameView/TemporaryFullCardPanel: UIPanel UIDepthManagedDragDropContainer DismissTemporaryCard BoxCollider
+				GameView/FastForwardButton: UIFastForward UIButton BoxCollider
+				GameView/FastForwardButton/Label: UILabel ""fast forward""
+				GameView/FastForwardButton.FastForwardButton = GameView/FastForwardButton
+				GameView.FastForwarder = GameView/FastForwardButton
 				GameView/StartGameButton: UIButton BoxCollider HideOnClick inactive
 				GameView/StartGameButton/Label: UILabel ""start game""
 				GameView/StartGameButton.objectToHide = GameView/StartGameButton
@@ -658,6 +689,8 @@ namespace UnityPlayer
 				EndGame/ShareResultLabel: UILabel inactive
 				EndGame.ShareButtonLabel = EndGame/ShareButton/ShareButtonLabel
 				EndGame/ShareButton.onClick -> EndGame.SharePressed
+				EndGame/PeriodicalGamePanel: UIPanel inactive
+				EndGame/PeriodicalGamePanel/PeriodicalView: PeriodicalView
 			",
 		};
 
@@ -721,6 +754,9 @@ namespace UnityPlayer
 			@/CardBodyArea: UICardBodyArea UIWidget
 			@/resizeWidget: UIWidget BoxCollider ShowForDuration
 			@/CardFrontSide: UISprite
+			@/CardsUnderWidget: UIWidget UIUnderCardsButton UIButton BoxCollider inactive
+			@/CardsUnderWidget/CardsUnderLabel: UILabel
+			@.CardsUnderLabel = @/CardsUnderWidget/CardsUnderLabel
 		";
 
 		/// <summary>The prefabs, by the name of the fields that hold them.</summary>
@@ -758,6 +794,7 @@ namespace UnityPlayer
 				CardPrefab.dragScrollView = CardPrefab
 				CardPrefab.SourceArea = null
 				CardPrefab/VariantsButton: UIButton BoxCollider
+				CardPrefab/VariantsButton.localPosition = 0,-60,0
 				CardPrefab/VariantsButton/Label: UILabel ""variants""
 				CardPrefab/VariantsButton.onClick -> CardPrefab.VariantsClicked
 			",
@@ -786,12 +823,16 @@ namespace UnityPlayer
 				HeroCellPrefab/HeroQuoteLabel: UILabel inactive
 			",
 			["DecisionListPrefab"] = @"
-				DecisionListPrefab: UIDecisionList UIPanel
+				DecisionListPrefab: UIDecisionList UIPanel KeyboardContextSwitcher
 				DecisionListPrefab/grid: UIGrid
+				DecisionListPrefab.Context = DecisionList
+				DecisionListPrefab.ConsiderActiveWhenEnabled = null
+				DecisionListPrefab.Panel = null
 			",
 			["UIDecisionList.buttonPrefab"] = @"
 				buttonPrefab: UIDecisionListButton UIButton BoxCollider
 				buttonPrefab/Label: UILabel
+				buttonPrefab/KeyboardHint: UIKeyboardHint UILabel inactive
 				buttonPrefab.Button = buttonPrefab
 			",
 			["SkipButtonSmallCardPrefab"] = Card,
@@ -819,6 +860,7 @@ namespace UnityPlayer
 			["DamageTypeButtonPrefab"] = @"
 				DamageTypeButtonPrefab: UIDamageTypeButton UIButton UIDecisionAnswer BoxCollider
 				DamageTypeButtonPrefab/Label: UILabel
+				DamageTypeButtonPrefab/KeyboardHint: UIKeyboardHint UILabel inactive
 				DamageTypeButtonPrefab.Button = DamageTypeButtonPrefab
 				DamageTypeButtonPrefab.AllowClick = true
 			",
