@@ -1,4 +1,3 @@
-using System.IO;
 using System.Text.RegularExpressions;
 using Handelabra.Sentinels.View;
 using UnityPlayer;
@@ -12,18 +11,9 @@ namespace Handelabra.Sentinels.Tests
     /// </summary>
     public class GameScreensTests
     {
-        static Player NewPlayer(string folder)
-        {
-            Player player = new Player(folder);
-            player.Step = 0.25f;
-            player.SettleSeconds = 3f;
-            PlayerPrefsX.SetFloat(GameConstants.AnimationSpeedKey, 0f);
-            PlayerPrefsX.SetFloat(GameConstants.TextDurationKey, 0f);
-            PlayerPrefsX.SetFloat(GameConstants.FullCardDurationKey, 0f);
-            return player;
-        }
+        static Player NewPlayer(string folder) { return TestPlayer.New(folder); }
 
-        static string NewFolder() { return Path.Combine(Path.GetTempPath(), "game-screens-tests", Path.GetRandomFileName()); }
+        static string NewFolder() { return TestPlayer.NewFolder("game-screens-tests"); }
 
         /// <summary>A seeded game (of Baron Blade, Bunker, Fanatic, The Wraith and Megalopolis unless other decks are
         /// named), after the villain's opening.</summary>

@@ -1,4 +1,3 @@
-using System.IO;
 using Handelabra.Sentinels.View;
 using UnityPlayer;
 using Xunit;
@@ -8,16 +7,7 @@ namespace Handelabra.Sentinels.Tests
     /// <summary>Keyboard play through the player: the keys move the selection and Confirm presses the selected button.</summary>
     public class KeyboardTests
     {
-        static Player NewPlayer()
-        {
-            Player player = new Player(Path.Combine(Path.GetTempPath(), "keyboard-tests", Path.GetRandomFileName()));
-            player.Step = 0.25f;
-            player.SettleSeconds = 3f;
-            PlayerPrefsX.SetFloat(GameConstants.AnimationSpeedKey, 0f);
-            PlayerPrefsX.SetFloat(GameConstants.TextDurationKey, 0f);
-            PlayerPrefsX.SetFloat(GameConstants.FullCardDurationKey, 0f);
-            return player;
-        }
+        static Player NewPlayer() { return TestPlayer.New(TestPlayer.NewFolder("keyboard-tests")); }
 
         [Fact]
         public void KeysMoveTheMainMenuSelectionAndConfirmPressesIt()

@@ -18,17 +18,7 @@ namespace Handelabra.Sentinels.Tests
     {
         static string folder;
 
-        static Player NewPlayer()
-        {
-            folder = Path.Combine(Path.GetTempPath(), "learn-help-tests", Path.GetRandomFileName());
-            Player player = new Player(folder);
-            player.Step = 0.25f;
-            player.SettleSeconds = 3f;
-            PlayerPrefsX.SetFloat(GameConstants.AnimationSpeedKey, 0f);
-            PlayerPrefsX.SetFloat(GameConstants.TextDurationKey, 0f);
-            PlayerPrefsX.SetFloat(GameConstants.FullCardDurationKey, 0f);
-            return player;
-        }
+        static Player NewPlayer() { return TestPlayer.New(folder = TestPlayer.NewFolder("learn-help-tests")); }
 
         [Fact]
         public void TheDeckBrowserShowsADecksTextsAndCards()

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Handelabra.Sentinels.View;
 using Parse;
@@ -23,13 +22,7 @@ namespace Handelabra.Sentinels.Tests
             MultiplayerManager.PlayersEverInCurrentRoom.Clear();
         }
 
-        static Player NewPlayer()
-        {
-            Player player = new Player(Path.Combine(Path.GetTempPath(), "online-tests", Path.GetRandomFileName()));
-            player.Step = 0.25f;
-            player.SettleSeconds = 3f;
-            return player;
-        }
+        static Player NewPlayer() { return TestPlayer.New(TestPlayer.NewFolder("online-tests"), fastest: false); }
 
         [Fact]
         public void TheStoreListsTheCatalogueBuyingAnswersUnpaidAndRestoreFindsNothing()
@@ -173,6 +166,20 @@ namespace Handelabra.Sentinels.Tests
             return bob;
         }
 
+        /// <summary>Bob opens the room; Alice, signed in, joins it from the room list.</summary>
+        static SentinelsClient JoinBobsRoom(Player player, string room)
+        {
+            player.Start("MainMenu");
+            SentinelsClient bob = Bob(player);
+            bob.CreateRoom(room, null, null);
+            Pump(player, bob);
+            GooglePlayGames.PlayGamesPlatform.SignInForTest("g1", "Alice");
+            player.Run("click MultiplayerButton");
+            player.Run("click " + room);
+            Pump(player, bob);
+            return bob;
+        }
+
         /// <summary>Frames pass for the player while the test's client takes what reached it.</summary>
         static string Pump(Player player, SentinelsClient bob)
         {
@@ -252,14 +259,7 @@ namespace Handelabra.Sentinels.Tests
         public void ARemoteAnswerForADecisionThatIsNotPendingIsNotApplied()
         {
             Player player = NewPlayer();
-            player.Start("MainMenu");
-            SentinelsClient bob = Bob(player);
-            bob.CreateRoom("Rule Room #3", null, null);
-            Pump(player, bob);
-            GooglePlayGames.PlayGamesPlatform.SignInForTest("g1", "Alice");
-            player.Run("click MultiplayerButton");
-            player.Run("click Rule Room #3");
-            Pump(player, bob);
+            SentinelsClient bob = JoinBobsRoom(player, "Rule Room #3");
             var answer = new RemoteDecisionAnswer("not-pending", 0, false, false, bob.LocalPlayer.ID, false, false);
             var options = new ExitGames.Client.Photon.LoadBalancing.RaiseEventOptions { Receivers = ExitGames.Client.Photon.LoadBalancing.ReceiverGroup.All };
             bob.OpRaiseEvent((byte)RemoteGameEvents.OnFinalDecisionAnswer, answer.ToHashtable(), true, options);
@@ -345,14 +345,7 @@ namespace Handelabra.Sentinels.Tests
         public void AKickedPlayerLeavesTheRoomAndCannotJoinItAgain()
         {
             Player player = NewPlayer();
-            player.Start("MainMenu");
-            SentinelsClient bob = Bob(player);
-            bob.CreateRoom("Kick Room #2", null, null);
-            Pump(player, bob);
-            GooglePlayGames.PlayGamesPlatform.SignInForTest("g1", "Alice");
-            player.Run("click MultiplayerButton");
-            player.Run("click Kick Room #2");
-            Pump(player, bob);
+            SentinelsClient bob = JoinBobsRoom(player, "Kick Room #2");
             // Bob, the room's master, kicks Alice as KickPlayerFromRoom does: her name into C6, the kick event to her alone.
             ExitGames.Client.Photon.LoadBalancing.Player alice = bob.CurrentRoom.Players.Values.First(p => !p.IsLocal);
             bob.CurrentRoom.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { SentinelsClient.RoomKickedPlayersKey, alice.NickName } });
@@ -363,6 +356,7 @@ namespace Handelabra.Sentinels.Tests
             player.Run("click FindGameButton");
             Assert.Contains("FindGameErrorLabel: Could not join the game because you have been kicked.", player.Run("type RoomNameTextBox Kick Room #2"));
         }
+
         [Fact]
         public void AnUndoBothPlayersVoteForIsSentToAllAndLoaded()
         {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Text.RegularExpressions;
 using Handelabra.Sentinels.View;
 using UnityPlayer;
@@ -13,17 +12,7 @@ namespace Handelabra.Sentinels.Tests
     /// </summary>
     public class PlayerTests
     {
-        static Player NewPlayer()
-        {
-            Player player = new Player(Path.Combine(Path.GetTempPath(), "player-tests", Path.GetRandomFileName()));
-            player.Step = 0.25f;
-            player.SettleSeconds = 3f;
-            // The options screen's fastest animation, text and full-card settings.
-            PlayerPrefsX.SetFloat(GameConstants.AnimationSpeedKey, 0f);
-            PlayerPrefsX.SetFloat(GameConstants.TextDurationKey, 0f);
-            PlayerPrefsX.SetFloat(GameConstants.FullCardDurationKey, 0f);
-            return player;
-        }
+        static Player NewPlayer() { return TestPlayer.New(TestPlayer.NewFolder("player-tests")); }
 
         /// <summary>From the main menu to a started game of Baron Blade, Bunker, Fanatic, The Wraith and Megalopolis.</summary>
         static string StartGame(Player player)
