@@ -13,13 +13,19 @@ namespace UnityPlayer
 			Player player = new Player();
 			UnityRuntime.LogMessageReceived += (text, stack, type) =>
 			{
-				if (type == LogType.Exception) Console.Error.WriteLine(stack);
+				if (type == LogType.Exception)
+				{
+					Console.Error.WriteLine(stack);
+				}
 			};
-			Console.Write(player.Start(args.Length > 0 ? args[0] : SceneTable.FirstScene));
+			Console.Write(player.Start(args.Length > 0 ? args[0] : "MainMenu"));
 			string line;
 			while (!player.QuitRequested && (line = Console.ReadLine()) != null)
 			{
-				if (line.Trim() == "quit") break;
+				if (line.Trim() == "quit")
+				{
+					break;
+				}
 				Console.Write(player.Run(line));
 			}
 			UnityRuntime.RunOnMainThread(UnityRuntime.Shutdown);

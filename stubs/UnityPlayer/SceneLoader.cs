@@ -1,9 +1,11 @@
 // Stand-in for Unity's player: the scene loader. Unity reads a scene or prefab the editor saved; here one generic
-// loader builds it from its lines in SceneTable and then fills the public fields as the editor would have wired them.
+// loader builds it from its lines in the client's Scenes/SceneTable.txt and then fills the public fields as the editor
+// would have wired them.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 
@@ -20,15 +22,55 @@ namespace UnityPlayer
 		static readonly HashSet<GameObject> filled = new HashSet<GameObject>();
 		static string edition;
 
+		/// <summary>The client's table, by kind ("scene", "prefab", "edition") and name: each entry's lines.</summary>
+		static readonly Dictionary<string, Dictionary<string, string>> table = ReadTable();
+
+		/// <summary>Reads Scenes/SceneTable.txt, which the client's build copies beside it: a header "[kind name]" starts
+		/// an entry, headers one after another share the lines that follow them, "//" lines are comments.</summary>
+		static Dictionary<string, Dictionary<string, string>> ReadTable()
+		{
+			Dictionary<string, Dictionary<string, string>> kinds = new Dictionary<string, Dictionary<string, string>>();
+			foreach (string kind in new[] { "scene", "prefab", "edition" })
+			{
+				kinds[kind] = new Dictionary<string, string>();
+			}
+			List<string[]> heads = new List<string[]>();
+			bool body = false;
+			foreach (string raw in File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Scenes", "SceneTable.txt")))
+			{
+				string line = raw.Trim();
+				if (line.StartsWith("[") && line.EndsWith("]"))
+				{
+					if (body)
+					{
+						heads.Clear();
+						body = false;
+					}
+					string[] head = line.Trim('[', ']').Split(new[] { ' ' }, 2);
+					heads.Add(head);
+					kinds[head[0]][head[1]] = "";
+				}
+				else if (line.Length > 0 && !line.StartsWith("//"))
+				{
+					body = true;
+					foreach (string[] head in heads)
+					{
+						kinds[head[0]][head[1]] += line + "\n";
+					}
+				}
+			}
+			return kinds;
+		}
+
 		/// <summary>UnityRuntime.SceneBuilder: builds the named scene; false when the table has no such scene.</summary>
 		public static bool Load(string scene)
 		{
 			string lines;
-			if (!SceneTable.Scenes.TryGetValue(scene, out lines)) return false;
+			if (!table["scene"].TryGetValue(scene, out lines)) return false;
 			// The scene loaded in the player's first frame is the build's first scene: it names the edition.
 			if (Time.frameCount <= 1) edition = scene;
 			string extra;
-			if (SceneTable.Editions.TryGetValue(edition + "/" + scene, out extra)) lines += "\n" + extra;
+			if (table["edition"].TryGetValue(edition + "/" + scene, out extra)) lines += "\n" + extra;
 			declared.Clear();
 			leftNull.Clear();
 			filled.Clear();
@@ -239,7 +281,7 @@ namespace UnityPlayer
 				string qualified = c.GetType().Name + "." + f.Name;
 				if (t == typeof(TextAsset)) value = Resources.Load<TextAsset>(f.Name);
 				else if (!IsPart(t)) continue;
-				else if (f.Name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase)) value = Reference(Prefab(SceneTable.Prefabs.ContainsKey(qualified) ? qualified : f.Name, t), t);
+				else if (f.Name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase)) value = Reference(Prefab(table["prefab"].ContainsKey(qualified) ? qualified : f.Name, t), t);
 				else value = Part(c, f, fields, scope);
 				if (value != null) f.SetValue(c, value);
 			}
@@ -299,7 +341,7 @@ namespace UnityPlayer
 		/// from the table's prefab entry of that name; null when there is none.</summary>
 		public static GameObject ResourcePrefab(string path)
 		{
-			return SceneTable.Prefabs.ContainsKey(path) ? Prefab(path, typeof(GameObject)) : null;
+			return table["prefab"].ContainsKey(path) ? Prefab(path, typeof(GameObject)) : null;
 		}
 
 		/// <summary>The prefab a "...Prefab" field names ("Type.field" in the table where a name means more than one),
@@ -314,7 +356,7 @@ namespace UnityPlayer
 			prefabs[name] = p;
 			declared.Remove(p);
 			string lines;
-			if (SceneTable.Prefabs.TryGetValue(name, out lines)) Build(lines.Replace("@", p.name), new List<GameObject> { p }, p);
+			if (table["prefab"].TryGetValue(name, out lines)) Build(lines.Replace("@", p.name), new List<GameObject> { p }, p);
 			else if (fieldType != typeof(GameObject) && fieldType != typeof(Transform)) p.AddComponent(fieldType);
 			Fill(p, null);
 			return p;
