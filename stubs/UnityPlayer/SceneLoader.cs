@@ -66,17 +66,29 @@ namespace UnityPlayer
 		public static bool Load(string scene)
 		{
 			string lines;
-			if (!table["scene"].TryGetValue(scene, out lines)) return false;
+			if (!table["scene"].TryGetValue(scene, out lines))
+			{
+				return false;
+			}
 			// The scene loaded in the player's first frame is the build's first scene: it names the edition.
-			if (Time.frameCount <= 1) edition = scene;
+			if (Time.frameCount <= 1)
+			{
+				edition = scene;
+			}
 			string extra;
-			if (table["edition"].TryGetValue(edition + "/" + scene, out extra)) lines += "\n" + extra;
+			if (table["edition"].TryGetValue(edition + "/" + scene, out extra))
+			{
+				lines += "\n" + extra;
+			}
 			declared.Clear();
 			leftNull.Clear();
 			filled.Clear();
 			List<GameObject> roots = new List<GameObject>();
 			Build(lines, roots, null);
-			foreach (GameObject root in roots) Fill(root, roots);
+			foreach (GameObject root in roots)
+			{
+				Fill(root, roots);
+			}
 			return true;
 		}
 
@@ -87,14 +99,26 @@ namespace UnityPlayer
 			foreach (string raw in text.Split('\n'))
 			{
 				string line = raw.Trim();
-				if (line.Length == 0 || line.StartsWith("//")) continue;
+				if (line.Length == 0 || line.StartsWith("//"))
+				{
+					continue;
+				}
 				int colon = line.IndexOf(':');
 				int eq = line.IndexOf('='), arrow = line.IndexOf("->", StringComparison.Ordinal);
 				int op = eq < 0 ? arrow : arrow < 0 ? eq : Math.Min(eq, arrow);   // names may hold '-' ("help_gameplay_target-selection")
-				if (colon > 0 && (op < 0 || colon < op)) MakeObject(line.Substring(0, colon).Trim(), line.Substring(colon + 1).Trim(), roots, prefab);
-				else wiring.Add(SplitWiring(line));
+				if (colon > 0 && (op < 0 || colon < op))
+				{
+					MakeObject(line.Substring(0, colon).Trim(), line.Substring(colon + 1).Trim(), roots, prefab);
+				}
+				else
+				{
+					wiring.Add(SplitWiring(line));
+				}
 			}
-			foreach (string[] w in wiring) Wire(w[0], w[1], w[2], roots);
+			foreach (string[] w in wiring)
+			{
+				Wire(w[0], w[1], w[2], roots);
+			}
 		}
 
 		static string[] SplitWiring(string line)
@@ -102,7 +126,10 @@ namespace UnityPlayer
 			foreach (string op in new[] { "->", "+=", "=" })
 			{
 				int i = line.IndexOf(op, StringComparison.Ordinal);
-				if (i > 0) return new[] { line.Substring(0, i).Trim(), op, line.Substring(i + op.Length).Trim() };
+				if (i > 0)
+				{
+					return new[] { line.Substring(0, i).Trim(), op, line.Substring(i + op.Length).Trim() };
+				}
 			}
 			throw new FormatException("scene table: cannot read '" + line + "'");
 		}
@@ -118,14 +145,23 @@ namespace UnityPlayer
 				if (t == null)
 				{
 					GameObject made = new GameObject(parts[i]);
-					if (i == 0 && prefab == null) roots.Add(made);
-					if (i > 0) made.transform.SetParent(go.transform, false);
+					if (i == 0 && prefab == null)
+					{
+						roots.Add(made);
+					}
+					if (i > 0)
+					{
+						made.transform.SetParent(go.transform, false);
+					}
 					t = made.transform;
 				}
 				go = t.gameObject;
 			}
 			GameObject root = go.transform.root.gameObject;
-			if (!declared.ContainsKey(root)) declared[root] = new List<GameObject>();
+			if (!declared.ContainsKey(root))
+			{
+				declared[root] = new List<GameObject>();
+			}
 			declared[root].Add(go);
 			string text = null;
 			int quote = rest.IndexOf('"');
@@ -136,11 +172,21 @@ namespace UnityPlayer
 			}
 			foreach (string name in rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
 			{
-				if (name == "inactive" || name == "active") { go.SetActive(name == "active"); continue; }
+				if (name == "inactive" || name == "active")
+				{
+					go.SetActive(name == "active");
+					continue;
+				}
 				Type type = TypeNamed(name);
-				if (go.GetComponent(type) == null) go.AddComponent(type);
+				if (go.GetComponent(type) == null)
+				{
+					go.AddComponent(type);
+				}
 			}
-			if (text != null) go.GetComponent<UILabel>().text = text;
+			if (text != null)
+			{
+				go.GetComponent<UILabel>().text = text;
+			}
 		}
 
 		static Transform FindRoot(string name, List<GameObject> roots)
@@ -153,8 +199,14 @@ namespace UnityPlayer
 		{
 			string[] parts = path.Split(new[] { '/' }, 2);
 			Transform t = FindRoot(parts[0], roots);
-			if (t != null && parts.Length > 1) t = t.Find(parts[1]);
-			if (t == null) throw new ArgumentException("scene table: no object " + path);
+			if (t != null && parts.Length > 1)
+			{
+				t = t.Find(parts[1]);
+			}
+			if (t == null)
+			{
+				throw new ArgumentException("scene table: no object " + path);
+			}
 			return t.gameObject;
 		}
 
@@ -167,31 +219,58 @@ namespace UnityPlayer
 			Component owner = null;
 			FieldInfo field = null;
 			foreach (Component c in go.GetComponents<Component>())
-				if ((field = c.GetType().GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) != null) { owner = c; break; }
-			if (field == null) throw new ArgumentException("scene table: no field " + left);
+				if ((field = c.GetType().GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) != null)
+				{
+					owner = c;
+					break;
+				}
+			if (field == null)
+			{
+				throw new ArgumentException("scene table: no field " + left);
+			}
 			if (op == "->")
 			{
 				int paren = right.IndexOf('(');
 				string argument = paren > 0 ? right.Substring(paren + 1).TrimEnd(')') : null;
-				if (paren > 0) right = right.Substring(0, paren);
+				if (paren > 0)
+				{
+					right = right.Substring(0, paren);
+				}
 				int d = right.LastIndexOf('.');
 				GameObject target = FindPath(right.Substring(0, d), roots);
 				string method = right.Substring(d + 1);
 				MonoBehaviour handler = null;
 				foreach (MonoBehaviour m in target.GetComponents<MonoBehaviour>())
-					if (m.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public) != null) { handler = m; break; }
-				if (handler == null) throw new ArgumentException("scene table: no public " + right);
+					if (m.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public) != null)
+					{
+						handler = m;
+						break;
+					}
+				if (handler == null)
+				{
+					throw new ArgumentException("scene table: no public " + right);
+				}
 				EventDelegate del = new EventDelegate(handler, method);
-				if (argument != null) del.parameters = new object[] { argument };
+				if (argument != null)
+				{
+					del.parameters = new object[] { argument };
+				}
 				((List<EventDelegate>)field.GetValue(owner)).Add(del);
 				return;
 			}
-			if (right == "null") { leftNull.Add((owner, field.Name)); return; }
+			if (right == "null")
+			{
+				leftNull.Add((owner, field.Name));
+				return;
+			}
 			Type ft = field.FieldType;
 			if (op == "+=")
 			{
 				Type element = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
-				if (field.GetValue(owner) == null) field.SetValue(owner, ft.IsArray ? Array.CreateInstance(element, 0) : Activator.CreateInstance(ft));
+				if (field.GetValue(owner) == null)
+				{
+					field.SetValue(owner, ft.IsArray ? Array.CreateInstance(element, 0) : Activator.CreateInstance(ft));
+				}
 				int count;
 				bool made = int.TryParse(right, out count);
 				for (int i = 1; i <= (made ? count : 1); i++)
@@ -200,9 +279,15 @@ namespace UnityPlayer
 					if (made)
 					{
 						target.transform.SetParent(go.transform, false);
-						if (element != typeof(GameObject) && element != typeof(Transform)) target.AddComponent(element);
+						if (element != typeof(GameObject) && element != typeof(Transform))
+						{
+							target.AddComponent(element);
+						}
 					}
-					if (!ft.IsArray) ((IList)field.GetValue(owner)).Add(Reference(target, element));
+					if (!ft.IsArray)
+					{
+						((IList)field.GetValue(owner)).Add(Reference(target, element));
+					}
 					else
 					{
 						// An array grows by one: the entries so far, then this one.
@@ -215,21 +300,49 @@ namespace UnityPlayer
 				return;
 			}
 			object value;
-			if (ft == typeof(TextAsset)) value = Resources.Load<TextAsset>(right.Trim('"'));
-			else if (typeof(UnityEngine.Object).IsAssignableFrom(ft)) value = Reference(FindPath(right, roots), ft);
-			else if (ft == typeof(string)) value = right.Trim('"');
-			else if (ft.IsEnum) value = Enum.Parse(ft, right);
-			else if (ft == typeof(Vector3)) { float[] v = Array.ConvertAll(right.Split(','), s => float.Parse(s, CultureInfo.InvariantCulture)); value = new Vector3(v[0], v[1], v[2]); }
-			else value = Convert.ChangeType(right, Nullable.GetUnderlyingType(ft) ?? ft, CultureInfo.InvariantCulture);
+			if (ft == typeof(TextAsset))
+			{
+				value = Resources.Load<TextAsset>(right.Trim('"'));
+			}
+			else if (typeof(UnityEngine.Object).IsAssignableFrom(ft))
+			{
+				value = Reference(FindPath(right, roots), ft);
+			}
+			else if (ft == typeof(string))
+			{
+				value = right.Trim('"');
+			}
+			else if (ft.IsEnum)
+			{
+				value = Enum.Parse(ft, right);
+			}
+			else if (ft == typeof(Vector3))
+			{
+				float[] v = Array.ConvertAll(right.Split(','), s => float.Parse(s, CultureInfo.InvariantCulture));
+				value = new Vector3(v[0], v[1], v[2]);
+			}
+			else
+			{
+				value = Convert.ChangeType(right, Nullable.GetUnderlyingType(ft) ?? ft, CultureInfo.InvariantCulture);
+			}
 			field.SetValue(owner, value);
 		}
 
 		static object Reference(GameObject go, Type type)
 		{
-			if (type == typeof(GameObject)) return go;
-			if (type == typeof(Transform)) return go.transform;
+			if (type == typeof(GameObject))
+			{
+				return go;
+			}
+			if (type == typeof(Transform))
+			{
+				return go.transform;
+			}
 			Component c = go.GetComponent(type);
-			if (c == null) throw new ArgumentException("scene table: " + go.name + " has no " + type.Name);
+			if (c == null)
+			{
+				throw new ArgumentException("scene table: " + go.name + " has no " + type.Name);
+			}
 			return c;
 		}
 
@@ -237,9 +350,15 @@ namespace UnityPlayer
 		{
 			if (types.Count == 0)
 				foreach (Type t in typeof(UIRoot).Assembly.GetTypes())
-					if (!t.IsNested && typeof(Component).IsAssignableFrom(t)) types[t.Name] = t;
+					if (!t.IsNested && typeof(Component).IsAssignableFrom(t))
+					{
+						types[t.Name] = t;
+					}
 			Type found;
-			if (!types.TryGetValue(name, out found)) throw new ArgumentException("scene table: no component type " + name);
+			if (!types.TryGetValue(name, out found))
+			{
+				throw new ArgumentException("scene table: no component type " + name);
+			}
 			return found;
 		}
 
@@ -254,10 +373,19 @@ namespace UnityPlayer
 			while (queue.Count > 0)
 			{
 				GameObject go = queue.Dequeue();
-				if (!filled.Add(go)) continue;
+				if (!filled.Add(go))
+				{
+					continue;
+				}
 				foreach (Component c in go.GetComponents<Component>())
-					if (!(c is Transform)) FillFields(c, scope);
-				foreach (Transform child in go.transform) queue.Enqueue(child.gameObject);
+					if (!(c is Transform))
+					{
+						FillFields(c, scope);
+					}
+				foreach (Transform child in go.transform)
+				{
+					queue.Enqueue(child.gameObject);
+				}
 			}
 		}
 
@@ -267,27 +395,54 @@ namespace UnityPlayer
 			foreach (FieldInfo f in fields)
 			{
 				Type t = f.FieldType;
-				if (f.IsInitOnly || f.IsNotSerialized) continue;
+				if (f.IsInitOnly || f.IsNotSerialized)
+				{
+					continue;
+				}
 				if (!typeof(UnityEngine.Object).IsAssignableFrom(t))
 				{
 					// What the editor saves is never null: lists and arrays are empty, serializable classes made.
 					bool list = t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
 					bool made = t.IsClass && !t.IsAbstract && t.IsSerializable && t.GetConstructor(Type.EmptyTypes) != null && !typeof(Delegate).IsAssignableFrom(t);
-					if (f.GetValue(c) == null && (t.IsArray || list || made)) f.SetValue(c, t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t));
+					if (f.GetValue(c) == null && (t.IsArray || list || made))
+					{
+						f.SetValue(c, t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t));
+					}
 					continue;
 				}
-				if ((UnityEngine.Object)f.GetValue(c) != null || leftNull.Contains((c, f.Name))) continue;
+				if ((UnityEngine.Object)f.GetValue(c) != null || leftNull.Contains((c, f.Name)))
+				{
+					continue;
+				}
 				object value = null;
 				string qualified = c.GetType().Name + "." + f.Name;
-				if (t == typeof(TextAsset)) value = Resources.Load<TextAsset>(f.Name);
-				else if (!IsPart(t)) continue;
-				else if (f.Name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase)) value = Reference(Prefab(table["prefab"].ContainsKey(qualified) ? qualified : f.Name, t), t);
-				else value = Part(c, f, fields, scope);
-				if (value != null) f.SetValue(c, value);
+				if (t == typeof(TextAsset))
+				{
+					value = Resources.Load<TextAsset>(f.Name);
+				}
+				else if (!IsPart(t))
+				{
+					continue;
+				}
+				else if (f.Name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase))
+				{
+					value = Reference(Prefab(table["prefab"].ContainsKey(qualified) ? qualified : f.Name, t), t);
+				}
+				else
+				{
+					value = Part(c, f, fields, scope);
+				}
+				if (value != null)
+				{
+					f.SetValue(c, value);
+				}
 			}
 		}
 
-		static bool IsPart(Type t) { return t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t); }
+		static bool IsPart(Type t)
+		{
+			return t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t);
+		}
 
 		/// <summary>The object a field names: a child named after the field; a project script on this object or
 		/// above it, or on a root the table names or an object it names as the field is named (one no other field of
@@ -296,24 +451,42 @@ namespace UnityPlayer
 		{
 			Type t = f.FieldType;
 			Transform named = c.transform.Find(f.Name);
-			if (named != null && (t == typeof(GameObject) || t == typeof(Transform) || named.GetComponent(t) != null)) return Reference(named.gameObject, t);
+			if (named != null && (t == typeof(GameObject) || t == typeof(Transform) || named.GetComponent(t) != null))
+			{
+				return Reference(named.gameObject, t);
+			}
 			if (Shared(t))
 			{
 				for (Transform a = c.transform; a != null; a = a.parent)
-					if (a.GetComponent(t) != null) return a.GetComponent(t);
+					if (a.GetComponent(t) != null)
+					{
+						return a.GetComponent(t);
+					}
 				Component found = SceneComponent(c, f, siblings, scope);
-				if (found != null) return found;
+				if (found != null)
+				{
+					return found;
+				}
 			}
-			if (t.IsAbstract) return null;
+			if (t.IsAbstract)
+			{
+				return null;
+			}
 			GameObject child = new GameObject(f.Name);
 			child.transform.SetParent(c.transform, false);
-			if (t == typeof(GameObject) || t == typeof(Transform)) return Reference(child, t);
+			if (t == typeof(GameObject) || t == typeof(Transform))
+			{
+				return Reference(child, t);
+			}
 			return child.AddComponent(t);
 		}
 
 		/// <summary>Scripts of the project (and NGUI's root) are what a field points at across the scene;
 		/// NGUI's widgets and Unity's parts are each the field's own.</summary>
-		static bool Shared(Type t) { return (t.Namespace != null && t.Namespace.StartsWith("Handelabra")) || t == typeof(UIRoot); }
+		static bool Shared(Type t)
+		{
+			return (t.Namespace != null && t.Namespace.StartsWith("Handelabra")) || t == typeof(UIRoot);
+		}
 
 		static Component SceneComponent(Component c, FieldInfo f, FieldInfo[] siblings, List<GameObject> scope)
 		{
@@ -321,16 +494,28 @@ namespace UnityPlayer
 			List<GameObject> candidates = new List<GameObject>();
 			List<GameObject> mine;
 			foreach (GameObject r in scope ?? new List<GameObject> { root })
-				if (declared.TryGetValue(r, out mine)) candidates.AddRange(mine.FindAll(go => go.transform.parent == null || go.name == f.Name));
+				if (declared.TryGetValue(r, out mine))
+				{
+					candidates.AddRange(mine.FindAll(go => go.transform.parent == null || go.name == f.Name));
+				}
 			candidates.Sort((a, b) => (b.name == f.Name).CompareTo(a.name == f.Name));
 			foreach (GameObject go in candidates)
 			{
 				Component x = go.GetComponent(f.FieldType);
-				if (x == null) continue;
+				if (x == null)
+				{
+					continue;
+				}
 				bool held = false;
 				foreach (FieldInfo s in siblings)
-					if (s != f && ReferenceEquals(s.GetValue(c), x)) held = true;
-				if (!held) return x;
+					if (s != f && ReferenceEquals(s.GetValue(c), x))
+					{
+						held = true;
+					}
+				if (!held)
+				{
+					return x;
+				}
 			}
 			return null;
 		}
@@ -350,14 +535,23 @@ namespace UnityPlayer
 		static GameObject Prefab(string name, Type fieldType)
 		{
 			GameObject p;
-			if (prefabs.TryGetValue(name, out p) && p != null) return p;
+			if (prefabs.TryGetValue(name, out p) && p != null)
+			{
+				return p;
+			}
 			p = new GameObject(name.Substring(Math.Max(name.IndexOf('.'), name.LastIndexOf('/')) + 1));
 			UnityRuntime.MarkAsPrefab(p);
 			prefabs[name] = p;
 			declared.Remove(p);
 			string lines;
-			if (table["prefab"].TryGetValue(name, out lines)) Build(lines.Replace("@", p.name), new List<GameObject> { p }, p);
-			else if (fieldType != typeof(GameObject) && fieldType != typeof(Transform)) p.AddComponent(fieldType);
+			if (table["prefab"].TryGetValue(name, out lines))
+			{
+				Build(lines.Replace("@", p.name), new List<GameObject> { p }, p);
+			}
+			else if (fieldType != typeof(GameObject) && fieldType != typeof(Transform))
+			{
+				p.AddComponent(fieldType);
+			}
 			Fill(p, null);
 			return p;
 		}
