@@ -274,7 +274,7 @@ namespace Handelabra.Sentinels.Tests
 
         /// <summary>Alice (the player) opens a custom room and plays Bunker and The Wraith against Baron Blade in
         /// Megalopolis; Bob (the test's client) joins and asks the room's master for Fanatic. Returns the game view.</summary>
-        static string TwoPlayerGame(Player player, out SentinelsClient bob)
+        static string TwoPlayerGame(Player player, out SentinelsClient bob, int seed = 7)
         {
             player.Start("MainMenu");
             bob = Bob(player);
@@ -285,7 +285,7 @@ namespace Handelabra.Sentinels.Tests
             Pump(player, bob);
             bob.OpJoinRoom(name);
             Pump(player, bob);
-            bob.CurrentRoom.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { SentinelsClient.RoomRandomSeedKey, 7 } });
+            bob.CurrentRoom.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { SentinelsClient.RoomRandomSeedKey, seed } });
             foreach (string deck in new[] { "BaronBlade", "Bunker", "TheWraith", "Megalopolis" })
                 player.Run("click " + deck);
             var toMaster = new ExitGames.Client.Photon.LoadBalancing.RaiseEventOptions { Receivers = ExitGames.Client.Photon.LoadBalancing.ReceiverGroup.MasterClient };
@@ -339,6 +339,19 @@ namespace Handelabra.Sentinels.Tests
             Assert.Contains("Hero Panel Fanatic/characterPanelHud/cardsInPlayLabel: 2", game);   // Bob's card played
             Assert.Contains("ActionHintLabel: Fanatic is choosing a power to use...", game);
             Assert.Equal(fanatics, seen.Last().DecisionIdentifier);   // sent back to all as the final answer
+            Assert.Empty(player.Errors);
+        }
+
+        [Fact]
+        public void AListDecisionInARoomShowsItsAnswersWithNoErrorEachFrame()
+        {
+            Player player = NewPlayer();
+            SentinelsClient bob;
+            TwoPlayerGame(player, out bob, 1);
+            string game = Pump(player, bob);
+            Assert.Contains("Select the 1st player to discard a card", game);
+            Assert.Contains("[buttonPrefab(Clone)#3] \"Fanatic\"", game);
+            Assert.Empty(player.Errors);
         }
 
         [Fact]
