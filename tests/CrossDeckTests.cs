@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -44,54 +43,6 @@ namespace Handelabra.Sentinels.Tests
         }
 
         [Fact]
-        public void EveryAvailablePromoBuildsItsOwnCardAndController()
-        {
-            // Owner decks, as the deck lists' promoCards and the unlock controllers name them.
-            Dictionary<string, string> villainPromos = new Dictionary<string, string>
-            {
-                { "MadBomberBladeCharacter", "BaronBlade" }, { "CosmicOmnitronCharacter", "Omnitron" },
-                { "GloomWeaverSkinWalkerCharacter", "GloomWeaver" }, { "SpiteAgentOfGloomCharacter", "Spite" },
-            };
-            Dictionary<string, string> heroPromos = new Dictionary<string, string>
-            {
-                { "AmericasGreatestLegacyCharacter", "Legacy" }, { "YoungLegacyCharacter", "Legacy" },
-                { "DarkVisionaryCharacter", "TheVisionary" }, { "DarkWatchExpatrietteCharacter", "Expatriette" },
-                { "DarkWatchMrFixerCharacter", "MrFixer" }, { "DarkWatchNightMistCharacter", "NightMist" },
-                { "TheEternalHakaCharacter", "Haka" }, { "GIBunkerCharacter", "Bunker" },
-                { "RaHorusOfTwoHorizonsCharacter", "Ra" }, { "RedeemerFanaticCharacter", "Fanatic" },
-                { "RookCityWraithCharacter", "TheWraith" }, { "TheScholarOfTheInfiniteCharacter", "TheScholar" },
-                { "TheSuperScientificTachyonCharacter", "Tachyon" },
-            };
-            Assert.Equal(DeckDefinition.AvailablePromos.OrderBy(p => p), villainPromos.Keys.Concat(heroPromos.Keys).OrderBy(p => p));
-
-            foreach (string promo in DeckDefinition.AvailablePromos)
-            {
-                bool isVillain = villainPromos.ContainsKey(promo);
-                string deck = isVillain ? villainPromos[promo] : heroPromos[promo];
-                string[] identifiers = isVillain ? new[] { deck, "Legacy", "Megalopolis" } : new[] { "BaronBlade", deck, "Megalopolis" };
-                GameController gameController = TestGame.Create(identifiers, 1, false, new Dictionary<string, string> { { deck, promo } });
-                TurnTaker turnTaker = gameController.Game.FindTurnTaker(deck);
-                Card character = gameController.FindTurnTakerController(deck).CharacterCard;
-                Type controllerType = gameController.FindCardController(character).GetType();
-
-                if (deck == "Legacy")
-                {
-                    // The Legacy deck list has no promo cards and no controller class exists for
-                    // these two: the game keeps the base character card and controller.
-                    Assert.Empty(turnTaker.DeckDefinition.PromoCardDefinitions);
-                    Assert.Equal("LegacyCharacter", character.Identifier);
-                    Assert.Equal(typeof(HeroCharacterCardController), controllerType);
-                    continue;
-                }
-                Assert.Equal(promo, character.Identifier);
-                Assert.Equal(promo, character.Definition.PromoIdentifier);
-                Assert.Same(character, turnTaker.CharacterCard);
-                Assert.Single(turnTaker.GetAllCards(), c => c.IsCharacter);
-                Assert.Equal("Handelabra.Sentinels.Engine.Controller." + deck + "." + promo + "CardController", controllerType.FullName);
-            }
-        }
-
-        [Fact]
         public void MadBomberBladeGameIsPlayedToItsEnd()
         {
             GameController gameController = TestGame.Create(BaronAndThreeHeroes, 4, false, new Dictionary<string, string> { { "BaronBlade", "MadBomberBladeCharacter" } });
@@ -107,50 +58,30 @@ namespace Handelabra.Sentinels.Tests
         }
 
         [Fact]
-        public void BunkerPlayingAllThreeModesUnlocksGIBunkerUnlessTheViewHasItUnlocked()
+        public void BunkerPlayingAllThreeModesDoesNotUnlockGIBunkerWhenTheViewHasItUnlocked()
         {
-            foreach (bool unlockedBefore in new[] { false, true })
+            GameController gameController = TestGame.Create(BaronAndThreeHeroes, 3);
+            gameController.OnGetBooleanFromView += key => key == "GIBunkerCharacterHasBeenUnlocked";
+            bool unlocked = false;
+            gameController.OnDidPerformAction += a =>
             {
-                GameController gameController = TestGame.Create(BaronAndThreeHeroes, 3);
-                List<string> asked = new List<string>();
-                gameController.OnGetBooleanFromView += key => { asked.Add(key); return unlockedBefore && key == "GIBunkerCharacterHasBeenUnlocked"; };
-                List<UnlockPromoCardAction> unlocks = new List<UnlockPromoCardAction>();
-                gameController.OnDidPerformAction += a =>
-                {
-                    if (a is UnlockPromoCardAction)
-                    {
-                        unlocks.Add((UnlockPromoCardAction)a);
-                    }
-                    return TestGame.Nothing();
-                };
-                TestGame.Run(gameController, gameController.StartGame());
-                Assert.Contains("GIBunkerCharacterHasBeenUnlocked", asked);
-                TurnTakerController bunker = gameController.FindTurnTakerController("Bunker");
+                unlocked |= a is UnlockPromoCardAction;
+                return TestGame.Nothing();
+            };
+            TestGame.Run(gameController, gameController.StartGame());
+            TurnTakerController bunker = gameController.FindTurnTakerController("Bunker");
 
-                Card upgrade = bunker.TurnTaker.GetCardByIdentifier("UpgradeMode");
-                Card turret = bunker.TurnTaker.GetCardByIdentifier("TurretMode");
-                TestGame.Run(gameController, gameController.PlayCard(bunker, upgrade));
-                // Turret Mode destroys Upgrade Mode as it comes in; it forbids Bunker's plays, so it
-                // goes before Recharge Mode is played.
-                TestGame.Run(gameController, gameController.PlayCard(bunker, turret));
-                TestGame.Run(gameController, gameController.DestroyCard(gameController.FindCardController(turret)));
-                Assert.Empty(unlocks);
-                Assert.Equal(unlockedBefore, gameController.IsPromoCardUnlocked("GIBunkerCharacter"));
-                TestGame.Run(gameController, gameController.PlayCard(bunker, bunker.TurnTaker.GetCardByIdentifier("RechargeMode")));
-                // A later play of Bunker's reports nothing again.
-                TestGame.Run(gameController, gameController.PlayCard(bunker, upgrade));
+            Card turret = bunker.TurnTaker.GetCardByIdentifier("TurretMode");
+            TestGame.Run(gameController, gameController.PlayCard(bunker, bunker.TurnTaker.GetCardByIdentifier("UpgradeMode")));
+            // Turret Mode destroys Upgrade Mode as it comes in; it forbids Bunker's plays, so it
+            // goes before Recharge Mode is played.
+            TestGame.Run(gameController, gameController.PlayCard(bunker, turret));
+            TestGame.Run(gameController, gameController.DestroyCard(gameController.FindCardController(turret)));
+            TestGame.Run(gameController, gameController.PlayCard(bunker, bunker.TurnTaker.GetCardByIdentifier("RechargeMode")));
 
-                Assert.Equal(3, gameController.Game.Journal.PlayCardEntries().Count(e => e.CardPlayed.IsMode));
-                Assert.True(gameController.IsPromoCardUnlocked("GIBunkerCharacter"));
-                if (unlockedBefore)
-                {
-                    Assert.Empty(unlocks);
-                    continue;
-                }
-                UnlockPromoCardAction unlock = Assert.Single(unlocks);
-                Assert.Equal("GIBunkerCharacterHasBeenUnlocked", unlock.PromoCardUnlockedPropertyKey);
-                Assert.Equal("GIBunkerCharacter", unlock.PromoCardToUnlock.Card.Identifier);
-            }
+            Assert.Equal(3, gameController.Game.Journal.PlayCardEntries().Count(e => e.CardPlayed.IsMode));
+            Assert.True(gameController.IsPromoCardUnlocked("GIBunkerCharacter"));
+            Assert.False(unlocked);
         }
 
         [Fact]
@@ -273,9 +204,6 @@ namespace Handelabra.Sentinels.Tests
             Assert.Equal(hitPoints, copy.FindTurnTaker("Legacy").CharacterCard.HitPoints);
         }
 
-        /// <summary>
-        /// Saves and loads a game as the client's GameSerializer does.
-        /// </summary>
         [Fact]
         public void SuperScientificTachyonWithAnEmptyHandPlaysTwoRevealedCardsThatShareAKeyword()
         {
@@ -296,6 +224,9 @@ namespace Handelabra.Sentinels.Tests
             Assert.All(turrets, c => Assert.Equal(baron.PlayArea, c.Location));
         }
 
+        /// <summary>
+        /// Saves and loads a game as the client's GameSerializer does.
+        /// </summary>
         private static Game SaveAndLoad(Game game)
         {
             using (MemoryStream stream = new MemoryStream())

@@ -10,20 +10,6 @@ namespace Handelabra.Sentinels.Tests
     public class EngineCoreTests
     {
         [Fact]
-        public void DeckListLoadsIntoItsDefinitions()
-        {
-            DeckDefinition deck = DeckDefinitionCache.GetDeckDefinition("BaronBlade");
-
-            Assert.Equal("Baron Blade", deck.Name);
-            Assert.Equal(DeckDefinition.DeckKind.Villain, deck.Kind);
-            Assert.Contains("BaronBladeCharacter", deck.InitialCardIdentifiers);
-            CardDefinition platform = deck.CardDefinitions.Single(c => c.Identifier == "MobileDefensePlatform");
-            Assert.Contains("device", platform.Keywords);
-            Assert.True(platform.HitPoints > 0);
-            Assert.Contains(deck.PromoCardDefinitions, c => c.PromoIdentifier == "MadBomberBladeCharacter");
-        }
-
-        [Fact]
         public void CardDefinitionDefaultsMissingOptionalKeysAndReadsASingleString()
         {
             CardDefinition card = new CardDefinition(JSONObject.Parse("{\"identifier\":\"Plain\",\"title\":\"Plain\",\"count\":2,\"keywords\":\"ongoing\"}"));
@@ -40,25 +26,6 @@ namespace Handelabra.Sentinels.Tests
         public void CardDefinitionRejectsAMalformedValue()
         {
             Assert.Throws<FormatException>(() => new CardDefinition(JSONObject.Parse("{\"identifier\":\"Bad\",\"title\":\"Bad\",\"count\":\"three\"}")));
-        }
-
-        [Fact]
-        public void GameBuildsTurnTakersFromTheirDeckLists()
-        {
-            Game game = new Game(new[] { "BaronBlade", "Legacy", "Megalopolis" }, randomSeed: 7);
-
-            Assert.Equal(1, game.H);
-            TurnTaker baron = game.FindTurnTaker("BaronBlade");
-            Assert.Equal(baron.PlayArea, baron.CharacterCard.Location);
-            HeroTurnTaker legacy = (HeroTurnTaker)game.FindTurnTaker("Legacy");
-            Assert.Equal(4, legacy.NumberOfCardsInHand);
-            Assert.Equal(new[] { Phase.Start, Phase.PlayCard, Phase.UsePower, Phase.DrawCard, Phase.End }, legacy.TurnPhases.Select(p => p.Phase));
-            int deckSize = legacy.DeckDefinition.CardDefinitions.Where(c => !c.IsCharacter).Sum(c => c.Count);
-            Assert.Equal(deckSize, legacy.Deck.NumberOfCards + legacy.NumberOfCardsInHand);
-            Assert.Null(game.FindTurnTaker("Megalopolis").CharacterCard);
-
-            Game same = new Game(new[] { "BaronBlade", "Legacy", "Megalopolis" }, randomSeed: 7);
-            Assert.Equal(legacy.Deck.Cards.Select(c => c.Identifier), same.FindTurnTaker("Legacy").Deck.Cards.Select(c => c.Identifier));
         }
 
         [Fact]

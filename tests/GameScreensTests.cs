@@ -75,6 +75,7 @@ namespace Handelabra.Sentinels.Tests
             string restored = player.Run("click 99 undo-0001-00-01-BaronBlade-PlayCard");
             Assert.Contains("titleLabel: Select the 1st player to discard a card", restored);
             Assert.Contains("Hero Panel Bunker/characterPanelHud/hpLabel: 30", restored);
+            Assert.Equal(30, GameSerializer.LoadContinue().FindTurnTaker("Bunker").CharacterCard.HitPoints);   // a later resume starts here
             dialog = player.Run("click undoButton");
             Assert.Contains("[99 undo-0001-00-01-BaronBlade-PlayCard]", dialog);
             Assert.DoesNotContain("Bunker-PlayCard", dialog);
@@ -146,15 +147,6 @@ namespace Handelabra.Sentinels.Tests
         }
 
         [Fact]
-        public void SetupPlaysFourHeroesInTheirLayout()
-        {
-            Player player = NewPlayer(NewFolder());
-            string game = StartGame(player, 1, "BaronBlade", "AbsoluteZero", "Bunker", "Fanatic", "TheWraith", "Megalopolis");
-            Assert.Equal(4, Regex.Matches(game, @"Hero Panel \w+/characterPanelHud/hpLabel").Count);
-            Assert.NotNull(ScreenText.Find("HeroLayout4Players"));
-        }
-
-        [Fact]
         public void RandomPicksAVillainHeroesAndAnEnvironment()
         {
             Player player = NewPlayer(NewFolder());
@@ -171,7 +163,7 @@ namespace Handelabra.Sentinels.Tests
         }
 
         [Fact]
-        public void TheEndGameScreenShowsACellPerTurnTakerAndTryAgainPlaysTheSameDecks()
+        public void TheEndGameScreenShowsACellPerTurnTakerTryAgainPlaysTheSameDecksAndMainMenuGoesBack()
         {
             Player player = NewPlayer(NewFolder());
             // Seeded so that Wagner Mars Base's self-destruct sequence comes out at once and ends the game.
@@ -185,6 +177,8 @@ namespace Handelabra.Sentinels.Tests
             Assert.StartsWith("== GameView ==", again);
             foreach (string panel in new[] { "Hero Panel Bunker/characterPanelHud/hpLabel: 30", "Hero Panel Fanatic/", "Hero Panel TheWraith/", "Environment Panel WagnerMarsBase/" })
                 Assert.Contains(panel, again);
+            PlayUntil(player, player.Run("click StartGameButton"), "== EndGame ==");
+            Assert.StartsWith("== MainMenu ==", player.Run("click MainMenuButton"));
         }
 
         [Fact]

@@ -25,7 +25,7 @@ namespace Handelabra.Sentinels.Tests
         static Player NewPlayer() { return TestPlayer.New(TestPlayer.NewFolder("online-tests"), fastest: false); }
 
         [Fact]
-        public void TheStoreListsTheCatalogueBuyingAnswersUnpaidAndRestoreFindsNothing()
+        public void TheStoreListsTheCatalogueAndABuyAnsweredUnpaidOrARestoreLeavesTheDeckLocked()
         {
             Player player = NewPlayer();
             Assert.DoesNotContain("BuyFullGameButton", player.Start("MainMenu"));
@@ -39,16 +39,6 @@ namespace Handelabra.Sentinels.Tests
             store = player.Run("click RestorePurchasesButton");
             Assert.Contains("PriceLabel: $2.99", store);
             Assert.Contains("[BuyButton] \"buy\"", store);
-        }
-
-        [Fact]
-        public void APurchaseAnsweredUnpaidLeavesTheDeckLocked()
-        {
-            Player player = NewPlayer();
-            player.Start("MainMenu");
-            player.Run("click StoreButton");
-            player.Run("click ProductCellPrefab(Clone)#2");
-            Assert.Contains("StatusLabel: Transaction failed.", player.Run("click BuyButton"));
             player.Run("click BackButton");
             player.Run("click NewGameButton");
             string setup = player.Run("click NotNowButton");

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.Text.RegularExpressions;
 using Handelabra.Sentinels.View;
 using UnityPlayer;
 using Xunit;
@@ -7,8 +5,7 @@ using Xunit;
 namespace Handelabra.Sentinels.Tests
 {
     /// <summary>
-    /// The client played through the player as a user plays it: typed commands in, the screen's text out. All player
-    /// tests stay in this class, since the Unity runtime they drive is static.
+    /// The client played through the player as a user plays it: typed commands in, the screen's text out.
     /// </summary>
     public class PlayerTests
     {
@@ -51,47 +48,6 @@ namespace Handelabra.Sentinels.Tests
             string screen = player.Run("click ConfirmButton");
             Assert.Contains("Hero Panel Bunker/discardPile/label: 1", screen);
             Assert.Contains("Hero Panel Bunker/characterPanelHud/cardsInHandLabel: 3", screen);
-        }
-
-        [Fact]
-        public void GameOverShowsTheEndGameScreenAndItsMainMenuButton()
-        {
-            Player player = NewPlayer();
-            string screen = StartGame(player);
-            HashSet<string> tried = new HashSet<string>();
-            string last = null, hint = null;
-            for (int i = 0; i < 400 && !screen.StartsWith("== EndGame =="); i++)
-            {
-                string now = Regex.Match(screen, "(ActionHintLabel|titleLabel|PhaseLabel): .*").Value;
-                if (now != hint) tried.Clear();
-                hint = now;
-                string command = FirstOffer(screen, last, tried) ?? "wait 5";
-                screen = player.Run(last = command);
-                if (!screen.StartsWith("==")) screen = player.Run("screen");
-            }
-            Assert.Matches("DescriptionLabel: you (win|lose)!", screen);
-            Assert.Contains("NameLabel#1: Bunker", screen);
-            Assert.StartsWith("== MainMenu ==", player.Run("click MainMenuButton"));
-        }
-
-        /// <summary>What a user answers with the first thing the screen offers: a listed answer, the yes button,
-        /// the first card of a choice (then confirm), a card dragged from the hand into play or to the trash, the
-        /// power on the hero's card, else the skip button.</summary>
-        static string FirstOffer(string screen, string last, HashSet<string> tried)
-        {
-            Match m = Regex.Match(screen, @"\[((buttonPrefab|DamageTypeButtonPrefab)\(Clone\)(#1)?)\]");
-            if (m.Success) return "click " + m.Groups[1].Value;
-            if (screen.Contains("[YesButton]")) return "click YesButton";
-            m = Regex.Match(screen, @"(?m)^\s*(Card\w+?\d+)/");
-            if (m.Success) return last == "click " + m.Groups[1].Value ? "click ConfirmButton" : "click " + m.Groups[1].Value;
-            m = Regex.Match(screen, "ActionHintLabel: (.*), Drag a card (up to play it|to the trash)");
-            if (m.Success)
-                foreach (Match card in Regex.Matches(screen, @"(?m)^\s*(Card\w+)/TitleLabel"))
-                    if (!card.Groups[1].Value.EndsWith("Character") && tried.Add(card.Groups[1].Value))
-                        return "drag " + card.Groups[1].Value + (m.Groups[2].Value.StartsWith("up") ? " cardsInPlayArea" : " Hero Panel " + m.Groups[1].Value.Replace(" ", "") + "/discardPile");
-            m = Regex.Match(screen, @"(cardsInPlayArea/table/Card\w+Character)/");
-            if (screen.Contains("to use its power") && m.Success && tried.Add(m.Groups[1].Value)) return "click " + m.Groups[1].Value;
-            return screen.Contains("[skipButton]") ? "click skipButton" : null;
         }
     }
 }
