@@ -29,8 +29,15 @@ namespace Handelabra.Sentinels.Tests
             string detail = player.Run("click BaronBlade");
             Assert.Contains("NameLabel: Baron Blade", detail);
             Assert.Contains("VitalsLabel: Villain, 40 HP", detail);
-            Assert.Contains("CardBacklashField/TitleLabel: backlash field", player.Run("click ToggleButton"));
+            string cards = player.Run("click ToggleButton");
+            Assert.Contains("CardBacklashField/TitleLabel: backlash field", cards);
+            Assert.DoesNotContain("VitalsLabel", cards);   // the texts' panel gives way to the cards
             Assert.Contains("CardCitizenDawnCharacter/", player.Run("click NextButton"));
+            player.Run("click BackButton");
+            player.Run("click TheVisionary");
+            string variant = player.Run("click VariantsButton");
+            Assert.Contains("NameLabel: Dark Visionary", variant);
+            Assert.Contains("BioLabel: Dark Visionary is a hero deck", variant);
             Assert.StartsWith("== DeckBrowserMenu ==", player.Run("click BackButton"));
         }
 
