@@ -260,6 +260,24 @@ namespace Handelabra.Sentinels.Tests
         }
 
         [Fact]
+        public void DivineFocusWithAnEmptyHandAsksNoCardToDiscard()
+        {
+            GameController gc = Start(new List<Card>(), "BaronBlade", "Fanatic", "Megalopolis");
+            PutIntoPlay(gc, "DivineFocus");
+            SetHand(gc, "Fanatic");
+            List<IDecision> decisions = new List<IDecision>();
+            gc.OnMakeDecisions += d =>
+            {
+                decisions.Add(d);
+                return TestGame.Nothing();
+            };
+
+            EnterPhase(gc, "Fanatic", Phase.Start);
+
+            Assert.DoesNotContain(decisions, d => d is SelectCardDecision && !((SelectCardDecision)d).Choices.Any());
+        }
+
+        [Fact]
         public void EquipmentIsFoundByKeywordByInventoryBarrageForItsOwnerAndByAVillainCardForAll()
         {
             List<Card> preferred = new List<Card>();

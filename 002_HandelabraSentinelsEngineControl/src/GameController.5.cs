@@ -368,7 +368,8 @@ namespace Handelabra.Sentinels.Engine.Controller
                 }
             }
 
-            if (proceed)
+            // As in SelectCardsAndDoAction, a decision with no cards to choose from is not asked.
+            if (proceed && selectCardDecision.Choices.Count() > 0)
             {
                 // Only one card to pick, which will definitely be chosen.
                 if (selectCardDecision.Choices.Count() == 1 && !selectCardDecision.IsOptional)
