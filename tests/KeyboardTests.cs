@@ -20,6 +20,10 @@ namespace Handelabra.Sentinels.Tests
             Assert.DoesNotContain("[CloseOptionsButton]", player.Run("key Confirm"));
             player.Run("key LeftArrow");
             Assert.Contains("[CloseOptionsButton]", player.Run("key Confirm"));
+            // No link leads down from New Game: the buttons' positions do.
+            player.Start("MainMenu");
+            player.Run("key DownArrow");
+            Assert.Contains("== PeriodicalGames ==", player.Run("key Confirm"));
             player.Start("MainMenu");
             Assert.Contains("[NotNowButton]", player.Run("key Confirm"));
             Assert.Contains("[FightButton]", player.Run("click NotNowButton"));
