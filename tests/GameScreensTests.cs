@@ -270,5 +270,17 @@ namespace Handelabra.Sentinels.Tests
             Assert.DoesNotContain("windowTitle", player.Run("click CloseCardsButton"));
             Assert.Contains("windowTitle: Bunker's deck (not actual order)", player.Run("click Hero Panel Bunker/deckPile"));
         }
+
+        [Fact]
+        public void ACardDraggedIntoPlayLeavesTheHandForThePlayArea()
+        {
+            Player player = NewPlayer(NewFolder());
+            PlayUntil(player, StartGame(player), "Bunker, Drag a card");
+            player.Run("drag CardMaintenanceUnit villainCardsInPlayArea");   // no place to play it: it goes back
+            Assert.NotNull(ScreenText.Find("handArea/table/CardMaintenanceUnit"));
+            player.Run("drag CardMaintenanceUnit cardsInPlayArea");
+            Assert.NotNull(ScreenText.Find("cardsInPlayArea/table/CardMaintenanceUnit"));
+            Assert.Null(ScreenText.Find("handArea/table/CardMaintenanceUnit"));
+        }
     }
 }
