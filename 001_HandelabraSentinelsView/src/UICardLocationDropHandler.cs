@@ -53,9 +53,9 @@ namespace Handelabra.Sentinels.View
             var dragDrop = gameObject.GetComponent<UIDragDropItem>();
             if (answer != null && cardView != null && dragDrop != null && dragDrop.enabled)
             {
-                // The view is moved into the location before choosing the answer, so the choice
-                // sees the card in the location it was dropped on.
-                GetComponentInParent<UICardLocation>().AddExistingCardView(cardView, UICardLocation.DepthLocation.TOP);
+                // The location is set before choosing the answer, so the choice sees the location
+                // the card was dropped on.
+                cardView.Location = GetComponentInParent<UICardLocation>();
                 answer.Choose(DecisionAnswerInteraction.DragDropped);
             }
         }

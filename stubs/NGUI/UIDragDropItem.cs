@@ -1,6 +1,7 @@
 // Stand-in for NGUI's UIDragDropItem: an object that can be dragged (OnDragStart, OnDrag, OnDragEnd) while
-// enabled; while dragged it follows the drag, and afterwards it goes back to its place in its grid or table.
-// The drop itself is the OnDrop event that the surface under it receives.
+// enabled; while dragged it follows the drag, and afterwards a UIDragDropContainer under the surface it was dropped
+// on takes it, else it goes back to its place in its grid or table. The drop itself is the OnDrop event that the
+// surface under it receives.
 using UnityEngine;
 
 public class UIDragDropItem : MonoBehaviour
@@ -43,9 +44,28 @@ public class UIDragDropItem : MonoBehaviour
 		if (UICamera.currentTouch.dragged == gameObject) UICamera.currentTouch.dragged = null;
 		if (transform.parent != mParent) return;
 		transform.localPosition = mStartPos;
-		UIGrid grid = NGUITools.FindInParents<UIGrid>(mParent);
-		if (grid != null) grid.repositionNow = true;
-		UITable table = NGUITools.FindInParents<UITable>(mParent);
-		if (table != null) table.repositionNow = true;
+		// As NGUI releases it: a container on the surface it was dropped on (or above it) takes it.
+		UIDragDropContainer container = NGUITools.FindInParents<UIDragDropContainer>(UICamera.currentTouch.current);
+		if (container != null)
+		{
+			transform.parent = container.reparentTarget != null ? container.reparentTarget : container.transform;
+			NGUITools.MarkParentAsChanged(gameObject);
+			Reposition(transform.parent);
+		}
+		Reposition(mParent);
+	}
+
+	static void Reposition(Transform parent)
+	{
+		UIGrid grid = NGUITools.FindInParents<UIGrid>(parent);
+		if (grid != null)
+		{
+			grid.repositionNow = true;
+		}
+		UITable table = NGUITools.FindInParents<UITable>(parent);
+		if (table != null)
+		{
+			table.repositionNow = true;
+		}
 	}
 }

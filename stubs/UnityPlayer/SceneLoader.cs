@@ -458,10 +458,12 @@ namespace UnityPlayer
 			if (Shared(t))
 			{
 				for (Transform a = c.transform; a != null; a = a.parent)
+				{
 					if (a.GetComponent(t) != null)
 					{
 						return a.GetComponent(t);
 					}
+				}
 				Component found = SceneComponent(c, f, siblings, scope);
 				if (found != null)
 				{
@@ -494,10 +496,13 @@ namespace UnityPlayer
 			List<GameObject> candidates = new List<GameObject>();
 			List<GameObject> mine;
 			foreach (GameObject r in scope ?? new List<GameObject> { root })
+			{
+				// An object named as the field under another script of this kind is that script's own part.
 				if (declared.TryGetValue(r, out mine))
 				{
-					candidates.AddRange(mine.FindAll(go => go.transform.parent == null || go.name == f.Name));
+					candidates.AddRange(mine.FindAll(go => go.transform.parent == null || (go.name == f.Name && go.transform.parent.GetComponent(c.GetType()) == null)));
 				}
+			}
 			candidates.Sort((a, b) => (b.name == f.Name).CompareTo(a.name == f.Name));
 			foreach (GameObject go in candidates)
 			{
