@@ -38,17 +38,29 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (persistentDataPath == null) persistentDataPath = Path.Combine(Path.GetTempPath(), "UnityPlayer", "PersistentData");
+				if (persistentDataPath == null)
+				{
+					persistentDataPath = Path.Combine(Path.GetTempPath(), "UnityPlayer", "PersistentData");
+				}
 				Directory.CreateDirectory(persistentDataPath);
 				return persistentDataPath;
 			}
-			set { persistentDataPath = value; }
+			set
+			{
+				persistentDataPath = value;
+			}
 		}
 
 		public static string ResourcesRoot
 		{
-			get { return resourcesRoot ?? Path.Combine(AppContext.BaseDirectory, "Resources"); }
-			set { resourcesRoot = value; }
+			get
+			{
+				return resourcesRoot ?? Path.Combine(AppContext.BaseDirectory, "Resources");
+			}
+			set
+			{
+				resourcesRoot = value;
+			}
 		}
 
 		/// <summary>The live root objects of the loaded scenes (prefabs excluded), in creation order.</summary>
@@ -57,11 +69,22 @@ namespace UnityEngine
 			get
 			{
 				foreach (GameObject go in live.ToArray())
-					if (!go.destroyed && !go.isPrefab && ReferenceEquals(go.transform.parent, null)) yield return go;
+				{
+					if (!go.destroyed && !go.isPrefab && ReferenceEquals(go.transform.parent, null))
+					{
+						yield return go;
+					}
+				}
 			}
 		}
 
-		public static IList<string> LoadedScenes { get { return scenes.AsReadOnly(); } }
+		public static IList<string> LoadedScenes
+		{
+			get
+			{
+				return scenes.AsReadOnly();
+			}
+		}
 
 		public static void RegisterResourcePrefab(string path, GameObject prefab)
 		{
@@ -77,23 +100,38 @@ namespace UnityEngine
 			RefreshHierarchy(go);
 		}
 
-		public static void PressKey(KeyCode key) { Input.Press(key.ToString()); }
+		public static void PressKey(KeyCode key)
+		{
+			Input.Press(key.ToString());
+		}
 
-		public static void PressButton(string button) { Input.Press(button); }
+		public static void PressButton(string button)
+		{
+			Input.Press(button);
+		}
 
 		/// <summary>The host is closing: OnApplicationQuit to every live script, then PlayerPrefs are saved.</summary>
 		public static void Shutdown()
 		{
-			foreach (Component c in Behaviours()) Messages.Call(c, "OnApplicationQuit", null, false);
+			foreach (Component c in Behaviours())
+			{
+				Messages.Call(c, "OnApplicationQuit", null, false);
+			}
 			PlayerPrefs.Save();
 		}
 
 		/// <summary>Runs the action as the main thread: task continuations scheduled from it without a scheduler
 		/// (TaskScheduler.Current) come back to the frame loop, which runs them each frame after the coroutines.</summary>
-		public static void RunOnMainThread(Action action) { MainThread.Run(action); }
+		public static void RunOnMainThread(Action action)
+		{
+			MainThread.Run(action);
+		}
 
 		/// <summary>Runs one frame in Unity's order.</summary>
-		public static void RunFrame(float deltaTime) { MainThread.Run(() => Frame(deltaTime)); }
+		public static void RunFrame(float deltaTime)
+		{
+			MainThread.Run(() => Frame(deltaTime));
+		}
 
 		static void Frame(float deltaTime)
 		{
@@ -101,17 +139,29 @@ namespace UnityEngine
 			Input.BeginFrame();
 			List<Component> all = Behaviours();
 			foreach (Component c in all)
+			{
 				if (!c.started && Running(c))
 				{
 					c.started = true;
 					Messages.Call(c, "Start", null, false);
 				}
+			}
 			foreach (Component c in all)
-				if (c.started && Running(c)) Messages.Call(c, "Update", null, false);
+			{
+				if (c.started && Running(c))
+				{
+					Messages.Call(c, "Update", null, false);
+				}
+			}
 			Coroutines.Resume(false);
 			MainThread.Drain();
 			foreach (Component c in all)
-				if (c.started && Running(c)) Messages.Call(c, "LateUpdate", null, false);
+			{
+				if (c.started && Running(c))
+				{
+					Messages.Call(c, "LateUpdate", null, false);
+				}
+			}
 			Coroutines.Resume(true);
 			ProcessDestroys();
 			ProcessLoads();
@@ -121,7 +171,12 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (GameObject go in live.ToArray())
-				if (ReferenceEquals(go.transform.parent, null)) DestroyNow(go);
+			{
+				if (ReferenceEquals(go.transform.parent, null))
+				{
+					DestroyNow(go);
+				}
+			}
 			live.Clear();
 			destroyQueue.Clear();
 			loadQueue.Clear();
@@ -147,46 +202,83 @@ namespace UnityEngine
 		{
 			List<Component> list = new List<Component>();
 			foreach (GameObject go in live)
+			{
 				if (go.activeInHierarchy)
+				{
 					foreach (Component c in go.components)
-						if (c is MonoBehaviour) list.Add(c);
+					{
+						if (c is MonoBehaviour)
+						{
+							list.Add(c);
+						}
+					}
+				}
+			}
 			return list;
 		}
 
 		internal static void Log(string text, string stack, LogType type)
 		{
 			Action<string, string, LogType> handler = LogMessageReceived;
-			if (handler != null) handler(text, stack, type);
+			if (handler != null)
+			{
+				handler(text, stack, type);
+			}
 		}
 
 		// ---- objects and components
 
-		internal static void Register(GameObject go) { live.Add(go); }
+		internal static void Register(GameObject go)
+		{
+			live.Add(go);
+		}
 
 		internal static IEnumerable<GameObject> LiveObjects()
 		{
 			foreach (GameObject go in live.ToArray())
-				if (!go.destroyed) yield return go;
+			{
+				if (!go.destroyed)
+				{
+					yield return go;
+				}
+			}
 		}
 
 		internal static List<Object> FindComponents(Type type)
 		{
 			List<Object> found = new List<Object>();
 			foreach (GameObject go in live)
+			{
 				if (go.activeInHierarchy)
 				{
-					if (type.IsInstanceOfType(go)) found.Add(go);
+					if (type.IsInstanceOfType(go))
+					{
+						found.Add(go);
+					}
 					foreach (Component c in go.components)
-						if (!c.destroyed && type.IsInstanceOfType(c)) found.Add(c);
+					{
+						if (!c.destroyed && type.IsInstanceOfType(c))
+						{
+							found.Add(c);
+						}
+					}
 				}
+			}
 			return found;
 		}
 
 		internal static Component AddComponent(GameObject go, Type type)
 		{
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
+			{
 				foreach (Type t in new Type[] { req.m_Type0, req.m_Type1 })
-					if (t != null && !t.IsAbstract && go.GetComponent(t) == null) AddComponent(go, t);
+				{
+					if (t != null && !t.IsAbstract && go.GetComponent(t) == null)
+					{
+						AddComponent(go, t);
+					}
+				}
+			}
 			Component c = Create(type);
 			c.owner = go;
 			go.components.Add(c);
@@ -195,7 +287,10 @@ namespace UnityEngine
 				c.born = false;
 				pending.Add(c);
 			}
-			else Refresh(c);
+			else
+			{
+				Refresh(c);
+			}
 			return c;
 		}
 
@@ -205,40 +300,66 @@ namespace UnityEngine
 		{
 			const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 			ConstructorInfo ctor = type.GetConstructor(any, null, Type.EmptyTypes, null);
-			if (ctor != null) return (Component)ctor.Invoke(null);
+			if (ctor != null)
+			{
+				return (Component)ctor.Invoke(null);
+			}
 			object o = RuntimeHelpers.GetUninitializedObject(type);
-			for (Type t = type.BaseType; ctor == null; t = t.BaseType) ctor = t.GetConstructor(any, null, Type.EmptyTypes, null);
+			for (Type t = type.BaseType; ctor == null; t = t.BaseType)
+			{
+				ctor = t.GetConstructor(any, null, Type.EmptyTypes, null);
+			}
 			ctor.Invoke(o, null);
 			return (Component)o;
 		}
 
 		/// <summary>Holds back Awake/OnEnable of components added until the matching EndHold.</summary>
-		internal static void BeginHold() { holdDepth++; }
+		internal static void BeginHold()
+		{
+			holdDepth++;
+		}
 
 		internal static void EndHold()
 		{
-			if (--holdDepth > 0) return;
+			if (--holdDepth > 0)
+			{
+				return;
+			}
 			Component[] list = pending.ToArray();
 			pending.Clear();
-			foreach (Component c in list) c.born = true;
 			foreach (Component c in list)
+			{
+				c.born = true;
+			}
+			foreach (Component c in list)
+			{
 				if (!c.destroyed && !c.awoken && c.owner.activeInHierarchy)
 				{
 					c.awoken = true;
 					Messages.Call(c, "Awake", null, false);
 				}
-			foreach (Component c in list) Refresh(c);
+			}
+			foreach (Component c in list)
+			{
+				Refresh(c);
+			}
 		}
 
 		/// <summary>Brings a component's Awake/OnEnable/OnDisable in line with its object's active state.</summary>
 		internal static void Refresh(Component c)
 		{
-			if (!c.born || c.destroyed || c.owner == null || c is Transform) return;
+			if (!c.born || c.destroyed || c.owner == null || c is Transform)
+			{
+				return;
+			}
 			if (!c.awoken && c.owner.activeInHierarchy)
 			{
 				c.awoken = true;
 				Messages.Call(c, "Awake", null, false);
-				if (c.destroyed) return;
+				if (c.destroyed)
+				{
+					return;
+				}
 			}
 			bool active = c.owner.activeInHierarchy;
 			bool should = active && (!(c is Behaviour) || ((Behaviour)c).enabled);
@@ -252,20 +373,33 @@ namespace UnityEngine
 				c.enabledState = false;
 				Messages.Call(c, "OnDisable", null, false);
 			}
-			if (!active && c is MonoBehaviour) Coroutines.Stop((MonoBehaviour)c, x => true);
+			if (!active && c is MonoBehaviour)
+			{
+				Coroutines.Stop((MonoBehaviour)c, x => true);
+			}
 		}
 
 		internal static void RefreshHierarchy(GameObject go)
 		{
 			foreach (Transform t in go.transform.SelfAndDescendants())
-				foreach (Component c in t.gameObject.components.ToArray()) Refresh(c);
+			{
+				foreach (Component c in t.gameObject.components.ToArray())
+				{
+					Refresh(c);
+				}
+			}
 		}
 
 		internal static bool SendMessageTo(GameObject go, string methodName, object value)
 		{
 			bool found = false;
 			foreach (Component c in go.components.ToArray())
-				if (!c.destroyed && c is MonoBehaviour && Messages.Call(c, methodName, value, true)) found = true;
+			{
+				if (!c.destroyed && c is MonoBehaviour && Messages.Call(c, methodName, value, true))
+				{
+					found = true;
+				}
+			}
 			return found;
 		}
 
@@ -273,35 +407,56 @@ namespace UnityEngine
 
 		internal static void QueueDestroy(Object obj)
 		{
-			if (!ReferenceEquals(obj, null)) destroyQueue.Add(obj);
+			if (!ReferenceEquals(obj, null))
+			{
+				destroyQueue.Add(obj);
+			}
 		}
 
 		static void ProcessDestroys()
 		{
 			Object[] due = destroyQueue.ToArray();
 			destroyQueue.Clear();
-			foreach (Object obj in due) DestroyNow(obj);
+			foreach (Object obj in due)
+			{
+				DestroyNow(obj);
+			}
 		}
 
 		internal static void DestroyNow(Object obj)
 		{
-			if (ReferenceEquals(obj, null) || obj.destroyed) return;
+			if (ReferenceEquals(obj, null) || obj.destroyed)
+			{
+				return;
+			}
 			GameObject go = obj as GameObject;
 			if (go != null)
 			{
 				List<Transform> all = new List<Transform>(go.transform.SelfAndDescendants());
 				// As Unity does, the whole hierarchy is disabled before anything in it is destroyed.
 				foreach (Transform t in all)
+				{
 					foreach (Component c in t.gameObject.components.ToArray())
+					{
 						if (c.enabledState && !c.destroyed)
 						{
 							c.enabledState = false;
 							Messages.Call(c, "OnDisable", null, false);
 						}
+					}
+				}
 				foreach (Transform t in all)
-					foreach (Component c in t.gameObject.components.ToArray()) DestroyComponent(c);
+				{
+					foreach (Component c in t.gameObject.components.ToArray())
+					{
+						DestroyComponent(c);
+					}
+				}
 				Transform parent = go.transform.parent;
-				if (!ReferenceEquals(parent, null)) parent.children.Remove(go.transform);
+				if (!ReferenceEquals(parent, null))
+				{
+					parent.children.Remove(go.transform);
+				}
 				foreach (Transform t in all)
 				{
 					t.gameObject.destroyed = true;
@@ -310,7 +465,11 @@ namespace UnityEngine
 				return;
 			}
 			Component comp = obj as Component;
-			if (comp is Transform) { Debug.LogError("Destroying a Transform is not allowed; destroy its GameObject instead."); return; }
+			if (comp is Transform)
+			{
+				Debug.LogError("Destroying a Transform is not allowed; destroy its GameObject instead.");
+				return;
+			}
 			if (comp != null)
 			{
 				DestroyComponent(comp);
@@ -322,14 +481,23 @@ namespace UnityEngine
 
 		static void DestroyComponent(Component c)
 		{
-			if (c.destroyed) return;
+			if (c.destroyed)
+			{
+				return;
+			}
 			if (c.enabledState)
 			{
 				c.enabledState = false;
 				Messages.Call(c, "OnDisable", null, false);
 			}
-			if (c is MonoBehaviour) Coroutines.Stop((MonoBehaviour)c, x => true);
-			if (c.awoken) Messages.Call(c, "OnDestroy", null, false);
+			if (c is MonoBehaviour)
+			{
+				Coroutines.Stop((MonoBehaviour)c, x => true);
+			}
+			if (c.awoken)
+			{
+				Messages.Call(c, "OnDestroy", null, false);
+			}
 			c.destroyed = true;
 			pending.Remove(c);
 		}
@@ -362,25 +530,48 @@ namespace UnityEngine
 			if (!additive)
 			{
 				foreach (GameObject root in new List<GameObject>(RootObjects))
-					if (!root.dontDestroyOnLoad) DestroyNow(root);
+				{
+					if (!root.dontDestroyOnLoad)
+					{
+						DestroyNow(root);
+					}
+				}
 				scenes.Clear();
 				Application.loadedLevelName = name;
 			}
 			scenes.Add(name);
 			bool ok = false;
 			BeginHold();
-			try { ok = SceneBuilder(name); }
-			catch (Exception ex) { Debug.LogException(ex); }
-			finally { EndHold(); }
-			if (!ok) Debug.LogError("Scene '" + name + "' couldn't be loaded: the scene builder does not know it");
+			try
+			{
+				ok = SceneBuilder(name);
+			}
+			catch (Exception ex)
+			{
+				Debug.LogException(ex);
+			}
+			finally
+			{
+				EndHold();
+			}
+			if (!ok)
+			{
+				Debug.LogError("Scene '" + name + "' couldn't be loaded: the scene builder does not know it");
+			}
 		}
 
 		internal static GameObject ResourcePrefab(string path)
 		{
 			GameObject go;
-			if (resourcePrefabs.TryGetValue(path, out go) && go != null) return go;
+			if (resourcePrefabs.TryGetValue(path, out go) && go != null)
+			{
+				return go;
+			}
 			go = ResourcePrefabBuilder != null ? ResourcePrefabBuilder(path) : null;
-			if (go != null) RegisterResourcePrefab(path, go);
+			if (go != null)
+			{
+				RegisterResourcePrefab(path, go);
+			}
 			return go;
 		}
 	}
@@ -394,11 +585,18 @@ namespace UnityEngine
 
 		internal static void Run(Action action)
 		{
-			if (TaskScheduler.Current == scheduler) { action(); return; }
+			if (TaskScheduler.Current == scheduler)
+			{
+				action();
+				return;
+			}
 			mainThreadId = Environment.CurrentManagedThreadId;
 			Task t = new Task(action);
 			t.RunSynchronously(scheduler);
-			if (t.IsFaulted) ExceptionDispatchInfo.Capture(t.Exception.InnerException).Throw();
+			if (t.IsFaulted)
+			{
+				ExceptionDispatchInfo.Capture(t.Exception.InnerException).Throw();
+			}
 		}
 
 		internal static void Drain()
@@ -408,20 +606,44 @@ namespace UnityEngine
 				Task t;
 				lock (scheduler.queue)
 				{
-					if (scheduler.queue.Count == 0) return;
+					if (scheduler.queue.Count == 0)
+					{
+						return;
+					}
 					t = scheduler.queue.Dequeue();
 				}
 				scheduler.TryExecuteTask(t);
 			}
 		}
 
-		internal static void Clear() { lock (scheduler.queue) scheduler.queue.Clear(); }
+		internal static void Clear()
+		{
+			lock (scheduler.queue)
+			{
+				scheduler.queue.Clear();
+			}
+		}
 
-		protected override void QueueTask(Task task) { lock (this.queue) this.queue.Enqueue(task); }
+		protected override void QueueTask(Task task)
+		{
+			lock (this.queue)
+			{
+				this.queue.Enqueue(task);
+			}
+		}
 
-		protected override bool TryExecuteTaskInline(Task task, bool taskWasPreviouslyQueued) { return Environment.CurrentManagedThreadId == mainThreadId && this.TryExecuteTask(task); }
+		protected override bool TryExecuteTaskInline(Task task, bool taskWasPreviouslyQueued)
+		{
+			return Environment.CurrentManagedThreadId == mainThreadId && this.TryExecuteTask(task);
+		}
 
-		protected override IEnumerable<Task> GetScheduledTasks() { lock (this.queue) return this.queue.ToArray(); }
+		protected override IEnumerable<Task> GetScheduledTasks()
+		{
+			lock (this.queue)
+			{
+				return this.queue.ToArray();
+			}
+		}
 	}
 
 	/// <summary>Finds and calls Unity's messages (Awake, Update, OnClick...) by name on any visibility, cached per type.</summary>
@@ -432,16 +654,25 @@ namespace UnityEngine
 		static MethodInfo[] Candidates(Type type, string name)
 		{
 			Dictionary<string, MethodInfo[]> byName;
-			if (!cache.TryGetValue(type, out byName)) cache[type] = byName = new Dictionary<string, MethodInfo[]>();
+			if (!cache.TryGetValue(type, out byName))
+			{
+				cache[type] = byName = new Dictionary<string, MethodInfo[]>();
+			}
 			MethodInfo[] found;
 			if (!byName.TryGetValue(name, out found))
 			{
 				List<MethodInfo> list = new List<MethodInfo>();
 				for (Type t = type; t != null && t != typeof(Component); t = t.BaseType)
+				{
 					foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					{
 						if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length <= 1
 							&& !list.Exists(x => x.GetBaseDefinition() == m.GetBaseDefinition() && x.GetParameters().Length == m.GetParameters().Length))
+						{
 							list.Add(m);
+						}
+					}
+				}
 				byName[name] = found = list.ToArray();
 			}
 			return found;
@@ -457,21 +688,40 @@ namespace UnityEngine
 		internal static bool Call(Component target, string name, object arg, bool hasArg)
 		{
 			MethodInfo[] candidates = Candidates(target.GetType(), name);
-			if (candidates.Length == 0) return false;
+			if (candidates.Length == 0)
+			{
+				return false;
+			}
 			MethodInfo chosen = null;
 			foreach (MethodInfo m in candidates)
 			{
 				ParameterInfo[] ps = m.GetParameters();
-				if (ps.Length == 1 && hasArg && (arg == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(arg))) { chosen = m; break; }
-				if (ps.Length == 0 && chosen == null) chosen = m;
+				if (ps.Length == 1 && hasArg && (arg == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(arg)))
+				{
+					chosen = m;
+					break;
+				}
+				if (ps.Length == 0 && chosen == null)
+				{
+					chosen = m;
+				}
 			}
-			if (chosen == null) return false;
+			if (chosen == null)
+			{
+				return false;
+			}
 			try
 			{
 				object result = chosen.Invoke(target, chosen.GetParameters().Length == 0 ? null : new object[] { arg });
-				if (result is IEnumerator && target is MonoBehaviour) ((MonoBehaviour)target).StartCoroutine((IEnumerator)result);
+				if (result is IEnumerator && target is MonoBehaviour)
+				{
+					((MonoBehaviour)target).StartCoroutine((IEnumerator)result);
+				}
 			}
-			catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
+			catch (TargetInvocationException e)
+			{
+				Debug.LogException(e.InnerException ?? e);
+			}
 			return true;
 		}
 	}

@@ -18,12 +18,18 @@ namespace UnityPlayer
 		public Player(string persistentDataPath = null)
 		{
 			UnityRuntime.Reset();
-			if (persistentDataPath != null) UnityRuntime.PersistentDataPath = persistentDataPath;
+			if (persistentDataPath != null)
+			{
+				UnityRuntime.PersistentDataPath = persistentDataPath;
+			}
 			UnityRuntime.SceneBuilder = SceneLoader.Load;
 			UnityRuntime.ResourcePrefabBuilder = SceneLoader.ResourcePrefab;
 			UnityRuntime.LogMessageReceived += (text, stack, type) =>
 			{
-				if (type == LogType.Exception || type == LogType.Error) Errors.Add(text + "\n" + stack);
+				if (type == LogType.Exception || type == LogType.Error)
+				{
+					Errors.Add(text + "\n" + stack);
+				}
 			};
 		}
 
@@ -43,7 +49,10 @@ namespace UnityPlayer
 			for (int frame = 1; frame * Step <= MaxSeconds && same * Step < SettleSeconds; frame++)
 			{
 				UnityRuntime.RunFrame(Step);
-				if (frame % every != 0) continue;
+				if (frame % every != 0)
+				{
+					continue;
+				}
 				string now = ScreenText.Snapshot();
 				same = now == last ? same + every : 0;
 				last = now;
@@ -51,13 +60,22 @@ namespace UnityPlayer
 			return ScreenText.Print();
 		}
 
-		public bool QuitRequested { get { return UnityRuntime.QuitRequested; } }
+		public bool QuitRequested
+		{
+			get
+			{
+				return UnityRuntime.QuitRequested;
+			}
+		}
 
 		/// <summary>Runs one typed command and returns the screen after it (or what was wrong with the command).</summary>
 		public string Run(string line)
 		{
 			string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
-			if (words.Length == 0 || words[0] == "screen") return ScreenText.Print();
+			if (words.Length == 0 || words[0] == "screen")
+			{
+				return ScreenText.Print();
+			}
 			string error = null;
 			try
 			{
@@ -75,16 +93,30 @@ namespace UnityPlayer
 			string verb = w[0], rest = w.Length > 1 ? w[1].Trim() : "";
 			string[] two = rest.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
 			if (Array.IndexOf(new[] { "click", "call", "drag", "type", "key", "wait", "hold" }, verb) < 0)
+			{
 				return "commands: click <object>, call <object> <method>, drag <object> <target>, type <object> <text or slider value>, key <KeyCode or InputCode>, hold <object> <seconds>, wait <seconds>, screen, quit";
-			if (rest.Length == 0 || (two.Length < 2 && (verb == "call" || verb == "drag" || verb == "type" || verb == "hold"))) return "usage: " + verb + " needs " + (verb == "click" ? "an object" : "more");
-			if (verb == "wait") return Wait(rest);
+			}
+			if (rest.Length == 0 || (two.Length < 2 && (verb == "call" || verb == "drag" || verb == "type" || verb == "hold")))
+			{
+				return "usage: " + verb + " needs " + (verb == "click" ? "an object" : "more");
+			}
+			if (verb == "wait")
+			{
+				return Wait(rest);
+			}
 			if (verb == "hold")
 			{
 				// Names may hold spaces: the seconds are the last word.
 				int last = rest.LastIndexOf(' ');
 				GameObject held = ScreenText.Find(rest.Substring(0, last));
-				if (held == null) return "no object on screen named " + rest.Substring(0, last);
-				if (!Clickable(held)) return held.name + " does not take presses now";
+				if (held == null)
+				{
+					return "no object on screen named " + rest.Substring(0, last);
+				}
+				if (!Clickable(held))
+				{
+					return held.name + " does not take presses now";
+				}
 				UICamera.currentTouchID = -1;
 				UICamera.currentTouch.current = held;
 				UICamera.Notify(held, "OnPress", true);
@@ -94,8 +126,15 @@ namespace UnityPlayer
 			}
 			if (verb == "key")
 			{
-				if (Enum.TryParse(rest, out KeyCode key)) { UnityRuntime.PressKey(key); UICamera.Key(key); }
-				else UnityRuntime.PressButton(rest);
+				if (Enum.TryParse(rest, out KeyCode key))
+				{
+					UnityRuntime.PressKey(key);
+					UICamera.Key(key);
+				}
+				else
+				{
+					UnityRuntime.PressButton(rest);
+				}
 				return null;
 			}
 			if (verb == "drag")
@@ -104,19 +143,40 @@ namespace UnityPlayer
 				for (int i = rest.IndexOf(' '); i > 0; i = rest.IndexOf(' ', i + 1))
 				{
 					GameObject from = ScreenText.Find(rest.Substring(0, i)), to = ScreenText.Find(rest.Substring(i + 1));
-					if (from != null && to != null) return Drag(from, to);
+					if (from != null && to != null)
+					{
+						return Drag(from, to);
+					}
 				}
 				return "no objects on screen named so: " + rest;
 			}
 			GameObject go = ScreenText.Find(verb == "click" ? rest : two[0]);
-			if (go == null) return "no object on screen named " + (verb == "click" ? rest : two[0]);
-			if (verb == "click") return Click(go);
-			if (verb == "call") return Call(go, two[1]);
+			if (go == null)
+			{
+				return "no object on screen named " + (verb == "click" ? rest : two[0]);
+			}
+			if (verb == "click")
+			{
+				return Click(go);
+			}
+			if (verb == "call")
+			{
+				return Call(go, two[1]);
+			}
 			UIProgressBar slider = go.GetComponent<UIProgressBar>();
-			if (slider != null) slider.value = float.Parse(two[1], System.Globalization.CultureInfo.InvariantCulture);
-			if (slider != null) return null;
+			if (slider != null)
+			{
+				slider.value = float.Parse(two[1], System.Globalization.CultureInfo.InvariantCulture);
+			}
+			if (slider != null)
+			{
+				return null;
+			}
 			UIInput input = go.GetComponent<UIInput>();
-			if (input == null) return two[0] + " is not an input or a slider";
+			if (input == null)
+			{
+				return two[0] + " is not an input or a slider";
+			}
 			UICamera.selectedObject = go;
 			input.value = two[1];
 			input.Submit();
@@ -126,7 +186,10 @@ namespace UnityPlayer
 		/// <summary>Lets game time pass, frame by frame.</summary>
 		string Wait(string seconds)
 		{
-			for (float t = 0; t < float.Parse(seconds, System.Globalization.CultureInfo.InvariantCulture); t += Step) UnityRuntime.RunFrame(Step);
+			for (float t = 0; t < float.Parse(seconds, System.Globalization.CultureInfo.InvariantCulture); t += Step)
+			{
+				UnityRuntime.RunFrame(Step);
+			}
 			return null;
 		}
 
@@ -139,7 +202,10 @@ namespace UnityPlayer
 		/// <summary>What NGUI's camera does for a left click: press, release, click.</summary>
 		static string Click(GameObject go)
 		{
-			if (!Clickable(go)) return go.name + " does not take clicks now";
+			if (!Clickable(go))
+			{
+				return go.name + " does not take clicks now";
+			}
 			UICamera.currentTouchID = -1;
 			UICamera.currentTouch.current = go;
 			UICamera.selectedObject = go;
@@ -154,18 +220,23 @@ namespace UnityPlayer
 		static string Call(GameObject go, string method)
 		{
 			foreach (MonoBehaviour m in go.GetComponents<MonoBehaviour>())
+			{
 				if (m.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public) != null)
 				{
 					new EventDelegate(m, method).Execute();
 					return null;
 				}
+			}
 			return go.name + " has no script with a public method " + method;
 		}
 
 		/// <summary>What NGUI's camera does for a drag from one object onto another.</summary>
 		static string Drag(GameObject go, GameObject target)
 		{
-			if (!Clickable(go)) return go.name + " does not take drags now";
+			if (!Clickable(go))
+			{
+				return go.name + " does not take drags now";
+			}
 			UICamera.currentTouchID = -1;
 			UICamera.currentTouch.current = go;
 			Vector3 delta = target.transform.position - go.transform.position;

@@ -15,30 +15,54 @@ namespace UnityPlayer
 		public static List<GameObject> Objects()
 		{
 			List<GameObject> list = new List<GameObject>();
-			foreach (GameObject root in UnityRuntime.RootObjects) Walk(root.transform, list);
+			foreach (GameObject root in UnityRuntime.RootObjects)
+			{
+				Walk(root.transform, list);
+			}
 			return list;
 		}
 
 		static void Walk(Transform t, List<GameObject> list)
 		{
-			if (!t.gameObject.activeInHierarchy) return;
+			if (!t.gameObject.activeInHierarchy)
+			{
+				return;
+			}
 			list.Add(t.gameObject);
-			foreach (Transform c in t) Walk(c, list);
+			foreach (Transform c in t)
+			{
+				Walk(c, list);
+			}
 		}
 
-		static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+		static string PathOf(Transform t)
+		{
+			return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+		}
 
-		static bool EndsWith(string path, string suffix) { return path == suffix || path.EndsWith("/" + suffix, StringComparison.Ordinal); }
+		static bool EndsWith(string path, string suffix)
+		{
+			return path == suffix || path.EndsWith("/" + suffix, StringComparison.Ordinal);
+		}
 
 		/// <summary>The object a command names: "Name", "Parent/Name" or either with "#n" for the n-th of the same name.</summary>
 		public static GameObject Find(string spec)
 		{
 			// A name that holds "#n" itself (a room named "Bob's Room #7") is that object.
 			GameObject named = Objects().FirstOrDefault(go => EndsWith(PathOf(go.transform), spec));
-			if (named != null) return named;
+			if (named != null)
+			{
+				return named;
+			}
 			int n = 1, hash = spec.LastIndexOf('#');
-			if (hash > 0 && int.TryParse(spec.Substring(hash + 1), out n)) spec = spec.Substring(0, hash);
-			else n = 1;
+			if (hash > 0 && int.TryParse(spec.Substring(hash + 1), out n))
+			{
+				spec = spec.Substring(0, hash);
+			}
+			else
+			{
+				n = 1;
+			}
 			List<GameObject> found = Objects().Where(go => EndsWith(PathOf(go.transform), spec)).ToList();
 			return n >= 1 && n <= found.Count ? found[n - 1] : null;
 		}
@@ -47,15 +71,26 @@ namespace UnityPlayer
 		static string NameOf(GameObject go, List<GameObject> objects, Dictionary<string, int> suffixCount)
 		{
 			string suffix = go.name;
-			if (suffixCount[suffix] == 1) return suffix;
+			if (suffixCount[suffix] == 1)
+			{
+				return suffix;
+			}
 			for (Transform t = go.transform.parent; t != null; t = t.parent)
 			{
 				suffix = t.name + "/" + suffix;
-				if (suffixCount[suffix] == 1) return suffix;
+				if (suffixCount[suffix] == 1)
+				{
+					return suffix;
+				}
 			}
 			int index = 0;
 			for (int i = 0; i < objects.Count && objects[i] != go; i++)
-				if (objects[i].name == go.name) index++;
+			{
+				if (objects[i].name == go.name)
+				{
+					index++;
+				}
+			}
 			return go.name + "#" + (index + 1);
 		}
 
@@ -78,10 +113,18 @@ namespace UnityPlayer
 			foreach (GameObject go in objects)
 			{
 				string line = Item(go);
-				if (line == null) continue;
+				if (line == null)
+				{
+					continue;
+				}
 				int depth = 0;
 				for (Transform t = go.transform.parent; t != null; t = t.parent)
-					if (shown.Contains(t.gameObject)) depth++;
+				{
+					if (shown.Contains(t.gameObject))
+					{
+						depth++;
+					}
+				}
 				shown.Add(go);
 				b.Append(' ', 2 * depth).Append(line.Replace("@", NameOf(go, objects, suffixCount))).Append('\n');
 			}
@@ -95,7 +138,10 @@ namespace UnityPlayer
 			foreach (GameObject go in Objects())
 			{
 				string line = Item(go);
-				if (line != null) b.Append('\n').Append(go.GetHashCode()).Append(line);
+				if (line != null)
+				{
+					b.Append('\n').Append(go.GetHashCode()).Append(line);
+				}
 			}
 			return b.ToString();
 		}
@@ -113,15 +159,30 @@ namespace UnityPlayer
 				return "[@]" + (text.Length > 0 ? " \"" + text + "\"" : "") + (button.isEnabled ? "" : " (disabled)") + (toggle == null ? "" : toggle.value ? " (on)" : " (off)");
 			}
 			UISlider bar = go.GetComponent<UISlider>();
-			if (bar != null && go.GetComponent<Collider>() != null) return "@ = " + bar.value.ToString(System.Globalization.CultureInfo.InvariantCulture);
+			if (bar != null && go.GetComponent<Collider>() != null)
+			{
+				return "@ = " + bar.value.ToString(System.Globalization.CultureInfo.InvariantCulture);
+			}
 			UIInput input = go.GetComponent<UIInput>();
-			if (input != null) return "@ = \"" + Flat(input.value) + "\"";
+			if (input != null)
+			{
+				return "@ = \"" + Flat(input.value) + "\"";
+			}
 			UILabel label = go.GetComponent<UILabel>();
-			if (label == null || label.text.Length == 0) return null;
+			if (label == null || label.text.Length == 0)
+			{
+				return null;
+			}
 			for (Transform t = go.transform; t != null; t = t.parent)
 			{
-				if (t.GetComponent<UIButton>() != null) return null;
-				if (t.GetComponent<Collider>() != null) break;
+				if (t.GetComponent<UIButton>() != null)
+				{
+					return null;
+				}
+				if (t.GetComponent<Collider>() != null)
+				{
+					break;
+				}
 			}
 			return "@: " + Flat(label.text);
 		}
@@ -130,9 +191,17 @@ namespace UnityPlayer
 		static void LabelsOf(Transform t, List<string> texts)
 		{
 			UILabel label = t.GetComponent<UILabel>();
-			if (label != null && label.text.Length > 0) texts.Add(Flat(label.text));
+			if (label != null && label.text.Length > 0)
+			{
+				texts.Add(Flat(label.text));
+			}
 			foreach (Transform c in t)
-				if (c.gameObject.activeInHierarchy && c.GetComponent<Collider>() == null && c.GetComponent<UIButton>() == null) LabelsOf(c, texts);
+			{
+				if (c.gameObject.activeInHierarchy && c.GetComponent<Collider>() == null && c.GetComponent<UIButton>() == null)
+				{
+					LabelsOf(c, texts);
+				}
+			}
 		}
 
 		/// <summary>The text as drawn: on one line, without NGUI's colour and style markup.</summary>
