@@ -162,7 +162,7 @@ namespace Handelabra.Sentinels.Tests
             player.Run("click FeedbackButton");
             player.Run("type TrelloNameInput tester");
             player.Run("type SubjectInput it broke");
-            player.Run("type DescriptionInput it broke badly");
+            Assert.Contains("DescriptionInput = \"@it broke badly\"", player.Run("type DescriptionInput @it broke badly"));
             Assert.Contains("StatusLabel: Feedback sent successfully!", player.Run("click SendButton"));
             string card = Directory.GetFiles(Path.Combine(board, "YOUR_TRELLO_LIST_ID"), "*.txt")[0];
             Assert.Contains("Name: it broke", File.ReadAllText(card));

@@ -126,7 +126,7 @@ namespace UnityPlayer
 					}
 				}
 				shown.Add(go);
-				b.Append(' ', 2 * depth).Append(line.Replace("@", NameOf(go, objects, suffixCount))).Append('\n');
+				b.Append(' ', 2 * depth).Append(new Regex("@").Replace(line, m => NameOf(go, objects, suffixCount), 1)).Append('\n');
 			}
 			return b.ToString();
 		}
