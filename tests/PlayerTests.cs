@@ -93,5 +93,16 @@ namespace Handelabra.Sentinels.Tests
             if (screen.Contains("to use its power") && m.Success && tried.Add(m.Groups[1].Value)) return "click " + m.Groups[1].Value;
             return screen.Contains("[skipButton]") ? "click skipButton" : null;
         }
+
+        [Fact]
+        public void ARightClickOrADoubleClickShowsACardFullSize()
+        {
+            Player player = NewPlayer();
+            StartGame(player);
+            Assert.Contains("CardContainer/CardBaronBladeCharacter/", player.Run("rightclick CardBaronBladeCharacter"));
+            player.Run("click BlockingButton");
+            Assert.Contains("CardContainer/CardBunkerCharacter/", player.Run("doubleclick CardBunkerCharacter"));
+            Assert.Empty(player.Errors);
+        }
     }
 }

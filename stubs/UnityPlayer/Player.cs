@@ -1,6 +1,6 @@
 // Stand-in for Unity's player: the frame loop and the input. Unity runs frames and turns the mouse and keyboard into
-// NGUI events; here typed commands (click, call, drag, type, key, hold, wait) do that, and after each one frames run until
-// the screen settles and the screen is printed as text.
+// NGUI events; here typed commands (click, rightclick, doubleclick, call, drag, type, key, hold, wait) do that, and
+// after each one frames run until the screen settles and the screen is printed as text.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -92,13 +92,13 @@ namespace UnityPlayer
 		{
 			string verb = w[0], rest = w.Length > 1 ? w[1].Trim() : "";
 			string[] two = rest.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
-			if (Array.IndexOf(new[] { "click", "call", "drag", "type", "key", "wait", "hold" }, verb) < 0)
+			if (Array.IndexOf(new[] { "click", "rightclick", "doubleclick", "call", "drag", "type", "key", "wait", "hold" }, verb) < 0)
 			{
-				return "commands: click <object>, call <object> <method>, drag <object> <target>, type <object> <text or slider value>, key <KeyCode or InputCode>, hold <object> <seconds>, wait <seconds>, screen, quit";
+				return "commands: click <object>, rightclick <object>, doubleclick <object>, call <object> <method>, drag <object> <target>, type <object> <text or slider value>, key <KeyCode or InputCode>, hold <object> <seconds>, wait <seconds>, screen, quit";
 			}
 			if (rest.Length == 0 || (two.Length < 2 && (verb == "call" || verb == "drag" || verb == "type" || verb == "hold")))
 			{
-				return "usage: " + verb + " needs " + (verb == "click" ? "an object" : "more");
+				return "usage: " + verb + " needs " + (verb.EndsWith("click") ? "an object" : "more");
 			}
 			if (verb == "wait")
 			{
@@ -150,14 +150,24 @@ namespace UnityPlayer
 				}
 				return "no objects on screen named so: " + rest;
 			}
-			GameObject go = ScreenText.Find(verb == "click" ? rest : two[0]);
+			GameObject go = ScreenText.Find(verb.EndsWith("click") ? rest : two[0]);
 			if (go == null)
 			{
-				return "no object on screen named " + (verb == "click" ? rest : two[0]);
+				return "no object on screen named " + (verb.EndsWith("click") ? rest : two[0]);
 			}
-			if (verb == "click")
+			if (verb == "click" || verb == "rightclick")
 			{
-				return Click(go);
+				return Click(go, verb == "click" ? -1 : -2);
+			}
+			if (verb == "doubleclick")
+			{
+				// NGUI's camera sends OnDoubleClick after the second of two left clicks close together.
+				string error = Click(go, -1) ?? Click(go, -1);
+				if (error == null)
+				{
+					UICamera.Notify(go, "OnDoubleClick", null);
+				}
+				return error;
 			}
 			if (verb == "call")
 			{
@@ -199,20 +209,22 @@ namespace UnityPlayer
 			return go.activeInHierarchy && (col == null || col.enabled);
 		}
 
-		/// <summary>What NGUI's camera does for a left click: press, release, click.</summary>
-		static string Click(GameObject go)
+		/// <summary>What NGUI's camera does for a click of a mouse button (touch id -1 left, -2 right): press, release, click.</summary>
+		static string Click(GameObject go, int touchID)
 		{
 			if (!Clickable(go))
 			{
 				return go.name + " does not take clicks now";
 			}
-			UICamera.currentTouchID = -1;
+			UICamera.currentTouchID = touchID;
 			UICamera.currentTouch.current = go;
 			UICamera.selectedObject = go;
 			UICamera.Notify(go, "OnPress", true);
 			UICamera.Notify(go, "OnPress", false);
 			UICamera.Notify(go, "OnClick", null);
-			UnityRuntime.PressKey(KeyCode.Mouse0);
+			UnityRuntime.PressKey(KeyCode.Mouse0 - 1 - touchID);
+			// Keyboard events read the left button's id, as the player's other commands leave it.
+			UICamera.currentTouchID = -1;
 			return null;
 		}
 
