@@ -49,5 +49,16 @@ namespace Handelabra.Sentinels.Tests
             Assert.Contains("Hero Panel Bunker/discardPile/label: 1", screen);
             Assert.Contains("Hero Panel Bunker/characterPanelHud/cardsInHandLabel: 3", screen);
         }
+
+        [Fact]
+        public void ARightClickOrADoubleClickShowsACardFullSize()
+        {
+            Player player = NewPlayer();
+            StartGame(player);
+            Assert.Contains("CardContainer/CardBaronBladeCharacter/", player.Run("rightclick CardBaronBladeCharacter"));
+            player.Run("click BlockingButton");
+            Assert.Contains("CardContainer/CardBunkerCharacter/", player.Run("doubleclick CardBunkerCharacter"));
+            Assert.Empty(player.Errors);
+        }
     }
 }
