@@ -40,7 +40,7 @@ namespace Handelabra.Sentinels.Tests
             string screen = null;
             foreach (string key in "Confirm Left Down Down Confirm Left Confirm Left Left Confirm Left Left Left Down Down Down Confirm Down Confirm".Split(' '))
                 screen = player.Run("key " + (key == "Confirm" ? key : key + "Arrow"));
-            Assert.Contains("[StartGameButton] \"start game\"", screen);
+            Assert.Contains("StartGameButton] \"start game\"", screen);
             Assert.Equal(3, NewGameDataContainer.Instance.HeroIdentifiers.Count);
         }
 

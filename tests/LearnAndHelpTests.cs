@@ -91,7 +91,7 @@ namespace Handelabra.Sentinels.Tests
         {
             Player player = NewPlayer();
             Assert.Contains("[PlayTutorialButton] \"learn to play\"", player.Start("LearnToPlayMenu"));
-            Assert.Contains("[StartGameButton]", player.Run("click PlayTutorialButton"));
+            Assert.Contains("PopupPrefab(Clone)/Label: Welcome!", player.Run("click PlayTutorialButton"));
             player.Run("click StartGameButton");
             Assert.Contains("Drag Back Fist Strike up to play it.", player.Run("wait 10"));
         }

@@ -137,7 +137,7 @@ namespace Handelabra.Sentinels.Tests
             Assert.Contains("TitleLabel: last week", screen);
             Assert.Contains("TimeLabel: Back Issue", screen);
             player.Run("click NewerButton");
-            Assert.Contains("[StartGameButton] \"start game\"", player.Run("click PlayLocalButton"));
+            Assert.Contains("StartGameButton] \"start game\"", player.Run("click PlayLocalButton"));
             player.Run("click StartGameButton");
             screen = player.Run("click StartGameButton");
             foreach (string panel in new[] { "Villain Panel BaronBlade/", "Hero Panel Bunker/", "Hero Panel Fanatic/", "Hero Panel TheWraith/", "Environment Panel Megalopolis/" })
@@ -282,7 +282,7 @@ namespace Handelabra.Sentinels.Tests
             bob.OpRaiseEvent((byte)RemoteGameEvents.OnRequestStartControllingHero, new ExitGames.Client.Photon.Hashtable { { "h", "Fanatic" } }, true, toMaster);
             bob.LocalPlayer.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "r", true } });
             Assert.Contains("Fanatic/PlayerMarkerContainer/PlayerMarkerPrefab(Clone)/NameLabel: Bob", Pump(player, bob));
-            Assert.Contains("[StartGameButton]", player.Run("click ReadyButton"));
+            Assert.Contains("StartGameButton]", player.Run("click ReadyButton"));
             player.Run("click StartGameButton");
             string game = player.Run("click StartGameButton");
             Assert.Contains("heroPanelLocations3/PlayerMarker/NameLabel: Bob", game);

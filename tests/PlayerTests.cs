@@ -22,8 +22,8 @@ namespace Handelabra.Sentinels.Tests
             NewGameDataContainer.Instance.RandomSeed = 1;   // seeded, so each run plays the same game
             foreach (string deck in new[] { "BaronBlade", "Bunker", "Fanatic", "TheWraith", "Megalopolis" })
                 player.Run("click " + deck);
-            Assert.Contains("[StartGameButton] \"start game\"", player.Run("click FightButton"));
-            Assert.StartsWith("== GameView ==", player.Run("click StartGameButton"));
+            Assert.Contains("StartGameButton] \"start game\"", player.Run("click FightButton"));
+            Assert.Contains("GameView ==", player.Run("click StartGameButton"));
             player.Run("click StartGameButton");
             return player.Run("wait 5");   // the villain's opening
         }

@@ -38,7 +38,7 @@ namespace UnityEngine
 		public static string processorType { get { return Environment.Is64BitProcess ? "x64" : "x86"; } }
 		public static int processorCount { get { return Environment.ProcessorCount; } }
 		public static int systemMemorySize { get { return 4096; } }
-		public static int graphicsMemorySize { get { return 0; } }
+		public static int graphicsMemorySize { get { return 1024; } }
 		public static string graphicsDeviceName { get { return "None"; } }
 		public static string graphicsDeviceVendor { get { return "None"; } }
 		public static int graphicsDeviceID { get { return 0; } }
