@@ -270,5 +270,46 @@ namespace Handelabra.Sentinels.Tests
             Assert.DoesNotContain("windowTitle", player.Run("click CloseCardsButton"));
             Assert.Contains("windowTitle: Bunker's deck (not actual order)", player.Run("click Hero Panel Bunker/deckPile"));
         }
+
+        [Fact]
+        public void AReturningPlayersOfferTheOptionsStepsAndALockedVariantsLearnMorePage()
+        {
+            string folder = NewFolder();
+            System.IO.Directory.CreateDirectory(folder);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "past-game.dat"), "");   // a game played before this version
+            Player player = NewPlayer(folder);
+            Assert.Contains("TitleLabel: Mini-Pack 2 now available!", player.Start("MainMenu"));
+            Assert.DoesNotContain("Mini-Pack 2", player.Run("click NoButton"));
+            Assert.Contains("ResolutionLabel: 1280*720", player.Run("click OptionsButton"));
+            Assert.Contains("ResolutionLabel: 1024*768", player.Run("click ResolutionLeftButton"));
+            Assert.Contains("ResolutionLabel: 1280*720", player.Run("click ResolutionRightButton"));
+            Assert.Contains("[KeyboardHintsButton] \"keyboard hints / All\"", player.Run("click KeyboardHintsButton"));
+            Assert.Contains("[FullScreenCheckbox] \"full screen\" (off)", player.Run("click FullScreenCheckbox"));
+            Assert.False(UnityEngine.Screen.fullScreen);
+            player.Run("click CloseOptionsButton");
+            player.Run("click NewGameButton");
+            player.Run("click NotNowButton");
+            player.Run("click Bunker/VariantsButton");
+            Assert.Contains("[LearnMoreButton] \"learn more\"", player.Run("click Bunker"));
+            Assert.Contains("[CloseWebButton] \"close\"", player.Run("click LearnMoreButton"));
+        }
+
+        [Fact]
+        public void TheGameViewShowsThePreviousHeroTheDecisionHelpACardsMaximumHPAndReadiesFeedbackFromTheMenu()
+        {
+            Player player = NewPlayer(NewFolder());
+            StartGame(player);
+            player.Run("click Hero Panel Fanatic");
+            Assert.Contains("CardAmmoDrop/TitleLabel: ammo drop", player.Run("click PreviousHeroButton"));   // Bunker's hand
+            player.Run("click CloseHeroDetailButton");
+            player.Run("click buttonPrefab(Clone)#1");
+            Assert.Contains("help_gameplay_target-selection(Clone)/Label: choosing targets", player.Run("click DecisionHelpButton"));
+            player.Run("click CloseHelpButton");
+            player.Run("click CardAmmoDrop0");
+            Assert.Contains("cardsInPlayArea/table/CardBunkerCharacter/HPLabel: 28", PlayUntil(player, player.Run("click ConfirmButton"), "Bunker, Drag a card"));
+            Assert.Contains("cardsInPlayArea/table/CardBunkerCharacter/HPLabel: 30", player.Run("click cardsInPlayArea/table/CardBunkerCharacter/HPViolatorSprite"));
+            player.Run("click menuButton");
+            Assert.True(UIGameView.Instance.FeedbackPanel.ShouldCaptureScreenshot);
+        }
     }
 }

@@ -442,5 +442,29 @@ namespace Handelabra.Sentinels.Tests
             Assert.Contains("hudBar/NameLabel: The Wraith", game);
             Assert.Contains("PhaseLabel: Play a Card", game);
         }
+
+        [Fact]
+        public void TheConnectedMenuOffersTheProfileAQuickPlayHeroACustomOneShotAndADeveloperGame()
+        {
+            SavePeriodical("custom week", 1);
+            Player player = NewPlayer();
+            List<string> log = new List<string>();
+            Action<string, string, UnityEngine.LogType> listen = (text, stack, type) => log.Add(text);
+            UnityEngine.UnityRuntime.LogMessageReceived += listen;
+            player.Start("MainMenu");
+            GooglePlayGames.PlayGamesPlatform.SignInForTest("g1", "Alice");
+            player.Run("click MultiplayerButton");
+            player.Run("click ProfileButton");
+            Assert.Contains("Application.OpenURL: https://support.google.com/plus/answer/1355890", log);
+            Assert.Contains("Bunker: Bunker", player.Run("click QuickPlayHeroPopupList"));
+            Assert.Contains("[QuickPlayHeroPopupList] \"Bunker\"", player.Run("click Bunker"));
+            player.Run("click CustomPeriodicalButton");
+            Assert.Contains("FixedScenarioTitleLabel: weekly one-shot:", player.Run("click CreateGameButton"));
+            player.Run("click RoomPropertiesButton");
+            Assert.Contains("C3: BaronBlade", log);
+            player.Run("click BackButton");
+            Assert.StartsWith("== GameView ==", player.Run("click DeveloperTestButton"));
+            UnityEngine.UnityRuntime.LogMessageReceived -= listen;
+        }
     }
 }
