@@ -13,7 +13,8 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
+		/// <summary>The player stands in for the release build: the developer's test game stays hidden.</summary>
+		public static bool isDebugBuild { get { return false; } }
 
 		static void Write(LogType type, string text, string stack)
 		{
