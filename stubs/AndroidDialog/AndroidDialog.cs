@@ -5,23 +5,16 @@ using System;
 public enum AndroidDialogResult
 {
 	FIRST,
-	SECOND,
 	CLOSED
 }
 
 public class AndroidDialog : UnityEngine.MonoBehaviour
 {
-	public string Title;
-	public string Message;
-
 	public event Action<AndroidDialogResult> OnComplete;
 
 	public static AndroidDialog Create(string title, string message, string firstButton, string secondButton)
 	{
-		AndroidDialog dialog = new UnityEngine.GameObject("AndroidDialog").AddComponent<AndroidDialog>();
-		dialog.Title = title;
-		dialog.Message = message;
-		return dialog;
+		return new UnityEngine.GameObject("AndroidDialog").AddComponent<AndroidDialog>();
 	}
 
 	private void Update()

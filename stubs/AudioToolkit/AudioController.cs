@@ -7,14 +7,8 @@ using UnityEngine;
 
 public class AudioCategory
 {
-	public string Name { get; private set; }
 	public float Volume = 1f;
 	internal readonly List<AudioItem> Items = new List<AudioItem>();
-
-	internal AudioCategory(string name)
-	{
-		Name = name;
-	}
 }
 
 public class AudioItem
@@ -22,20 +16,17 @@ public class AudioItem
 	public enum LoopMode
 	{
 		DoNotLoop,
-		LoopSubitem,
-		LoopSequence
+		LoopSubitem
 	}
 
 	public string Name { get; private set; }
-	public AudioCategory category { get; private set; }
 	public AudioClip Clip { get; private set; }
 	public LoopMode Loop = LoopMode.DoNotLoop;
 	public bool DestroyOnLoad = true;
 
-	internal AudioItem(string name, AudioCategory category, AudioClip clip)
+	internal AudioItem(string name, AudioClip clip)
 	{
 		Name = name;
-		this.category = category;
 		Clip = clip;
 	}
 }
@@ -137,24 +128,13 @@ public class AudioController : SingletonMonoBehaviour<AudioController>
 		return DoesInstanceExist() && Instance.playing.Any(o => o.audioID == audioID && o.IsPlaying());
 	}
 
-	public static void Stop(string audioID)
-	{
-		if (DoesInstanceExist())
-		{
-			foreach (AudioObject audioObject in Instance.playing.Where(o => o.audioID == audioID))
-			{
-				audioObject.Stop();
-			}
-		}
-	}
-
 	/// <summary>The category with this name; made empty on first use (no categories are set up beforehand).</summary>
 	public static AudioCategory GetCategory(string name)
 	{
 		AudioCategory category;
 		if (!Instance.categories.TryGetValue(name, out category))
 		{
-			category = new AudioCategory(name);
+			category = new AudioCategory();
 			Instance.categories[name] = category;
 		}
 		return category;
@@ -165,14 +145,9 @@ public class AudioController : SingletonMonoBehaviour<AudioController>
 		GetCategory(name).Volume = volume;
 	}
 
-	public static float GetCategoryVolume(string name)
-	{
-		return GetCategory(name).Volume;
-	}
-
 	public static AudioItem AddToCategory(AudioCategory category, AudioClip audioClip, string audioID)
 	{
-		AudioItem item = new AudioItem(audioID, category, audioClip);
+		AudioItem item = new AudioItem(audioID, audioClip);
 		category.Items.Add(item);
 		return item;
 	}

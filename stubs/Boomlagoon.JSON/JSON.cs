@@ -54,7 +54,6 @@ namespace Boomlagoon.JSON
 		public static implicit operator JSONValue(JSONObject obj) { return new JSONValue(obj); }
 		public static implicit operator JSONValue(bool boolean) { return new JSONValue(boolean); }
 		public static implicit operator JSONValue(double number) { return new JSONValue(number); }
-		public static implicit operator JSONValue(string str) { return new JSONValue(str); }
 
 		public JSONValueType Type { get; private set; }
 		public string Str { get; private set; }
@@ -162,11 +161,10 @@ namespace Boomlagoon.JSON
 		}
 
 		/// <summary>
-		/// Null for a missing key; setting a new key adds it after the existing ones.
+		/// Setting a new key adds it after the existing ones.
 		/// </summary>
 		public JSONValue this[string key]
 		{
-			get { return ContainsKey(key) ? _values[key] : null; }
 			set
 			{
 				if (!_values.ContainsKey(key))

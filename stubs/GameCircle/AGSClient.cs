@@ -6,12 +6,7 @@ using System;
 
 public enum GameCirclePopupLocation
 {
-	BOTTOM_LEFT,
-	BOTTOM_CENTER,
-	BOTTOM_RIGHT,
-	TOP_LEFT,
-	TOP_CENTER,
-	TOP_RIGHT
+	TOP_CENTER
 }
 
 public static class AGSClient

@@ -4,7 +4,6 @@ namespace ExitGames.Client.Photon.LoadBalancing
 	public static class ErrorCode
 	{
 		public const int OK = 0;
-		public const int OperationNotAllowedInCurrentState = -3;
 		public const int GameIdAlreadyExists = 0x7FFF - 1;
 		public const int GameFull = 0x7FFF - 2;
 		public const int GameClosed = 0x7FFF - 3;
@@ -27,7 +26,6 @@ namespace ExitGames.Client.Photon.LoadBalancing
 		public const byte JoinGame = 226;
 		public const byte CreateGame = 227;
 		public const byte JoinRandomGame = 225;
-		public const byte Leave = 254;
 		public const byte RaiseEvent = 253;
 		public const byte SetProperties = 252;
 	}

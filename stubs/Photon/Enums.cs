@@ -8,7 +8,6 @@ namespace ExitGames.Client.Photon.LoadBalancing
 		ConnectingToMasterserver,
 		ConnectedToMaster,
 		JoinedLobby,
-		ConnectingToGameserver,
 		Joining,
 		Joined,
 		Leaving,
@@ -32,14 +31,12 @@ namespace ExitGames.Client.Photon.LoadBalancing
 
 	public enum LobbyType
 	{
-		Default,
 		SqlLobby
 	}
 
 	public enum MatchmakingMode
 	{
 		FillRoom,
-		SerialMatching,
 		RandomMatching
 	}
 

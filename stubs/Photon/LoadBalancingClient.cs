@@ -48,10 +48,9 @@ namespace ExitGames.Client.Photon.LoadBalancing
 			RoomInfoList = new Dictionary<string, RoomInfo>();
 		}
 
-		public ClientState State
+		internal ClientState State
 		{
-			get { return state; }
-			protected internal set
+			set
 			{
 				if (state != value)
 				{

@@ -5,8 +5,7 @@ namespace ExitGames.Client.Photon
 {
 	public enum ConnectionProtocol
 	{
-		Udp = 0,
-		Tcp = 1
+		Udp = 0
 	}
 
 	/// <summary>The answer to an operation a client sent.</summary>

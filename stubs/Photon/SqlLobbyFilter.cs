@@ -1,5 +1,5 @@
-// Part of the in-process Photon cloud: evaluates the SQL-like filter of OpJoinRandomRoom in an SQL lobby
-// (comparisons =, <>, <, >, <=, >=, [NOT] LIKE with % and _, IS [NOT] NULL, joined by AND, OR, NOT and parentheses)
+// Stand-in for the Photon server's matchmaking in an SQL lobby, a part of the in-process cloud (PhotonCloud): evaluates
+// the SQL-like filter of OpJoinRandomRoom (comparisons =, <>, <, >, <=, >=, [NOT] LIKE with % and _, IS [NOT] NULL, joined by AND, OR, NOT and parentheses)
 // against the properties a room lists in the lobby. A comparison with a missing property is false.
 using System;
 using System.Collections.Generic;

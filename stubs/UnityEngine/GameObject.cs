@@ -26,11 +26,6 @@ namespace UnityEngine
 			UnityRuntime.Register(this);
 		}
 
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components) this.AddComponent(t);
-		}
-
 		public Transform transform { get { return this.ownTransform; } }
 
 		public GameObject gameObject { get { return this; } }
@@ -129,19 +124,6 @@ namespace UnityEngine
 		{
 			if (!UnityRuntime.SendMessageTo(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver on " + this.name);
-		}
-
-		public void BroadcastMessage(string methodName) { this.BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object value) { this.BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { this.BroadcastMessage(methodName, null, options); }
-
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-		{
-			bool any = false;
-			foreach (Transform t in this.ownTransform.SelfAndDescendants())
-				if (t.gameObject.activeInHierarchy && UnityRuntime.SendMessageTo(t.gameObject, methodName, value)) any = true;
-			if (!any && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver on " + this.name);
 		}
 
 

@@ -45,8 +45,6 @@ namespace UnityEngine
 
 		public static void DestroyObject(Object obj) { UnityRuntime.QueueDestroy(obj); }
 
-		public static void DestroyImmediate(Object obj) { UnityRuntime.DestroyNow(obj); }
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target is GameObject ? (GameObject)target : target is Component ? ((Component)target).gameObject : null;
