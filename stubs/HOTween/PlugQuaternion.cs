@@ -10,7 +10,6 @@ namespace Holoville.HOTween.Plugins
 		bool beyond360;
 
 		public PlugQuaternion(Vector3 endEuler) { this.endEuler = endEuler; }
-		public PlugQuaternion(Quaternion end) { endEuler = end.eulerAngles; }
 
 		public PlugQuaternion Beyond360() { beyond360 = true; return this; }
 

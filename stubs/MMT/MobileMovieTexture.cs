@@ -1,5 +1,5 @@
-// Stand-in for MMT.MobileMovieTexture (Mobile Movie Texture): a movie of no length. Play finishes at once,
-// so the texture is never playing; nothing is decoded or drawn.
+// Stand-in for MMT.MobileMovieTexture (Mobile Movie Texture): a movie of no length. Play finishes at once;
+// nothing is decoded or drawn.
 using System;
 
 namespace MMT
@@ -9,11 +9,6 @@ namespace MMT
 		public UnityEngine.Material[] MovieMaterial = new UnityEngine.Material[1];
 
 		public event Action<MobileMovieTexture> onFinished;
-
-		public bool IsPlaying
-		{
-			get { return false; }
-		}
 
 		public void Play()
 		{

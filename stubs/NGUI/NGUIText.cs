@@ -1,5 +1,5 @@
 // Stand-in for NGUI's NGUIText: only the text alignment values the client sets.
 public static class NGUIText
 {
-	public enum Alignment { Automatic, Left, Center, Right, Justified }
+	public enum Alignment { Automatic, Left, Center }
 }

@@ -68,7 +68,6 @@ public static class NGUITools
 	}
 
 	public static bool GetActive(Behaviour mb) { return mb != null && mb.enabled && mb.gameObject.activeInHierarchy; }
-	public static bool GetActive(GameObject go) { return go != null && go.activeInHierarchy; }
 
 	public static void SetActive(GameObject go, bool state) { if (go != null) go.SetActive(state); }
 

@@ -6,11 +6,9 @@ public class TweenColor : UITweener
 	public Color from = Color.white;
 	public Color to = Color.white;
 
-	public Color value
+	protected override void OnUpdate(float factor, bool isFinished)
 	{
-		get { UIWidget w = GetComponent<UIWidget>(); return w != null ? w.color : Color.white; }
-		set { UIWidget w = GetComponent<UIWidget>(); if (w != null) w.color = value; }
+		UIWidget w = GetComponent<UIWidget>();
+		if (w != null) w.color = Color.Lerp(from, to, factor);
 	}
-
-	protected override void OnUpdate(float factor, bool isFinished) { value = Color.Lerp(from, to, factor); }
 }

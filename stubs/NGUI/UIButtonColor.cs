@@ -12,7 +12,7 @@ public class UIButtonColor : UIWidgetContainer
 
 	protected State mState = State.Normal;
 
-	public State state { get { return mState; } set { SetState(value, false); } }
+	public State state { get { return mState; } }
 
 	public virtual bool isEnabled { get { return enabled; } set { enabled = value; } }
 

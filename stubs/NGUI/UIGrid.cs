@@ -1,16 +1,11 @@
-// Stand-in for NGUI's UIGrid: lays out its children in fixed-size cells, in rows (or columns) of maxPerLine.
+// Stand-in for NGUI's UIGrid: lays out its children in fixed-size cells, in rows of maxPerLine.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UIGrid : UIWidgetContainer
 {
 	public delegate void OnReposition();
-	public enum Arrangement { Horizontal, Vertical }
-	public enum Sorting { None, Alphabetic, Horizontal, Vertical, Custom }
 
-	public Arrangement arrangement = Arrangement.Horizontal;
-	/// <summary>Custom: onCustomSort if set, else the Sort override (the base keeps the children's order).</summary>
-	public Sorting sorting = Sorting.Custom;
 	public int maxPerLine;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
@@ -23,7 +18,6 @@ public class UIGrid : UIWidgetContainer
 
 	public bool repositionNow
 	{
-		get { return mReposition; }
 		set { if (value) { mReposition = true; enabled = true; } }
 	}
 
@@ -38,14 +32,12 @@ public class UIGrid : UIWidgetContainer
 		return list;
 	}
 
+	/// <summary>Sorted by onCustomSort if set, else by the Sort override (the base keeps the children's order).</summary>
 	public List<Transform> GetChildList()
 	{
 		List<Transform> list = ChildrenOf(transform, hideInactive);
-		if (sorting == Sorting.Alphabetic) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
-		else if (sorting == Sorting.Horizontal) list.Sort((a, b) => a.localPosition.x.CompareTo(b.localPosition.x));
-		else if (sorting == Sorting.Vertical) list.Sort((a, b) => b.localPosition.y.CompareTo(a.localPosition.y));
-		else if (sorting == Sorting.Custom && onCustomSort != null) list.Sort(onCustomSort);
-		else if (sorting == Sorting.Custom) Sort(list);
+		if (onCustomSort != null) list.Sort(onCustomSort);
+		else Sort(list);
 		return list;
 	}
 
@@ -85,9 +77,7 @@ public class UIGrid : UIWidgetContainer
 		int x = 0, y = 0;
 		foreach (Transform t in GetChildList())
 		{
-			Vector3 pos = arrangement == Arrangement.Horizontal
-				? new Vector3(cellWidth * x, -cellHeight * y, t.localPosition.z)
-				: new Vector3(cellWidth * y, -cellHeight * x, t.localPosition.z);
+			Vector3 pos = new Vector3(cellWidth * x, -cellHeight * y, t.localPosition.z);
 			if (animateSmoothly) SpringPosition.Begin(t.gameObject, pos, 15f).updateScrollView = true;
 			else t.localPosition = pos;
 			if (++x >= maxPerLine && maxPerLine > 0) { x = 0; ++y; }

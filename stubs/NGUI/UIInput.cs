@@ -23,7 +23,6 @@ public class UIInput : MonoBehaviour
 
 	public bool isSelected
 	{
-		get { return UICamera.selectedObject == gameObject; }
 		set
 		{
 			if (value) UICamera.selectedObject = gameObject;

@@ -14,7 +14,7 @@ public abstract class UIRect : MonoBehaviour
 		public AnchorPoint(float relative) { this.relative = relative; }
 	}
 
-	public enum AnchorUpdate { OnEnable, OnUpdate, OnStart }
+	public enum AnchorUpdate { OnEnable, OnUpdate }
 
 	public AnchorPoint leftAnchor = new AnchorPoint();
 	public AnchorPoint rightAnchor = new AnchorPoint(1f);
@@ -23,7 +23,7 @@ public abstract class UIRect : MonoBehaviour
 	public AnchorUpdate updateAnchors = AnchorUpdate.OnUpdate;
 	[SerializeField] Camera mAnchorCamera;
 
-	public Camera anchorCamera { get { return mAnchorCamera; } set { mAnchorCamera = value; } }
+	public Camera anchorCamera { get { return mAnchorCamera; } }
 
 	public abstract float alpha { get; set; }
 

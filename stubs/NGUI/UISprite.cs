@@ -1,10 +1,6 @@
-// Stand-in for NGUI's UISprite: keeps its atlas and sprite name; nothing is drawn.
-using UnityEngine;
-
+// Stand-in for NGUI's UISprite: keeps its sprite name; the atlas is not kept, as nothing is drawn.
 public class UISprite : UIBasicSprite
 {
-	[SerializeField] UIAtlas mAtlas;
-
-	public UIAtlas atlas { get { return mAtlas; } set { mAtlas = value; } }
+	public UIAtlas atlas { set { } }
 	public string spriteName = "";   // a serialized string, which Unity never loads as null
 }

@@ -6,13 +6,10 @@ using UnityEngine;
 public class UITable : UIWidgetContainer
 {
 	public delegate void OnReposition();
-	public enum Direction { Down, Up }
-	public enum Sorting { None, Alphabetic, Horizontal, Vertical, Custom }
+	public enum Direction { Down }
 
 	public int columns;
 	public Direction direction = Direction.Down;
-	/// <summary>Custom: onCustomSort if set, else the Sort override (the base keeps the children's order).</summary>
-	public Sorting sorting = Sorting.Custom;
 	public bool hideInactive = true;
 	public bool keepWithinPanel;
 	public Vector2 padding = Vector2.zero;
@@ -25,18 +22,15 @@ public class UITable : UIWidgetContainer
 
 	public bool repositionNow
 	{
-		get { return mReposition; }
 		set { if (value) { mReposition = true; enabled = true; } }
 	}
 
+	/// <summary>Sorted by onCustomSort if set, else by the Sort override (the base keeps the children's order).</summary>
 	public List<Transform> GetChildList()
 	{
 		List<Transform> list = UIGrid.ChildrenOf(transform, hideInactive);
-		if (sorting == Sorting.Alphabetic) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
-		else if (sorting == Sorting.Horizontal) list.Sort((a, b) => a.localPosition.x.CompareTo(b.localPosition.x));
-		else if (sorting == Sorting.Vertical) list.Sort((a, b) => b.localPosition.y.CompareTo(a.localPosition.y));
-		else if (sorting == Sorting.Custom && onCustomSort != null) list.Sort(onCustomSort);
-		else if (sorting == Sorting.Custom) Sort(list);
+		if (onCustomSort != null) list.Sort(onCustomSort);
+		else Sort(list);
 		return list;
 	}
 
@@ -94,7 +88,7 @@ public class UITable : UIWidgetContainer
 				Bounds b = bounds[i];
 				Vector3 pos = children[i].localPosition;
 				pos.x = x + padding.x - b.min.x;
-				pos.y = direction == Direction.Down ? -(y + padding.y) - b.max.y : y + padding.y - b.min.y;
+				pos.y = -(y + padding.y) - b.max.y;
 				children[i].localPosition = pos;
 				x += widths[c] + padding.x * 2f;
 			}

@@ -59,7 +59,6 @@ public abstract class UITweener : MonoBehaviour
 	}
 
 	public void AddOnFinished(EventDelegate del) { EventDelegate.Add(onFinished, del); }
-	public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
 
 	/// <summary>Starts a tween of type T on the object (reusing one already there), from its start, forward, once.</summary>
 	public static T Begin<T>(GameObject go, float duration) where T : UITweener

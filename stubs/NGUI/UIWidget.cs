@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class UIWidget : UIRect
 {
-	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+	public enum Pivot { Center = 4, BottomLeft = 6, BottomRight = 8 }
 
 	public Color color = Color.white;
 	public Pivot pivot = Pivot.Center;
