@@ -5,7 +5,7 @@ namespace Facebook.Unity
 {
 	public static class FB
 	{
-		public static bool IsInitialized { get; private set; }
+		public static bool IsInitialized { get; }
 
 		public static class Mobile
 		{

@@ -21,9 +21,9 @@ public abstract class UIRect : MonoBehaviour
 	public AnchorPoint bottomAnchor = new AnchorPoint();
 	public AnchorPoint topAnchor = new AnchorPoint(1f);
 	public AnchorUpdate updateAnchors = AnchorUpdate.OnUpdate;
-	[SerializeField] Camera mAnchorCamera;
 
-	public Camera anchorCamera { get { return mAnchorCamera; } }
+	/// <summary>Nothing sets an anchor camera here.</summary>
+	public Camera anchorCamera { get { return null; } }
 
 	public abstract float alpha { get; set; }
 

@@ -36,10 +36,7 @@ namespace Manatee.Trello
 	public enum LabelColor
 	{
 		Green,
-		Yellow,
-		Orange,
 		Red,
-		Purple,
 		Blue
 	}
 
@@ -91,14 +88,11 @@ namespace Manatee.Trello
 
 	public class List
 	{
-		private readonly string folder;
-
 		public string Id { get; private set; }
 		public CardCollection Cards { get; private set; }
 
 		internal List(string folder)
 		{
-			this.folder = folder;
 			Id = Path.GetFileName(folder);
 			Cards = new CardCollection(folder);
 		}
@@ -126,7 +120,6 @@ namespace Manatee.Trello
 		private readonly string file;
 		private string description;
 
-		public string Id { get; private set; }
 		public string Name { get; private set; }
 		public string Url { get { return new Uri(file).AbsoluteUri; } }
 		public CardItems<Member> Members { get; private set; }
@@ -136,7 +129,6 @@ namespace Manatee.Trello
 
 		internal Card(string folder, string id, string name)
 		{
-			Id = id;
 			Name = name;
 			file = Path.Combine(folder, id + ".txt");
 			Members = new CardItems<Member>(Save);
@@ -147,7 +139,6 @@ namespace Manatee.Trello
 
 		public string Description
 		{
-			get { return description; }
 			set
 			{
 				description = value;

@@ -1,16 +1,10 @@
 // Stand-in for the UniWebView plugin (UniWebView, UniWebViewEdgeInsets, UniWebViewHelper). There is no web
-// view: Load, Show and Hide only keep the state; nothing is fetched or drawn and no event fires by itself.
+// view: Load only keeps the url; nothing is fetched or drawn and no event fires by itself.
 #pragma warning disable 0067 // events the client subscribes to that nothing here raises
 public class UniWebViewEdgeInsets
 {
-	public int top, left, bottom, right;
-
 	public UniWebViewEdgeInsets(int top, int left, int bottom, int right)
 	{
-		this.top = top;
-		this.left = left;
-		this.bottom = bottom;
-		this.right = right;
 	}
 }
 
@@ -31,12 +25,9 @@ public class UniWebView : UnityEngine.MonoBehaviour
 	public bool bouncesEnable;
 	public UniWebViewEdgeInsets insets;
 	public string url;
-	public bool IsShowing { get; private set; }
-	public bool ShowSpinnerWhenLoading { get; private set; }
 
 	public void SetShowSpinnerWhenLoading(bool show)
 	{
-		ShowSpinnerWhenLoading = show;
 	}
 
 	public void Load(string url)
@@ -46,11 +37,9 @@ public class UniWebView : UnityEngine.MonoBehaviour
 
 	public void Show()
 	{
-		IsShowing = true;
 	}
 
 	public void Hide()
 	{
-		IsShowing = false;
 	}
 }

@@ -9,15 +9,12 @@ using Unibill.Impl;
 public enum UnibillState
 {
 	SUCCESS,
-	SUCCESS_WITH_ERRORS,
 	CRITICAL_ERROR
 }
 
 public enum PurchaseType
 {
-	Consumable,
-	NonConsumable,
-	Subscription
+	NonConsumable
 }
 
 public enum PurchaseState
@@ -29,7 +26,6 @@ public enum PurchaseState
 public class PurchasableItem
 {
 	public string Id { get; private set; }
-	public PurchaseType PurchaseType { get; private set; }
 	/// <summary>The store's title (empty: the client keeps the catalogue's) and price (from the catalogue).</summary>
 	public string localizedTitle = string.Empty;
 	public string localizedPriceString = string.Empty;
@@ -37,18 +33,12 @@ public class PurchasableItem
 	public PurchasableItem(string id, PurchaseType purchaseType)
 	{
 		Id = id;
-		PurchaseType = purchaseType;
 	}
 }
 
 public class PurchaseEvent
 {
-	public PurchasableItem PurchasedItem { get; private set; }
-
-	public PurchaseEvent(PurchasableItem purchasedItem)
-	{
-		PurchasedItem = purchasedItem;
-	}
+	public PurchasableItem PurchasedItem { get; }
 }
 
 public static class Unibiller
