@@ -1,5 +1,5 @@
 // Stands in for Unity's engine API: assets (text, textures, audio clips, materials, asset bundles).
-// Art is a blank placeholder: it has a name and a size, nothing is drawn or played.
+// Art is a blank placeholder: it has a name, nothing is drawn or played.
 using System;
 using System.IO;
 using System.Text;
@@ -10,7 +10,6 @@ namespace UnityEngine
 	{
 		readonly byte[] data;
 		internal TextAsset(byte[] data) { this.data = data; }
-		public byte[] bytes { get { return this.data; } }
 		public string text
 		{
 			get
@@ -30,50 +29,34 @@ namespace UnityEngine
 
 	public class Texture : Object
 	{
-		public virtual int width { get; set; }
-		public virtual int height { get; set; }
 	}
 
 	public class Texture2D : Texture
 	{
-		public TextureFormat format = TextureFormat.RGBA32;
-		public Texture2D() : this(2, 2) { }
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { this.format = format; }
+		public Texture2D() { }
+		public Texture2D(int width, int height) { }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { }
 		public void ReadPixels(Rect source, int destX, int destY) { }
-		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
 		public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
 		public byte[] EncodeToPNG() { return new byte[0]; }
-		public byte[] EncodeToJPG() { return new byte[0]; }
 		public byte[] EncodeToJPG(int quality) { return new byte[0]; }
 	}
 
 	public class RenderTexture : Texture
 	{
 		public static RenderTexture active;
-		public int depth;
 		public RenderTexture() { }
-		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
+		public RenderTexture(int width, int height, int depth) { }
 		public void DiscardContents() { }
-	}
-
-	public class Sprite : Object
-	{
-		public Texture2D texture;
 	}
 
 	public class Material : Object
 	{
 	}
 
-	public class Font : Object
-	{
-		public Material material;
-	}
-
 	public class AudioClip : Object
 	{
-		public float length { get; internal set; }
+		public float length { get; }
 	}
 
 	public class AssetBundle : Object

@@ -24,22 +24,11 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return this.owner.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return this.owner.GetComponent(type); }
-		public Component GetComponent(string type) { return this.owner.GetComponent(type); }
 		public T[] GetComponents<T>() { return this.owner.GetComponents<T>(); }
-		public Component[] GetComponents(Type type) { return this.owner.GetComponents(type); }
 		public T GetComponentInChildren<T>() { return this.owner.GetComponentInChildren<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return this.owner.GetComponentInChildren<T>(includeInactive); }
-		public Component GetComponentInChildren(Type type) { return this.owner.GetComponentInChildren(type); }
 		public T[] GetComponentsInChildren<T>() { return this.owner.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return this.owner.GetComponentsInChildren<T>(includeInactive); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return this.owner.GetComponentsInChildren(type, includeInactive); }
 		public T GetComponentInParent<T>() { return this.owner.GetComponentInParent<T>(); }
-		public Component GetComponentInParent(Type type) { return this.owner.GetComponentInParent(type); }
-
-		public void SendMessage(string methodName) { this.owner.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { this.owner.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, SendMessageOptions options) { this.owner.SendMessage(methodName, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { this.owner.SendMessage(methodName, value, options); }
 	}
 
 	public class Behaviour : Component

@@ -8,9 +8,6 @@ namespace UnityEngine
 	{
 		public float x, y, width, height;
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-		public Vector2 position { get { return new Vector2(this.x, this.y); } set { this.x = value.x; this.y = value.y; } }
-		public Vector2 size { get { return new Vector2(this.width, this.height); } set { this.width = value.x; this.height = value.y; } }
-		public Vector2 center { get { return new Vector2(this.x + this.width / 2f, this.y + this.height / 2f); } }
 		public static bool operator ==(Rect a, Rect b) { return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height; }
 		public static bool operator !=(Rect a, Rect b) { return !(a == b); }
 		public override bool Equals(object o) { return o is Rect && this == (Rect)o; }
@@ -24,7 +21,7 @@ namespace UnityEngine
 		public Vector3 center;
 		public Vector3 extents;
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.extents = size * 0.5f; }
-		public Vector3 size { get { return this.extents * 2f; } set { this.extents = value * 0.5f; } }
+		public Vector3 size { get { return this.extents * 2f; } }
 		public Vector3 min { get { return this.center - this.extents; } set { this.SetMinMax(value, this.max); } }
 		public Vector3 max { get { return this.center + this.extents; } set { this.SetMinMax(this.min, value); } }
 		public void SetMinMax(Vector3 min, Vector3 max) { this.extents = (max - min) * 0.5f; this.center = min + this.extents; }

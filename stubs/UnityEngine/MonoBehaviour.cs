@@ -38,7 +38,6 @@ namespace UnityEngine
 		public Type m_Type0;
 		public Type m_Type1;
 		public RequireComponent(Type requiredComponent) { this.m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) { this.m_Type0 = requiredComponent; this.m_Type1 = requiredComponent2; }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]

@@ -14,7 +14,6 @@ namespace UnityEngine
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public RenderTexture targetTexture;
 		public float orthographicSize = 1f;
-		public float depth;
 
 		public void Render() { }
 

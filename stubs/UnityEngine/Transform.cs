@@ -19,8 +19,6 @@ namespace UnityEngine
 			set { this.SetParent(value, true); }
 		}
 
-		public void SetParent(Transform newParent) { this.SetParent(newParent, true); }
-
 		public void SetParent(Transform newParent, bool worldPositionStays)
 		{
 			if (ReferenceEquals(newParent, this.parentTransform)) return;
@@ -117,16 +115,6 @@ namespace UnityEngine
 			set { this.localRotation = this.parentTransform != null ? Quaternion.Inverse(this.parentTransform.rotation) * value : value; }
 		}
 
-		public Vector3 eulerAngles
-		{
-			get { return this.rotation.eulerAngles; }
-			set { this.rotation = Quaternion.Euler(value); }
-		}
-
-
-		public Vector3 right { get { return this.rotation * Vector3.right; } }
-		public Vector3 up { get { return this.rotation * Vector3.up; } }
-		public Vector3 forward { get { return this.rotation * Vector3.forward; } }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{

@@ -1,7 +1,5 @@
 // Stands in for Unity's engine API: WWW. There is no network here: every request is done at once with the error
 // "no network", and no address is ever contacted.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
 	public class WWW : System.IDisposable
@@ -9,8 +7,6 @@ namespace UnityEngine
 		public readonly string url;
 
 		public WWW(string url) { this.url = url; }
-		public WWW(string url, byte[] postData) : this(url) { }
-		public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url) { }
 
 		public bool isDone { get { return true; } }
 		public string error { get { return "no network"; } }
