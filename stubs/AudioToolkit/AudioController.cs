@@ -7,7 +7,6 @@ using UnityEngine;
 
 public class AudioCategory
 {
-	public float Volume = 1f;
 	internal readonly List<AudioItem> Items = new List<AudioItem>();
 }
 
@@ -142,7 +141,6 @@ public class AudioController : SingletonMonoBehaviour<AudioController>
 
 	public static void SetCategoryVolume(string name, float volume)
 	{
-		GetCategory(name).Volume = volume;
 	}
 
 	public static AudioItem AddToCategory(AudioCategory category, AudioClip audioClip, string audioID)

@@ -49,7 +49,6 @@ namespace Boomlagoon.JSON
 		public JSONValue(JSONObject obj) { Type = JSONValueType.Object; Obj = obj; }
 		public JSONValue(bool boolean) { Type = JSONValueType.Boolean; Boolean = boolean; }
 		public JSONValue(double number) { Type = JSONValueType.Number; Number = number; }
-		public JSONValue(string str) { Type = JSONValueType.String; Str = str; }
 
 		public static implicit operator JSONValue(JSONObject obj) { return new JSONValue(obj); }
 		public static implicit operator JSONValue(bool boolean) { return new JSONValue(boolean); }
