@@ -32,6 +32,7 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
+		public Texture2D() { }
 		public Texture2D(int width, int height) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { }
 		public void ReadPixels(Rect source, int destX, int destY) { }
@@ -43,6 +44,7 @@ namespace UnityEngine
 	public class RenderTexture : Texture
 	{
 		public static RenderTexture active;
+		public RenderTexture() { }
 		public RenderTexture(int width, int height, int depth) { }
 		public void DiscardContents() { }
 	}
