@@ -14,16 +14,16 @@ public abstract class UIRect : MonoBehaviour
 		public AnchorPoint(float relative) { this.relative = relative; }
 	}
 
-	public enum AnchorUpdate { OnEnable, OnUpdate, OnStart }
+	public enum AnchorUpdate { OnEnable, OnUpdate }
 
 	public AnchorPoint leftAnchor = new AnchorPoint();
 	public AnchorPoint rightAnchor = new AnchorPoint(1f);
 	public AnchorPoint bottomAnchor = new AnchorPoint();
 	public AnchorPoint topAnchor = new AnchorPoint(1f);
 	public AnchorUpdate updateAnchors = AnchorUpdate.OnUpdate;
-	[SerializeField] Camera mAnchorCamera;
 
-	public Camera anchorCamera { get { return mAnchorCamera; } set { mAnchorCamera = value; } }
+	/// <summary>Nothing sets an anchor camera here.</summary>
+	public Camera anchorCamera { get { return null; } }
 
 	public abstract float alpha { get; set; }
 

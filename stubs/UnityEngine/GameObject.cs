@@ -26,11 +26,6 @@ namespace UnityEngine
 			UnityRuntime.Register(this);
 		}
 
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components) this.AddComponent(t);
-		}
-
 		public Transform transform { get { return this.ownTransform; } }
 
 		public GameObject gameObject { get { return this; } }
@@ -69,13 +64,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in this.components)
-				if (!c.destroyed && c.GetType().Name == type) return c;
-			return null;
-		}
-
 		public T[] GetComponents<T>() { return Array.ConvertAll(this.GetComponents(typeof(T)), c => (T)(object)c); }
 
 		public Component[] GetComponents(Type type)
@@ -87,7 +75,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponentInChildren<T>() { return (T)(object)this.GetComponentInChildren(typeof(T), false); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)this.GetComponentInChildren(typeof(T), includeInactive); }
 
 		public Component GetComponentInChildren(Type type, bool includeInactive = false)
 		{
@@ -121,27 +108,10 @@ namespace UnityEngine
 		}
 
 
-		public void SendMessage(string methodName) { this.SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { this.SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { this.SendMessage(methodName, null, options); }
-
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!UnityRuntime.SendMessageTo(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver on " + this.name);
-		}
-
-		public void BroadcastMessage(string methodName) { this.BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object value) { this.BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { this.BroadcastMessage(methodName, null, options); }
-
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-		{
-			bool any = false;
-			foreach (Transform t in this.ownTransform.SelfAndDescendants())
-				if (t.gameObject.activeInHierarchy && UnityRuntime.SendMessageTo(t.gameObject, methodName, value)) any = true;
-			if (!any && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver on " + this.name);
 		}
 
 
