@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class UIDragDropItem : MonoBehaviour
 {
-	public enum Restriction { None, Horizontal, Vertical, PressAndHold }
+	public enum Restriction { None, Vertical }
 
 	public Restriction restriction = Restriction.None;
 

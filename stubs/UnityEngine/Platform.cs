@@ -12,8 +12,8 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		public static int width { get; private set; } = 1280;
-		public static int height { get; private set; } = 720;
+		public static int width { get; } = 1280;
+		public static int height { get; } = 720;
 		public static bool fullScreen;
 
 
@@ -49,9 +49,9 @@ namespace UnityEngine
 
 	public static class QualitySettings
 	{
-		static int level;
-		public static void SetQualityLevel(int index) { level = index; }
-		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
+		public static void SetQualityLevel(int index)
+		{
+		}
 	}
 
 	/// <summary>A Java object of the platform: its calls are written to the log (an Android intent, a share) and answer

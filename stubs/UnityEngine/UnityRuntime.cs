@@ -21,7 +21,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, GameObject> resourcePrefabs = new Dictionary<string, GameObject>();
 		static readonly List<Component> pending = new List<Component>();
 		static int holdDepth;
-		static string persistentDataPath, resourcesRoot;
+		static string persistentDataPath;
 
 		/// <summary>Builds the named scene's objects; returns false when there is no such scene.</summary>
 		public static Func<string, bool> SceneBuilder;
@@ -55,11 +55,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				return resourcesRoot ?? Path.Combine(AppContext.BaseDirectory, "Resources");
-			}
-			set
-			{
-				resourcesRoot = value;
+				return Path.Combine(AppContext.BaseDirectory, "Resources");
 			}
 		}
 
@@ -271,12 +267,10 @@ namespace UnityEngine
 		{
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (Type t in new Type[] { req.m_Type0, req.m_Type1 })
+				Type t = req.m_Type0;
+				if (t != null && !t.IsAbstract && go.GetComponent(t) == null)
 				{
-					if (t != null && !t.IsAbstract && go.GetComponent(t) == null)
-					{
-						AddComponent(go, t);
-					}
+					AddComponent(go, t);
 				}
 			}
 			Component c = Create(type);
