@@ -14,7 +14,8 @@ namespace Handelabra.Sentinels.Tests
     {
         /// <summary>
         /// A started game whose decisions answer yes, pick the first listed card that is a
-        /// choice (targets, cards to play or move next to), else the first playable choice.
+        /// choice (targets, cards to play or move next to, cards whose power to use), else the
+        /// first playable choice.
         /// </summary>
         private static GameController Start(List<Card> preferred, params string[] decks)
         {
@@ -34,6 +35,11 @@ namespace Handelabra.Sentinels.Tests
                     {
                         return choices.IndexOf(wanted);
                     }
+                }
+                UsePowerDecision power = d as UsePowerDecision;
+                if (power != null)
+                {
+                    return System.Math.Max(power.Choices.ToList().FindIndex(p => preferred.Contains(p.CardController.Card)), 0);
                 }
                 return TestGame.FirstPlayableChoice(gc, d);
             });
@@ -223,7 +229,7 @@ namespace Handelabra.Sentinels.Tests
             List<Card> preferred = new List<Card>();
             GameController gc = Start(preferred, "BaronBlade", "TheArgentAdept", "Legacy", "Megalopolis");
             Card platform = Find(gc, "MobileDefensePlatform");
-            preferred.Add(platform);
+            preferred.AddRange(new[] { platform, Find(gc, "MotivationalCharge"), Find(gc, "NextEvolution") });
             PutIntoPlay(gc, "InspiringSupertonic", "MotivationalCharge", "NextEvolution", "TheLegacyRing");
 
             // The Argent Adept's power performs Inspiring Supertonic: Legacy uses Motivational Charge.
