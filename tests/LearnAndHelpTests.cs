@@ -79,16 +79,6 @@ namespace Handelabra.Sentinels.Tests
             Assert.StartsWith("== SetupGame", player.Run("click NewGameButton"));
         }
 
-        [Fact]
-        public void LearnToPlayStartsTheTutorialGame()
-        {
-            Player player = NewPlayer();
-            Assert.Contains("[PlayTutorialButton] \"learn to play\"", player.Start("LearnToPlayMenu"));
-            Assert.Contains("[StartGameButton]", player.Run("click PlayTutorialButton"));
-            player.Run("click StartGameButton");
-            Assert.Contains("Drag Back Fist Strike up to play it.", player.Run("wait 10"));
-        }
-
         /// <summary>Ends the game in the game view as the engine does when it is won or lost.</summary>
         static string EndTheGame(Player player, EndingResult result)
         {
@@ -98,17 +88,20 @@ namespace Handelabra.Sentinels.Tests
         }
 
         [Fact]
-        public void TheLearnToPlayEditionsEndGameLeadsToItsInfoScreenAndAnotherGame()
+        public void TheLearnToPlayEditionsTutorialIsPlayedToItsEndGameInfoScreenAndAnotherGame()
         {
             Player player = NewPlayer();
-            player.Start("LearnToPlayMenu");
-            player.Run("click PlayTutorialButton");
+            Assert.Contains("[PlayTutorialButton] \"learn to play\"", player.Start("LearnToPlayMenu"));
+            Assert.Contains("[StartGameButton]", player.Run("click PlayTutorialButton"));
             player.Run("click StartGameButton");
-            string end = EndTheGame(player, EndingResult.HeroesDestroyedDefeat);
+            string game = player.Run("wait 10");
+            Assert.Contains("Drag Back Fist Strike up to play it.", game);
+            string end = TestPlayer.PlayUntil(player, game, "== EndGame");
             Assert.Contains("[LearnToPlayNextButton] \"next\"", end);
             Assert.Contains("more heroes wait for you", player.Run("click LearnToPlayNextButton"));
             Assert.Contains("[FreestyleButton]", player.Run("click PlayAgainButton"));
             Assert.StartsWith("== GameIntro", player.Run("click FreestyleButton"));
+            Assert.Empty(player.Errors);
         }
 
         /// <summary>What quitting the program clears: the one-shots and awards the client keeps in memory.</summary>
