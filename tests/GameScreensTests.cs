@@ -31,31 +31,12 @@ namespace Handelabra.Sentinels.Tests
             return player.Run("wait 5");
         }
 
-        /// <summary>Answers what the game asks (the first listed answer, no to a yes/no question, the first card of the
-        /// hand played, the first card offered then confirm, else skip) until the screen shows the pattern.</summary>
-        static string PlayUntil(Player player, string screen, string pattern)
-        {
-            string last = null;
-            for (int i = 0; i < 100 && !Regex.IsMatch(screen, pattern); i++)
-            {
-                Match m = Regex.Match(screen, @"\[((buttonPrefab|DamageTypeButtonPrefab)\(Clone\)(#1)?)\]");
-                Match card = Regex.Match(screen, @"(?m)^\s*(Card\w+?\d+)/");
-                Match drag = Regex.Match(screen, @"Drag a card up to play it[^$]*?\n\s*(Card[A-Za-z]+)/TitleLabel");
-                string command = m.Success ? "click " + m.Groups[1].Value : screen.Contains("[NoButton]") ? "click NoButton"
-                    : drag.Success && last != "drag " + drag.Groups[1].Value + " cardsInPlayArea" ? "drag " + drag.Groups[1].Value + " cardsInPlayArea"
-                    : card.Success ? (last == "click " + card.Groups[1].Value ? "click ConfirmButton" : "click " + card.Groups[1].Value)
-                    : screen.Contains("[skipButton]") ? "click skipButton" : "wait 5";
-                screen = player.Run(last = command);
-            }
-            return screen;
-        }
-
         [Fact]
         public void ContinueResumesAGameLeftMidWayAtItsPhase()
         {
             string folder = NewFolder();
             Player player = NewPlayer(folder);
-            PlayUntil(player, StartGame(player), "Bunker, Drag a card");
+            TestPlayer.PlayUntil(player, StartGame(player), "Bunker, Drag a card");
             player = NewPlayer(folder);
             Assert.Contains("[ContinueButton] \"continue\"", player.Start("MainMenu"));
             string game = player.Run("click ContinueButton");
@@ -68,7 +49,7 @@ namespace Handelabra.Sentinels.Tests
         public void UndoRestoresAnEarlierPointAndDropsTheLaterOnes()
         {
             Player player = NewPlayer(NewFolder());
-            PlayUntil(player, StartGame(player), "Bunker, Drag a card");
+            TestPlayer.PlayUntil(player, StartGame(player), "Bunker, Drag a card");
             string dialog = player.Run("click undoButton");
             Assert.Contains("NameLabel#1: Baron Blade", dialog);
             Assert.Contains("[99 undo-0001-01-01-Bunker-PlayCard] \"Play a Card\"", dialog);
@@ -80,7 +61,7 @@ namespace Handelabra.Sentinels.Tests
             Assert.Contains("[99 undo-0001-00-01-BaronBlade-PlayCard]", dialog);
             Assert.DoesNotContain("Bunker-PlayCard", dialog);
             player.Run("click CloseUndoButton");
-            Assert.Contains("ActionHintLabel: Bunker, Drag a card up to play it.", PlayUntil(player, player.Run("screen"), "Bunker, Drag a card"));
+            Assert.Contains("ActionHintLabel: Bunker, Drag a card up to play it.", TestPlayer.PlayUntil(player, player.Run("screen"), "Bunker, Drag a card"));
         }
 
         [Fact]
@@ -110,7 +91,7 @@ namespace Handelabra.Sentinels.Tests
         public void TheGameMenuRestartsTheGameOrGoesBackToTheMainMenu()
         {
             Player player = NewPlayer(NewFolder());
-            PlayUntil(player, StartGame(player), "Bunker, Drag a card");
+            TestPlayer.PlayUntil(player, StartGame(player), "Bunker, Drag a card");
             Assert.Contains("[RestartButton] \"restart\"", player.Run("click menuButton"));
             Assert.DoesNotContain("[RestartButton]", player.Run("click ResumeButton"));
             player.Run("click menuButton");
@@ -168,7 +149,7 @@ namespace Handelabra.Sentinels.Tests
             Player player = NewPlayer(NewFolder());
             // Seeded so that Wagner Mars Base's self-destruct sequence comes out at once and ends the game.
             string game = StartGame(player, 4, "BaronBlade", "Bunker", "Fanatic", "TheWraith", "WagnerMarsBase");
-            string end = PlayUntil(player, game, "== EndGame ==");
+            string end = TestPlayer.PlayUntil(player, game, "== EndGame ==");
             Assert.Contains("DescriptionLabel: you lose!", end);
             Assert.Matches(@"NameLabel#1: Bunker\nHPLabel#1: \d+\nNameLabel#2: Fanatic\nHPLabel#2: \d+\nNameLabel#3: The Wraith", end);
             Assert.Contains("VillainCell/NameLabel: Baron Blade", end);
@@ -177,7 +158,7 @@ namespace Handelabra.Sentinels.Tests
             Assert.StartsWith("== GameView ==", again);
             foreach (string panel in new[] { "Hero Panel Bunker/characterPanelHud/hpLabel: 30", "Hero Panel Fanatic/", "Hero Panel TheWraith/", "Environment Panel WagnerMarsBase/" })
                 Assert.Contains(panel, again);
-            PlayUntil(player, player.Run("click StartGameButton"), "== EndGame ==");
+            TestPlayer.PlayUntil(player, player.Run("click StartGameButton"), "== EndGame ==");
             Assert.StartsWith("== MainMenu ==", player.Run("click MainMenuButton"));
         }
 
@@ -188,9 +169,9 @@ namespace Handelabra.Sentinels.Tests
             StartGame(player, 45);   // Bunker starts with all three mode cards in hand
             player.Run("drag CardUpgradeMode cardsInPlayArea");
             player.Run("drag CardRechargeMode cardsInPlayArea");
-            PlayUntil(player, player.Run("screen"), "destroy Recharge Mode");
+            TestPlayer.PlayUntil(player, player.Run("screen"), "destroy Recharge Mode");
             player.Run("click YesButton");
-            PlayUntil(player, player.Run("screen"), "Bunker, Drag a card");
+            TestPlayer.PlayUntil(player, player.Run("screen"), "Bunker, Drag a card");
             string unlocked = player.Run("drag CardTurretMode cardsInPlayArea");
             Assert.Contains("announcementLabel: You've just unlocked a variant card!", unlocked);
             Assert.Contains("CardGIBunkerCharacter/TitleLabel: gi bunker", unlocked);
@@ -213,7 +194,7 @@ namespace Handelabra.Sentinels.Tests
         public void TheDamagePreviewShowsTheDamageATargetWouldTakeAndWhy()
         {
             Player player = NewPlayer(NewFolder());
-            PlayUntil(player, StartGame(player), "Fanatic, Drag a card");
+            TestPlayer.PlayUntil(player, StartGame(player), "Fanatic, Drag a card");
             Assert.Contains("titleLabel: Fanatic, Select a target to be dealt damage", player.Run("drag CardSmiteTheTransgressor cardsInPlayArea"));
             Assert.Contains("DamageAmountLabel: 2", player.Run("click CardMobileDefensePlatform1"));
             string preview = player.Run("click CardBaronBladeCharacter0");
@@ -251,7 +232,7 @@ namespace Handelabra.Sentinels.Tests
             Assert.NotNull(ScreenText.Find("TemporaryFullCardPanel/CardBladeBattalion"));
             PlayerPrefsX.SetFloat(GameConstants.FullCardDurationKey, 0f);
             Assert.Contains("ActionHintLabel: Bunker, Drag a card", player.Run("hold FastForwardButton 1"));   // dismissed, the game goes on
-            string asked = PlayUntil(player, player.Run("screen"), @"\[YesButton\]");
+            string asked = TestPlayer.PlayUntil(player, player.Run("screen"), @"\[YesButton\]");
             Assert.Contains("titleLabel: Bunker, Do you want to skip the rest of your turn?", asked);
             Assert.Contains("[table/CardSelfDestructSequence/CardsUnderWidget] \"2\"", asked);
             player.Run("click YesButton");
@@ -269,7 +250,7 @@ namespace Handelabra.Sentinels.Tests
         public void ACardDraggedIntoPlayLeavesTheHandForThePlayArea()
         {
             Player player = NewPlayer(NewFolder());
-            PlayUntil(player, StartGame(player), "Bunker, Drag a card");
+            TestPlayer.PlayUntil(player, StartGame(player), "Bunker, Drag a card");
             player.Run("drag CardMaintenanceUnit villainCardsInPlayArea");   // no place to play it: it goes back
             Assert.NotNull(ScreenText.Find("handArea/table/CardMaintenanceUnit"));
             player.Run("drag CardMaintenanceUnit cardsInPlayArea");
@@ -312,7 +293,7 @@ namespace Handelabra.Sentinels.Tests
             Assert.Contains("help_gameplay_target-selection(Clone)/Label: choosing targets", player.Run("click DecisionHelpButton"));
             player.Run("click CloseHelpButton");
             player.Run("click CardAmmoDrop0");
-            Assert.Contains("cardsInPlayArea/table/CardBunkerCharacter/HPLabel: 28", PlayUntil(player, player.Run("click ConfirmButton"), "Bunker, Drag a card"));
+            Assert.Contains("cardsInPlayArea/table/CardBunkerCharacter/HPLabel: 28", TestPlayer.PlayUntil(player, player.Run("click ConfirmButton"), "Bunker, Drag a card"));
             Assert.Contains("cardsInPlayArea/table/CardBunkerCharacter/HPLabel: 30", player.Run("click cardsInPlayArea/table/CardBunkerCharacter/HPViolatorSprite"));
             player.Run("click menuButton");
             Assert.True(UIGameView.Instance.FeedbackPanel.ShouldCaptureScreenshot);
