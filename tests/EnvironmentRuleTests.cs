@@ -145,6 +145,21 @@ namespace Handelabra.Sentinels.Tests
         }
 
         [Fact]
+        public void AkanaPlaysTheTopEnvironmentCardWhenAVillainTargetIsDestroyed()
+        {
+            GameController gc = Begin("TombOfAnubis");
+            TurnTaker env = gc.FindEnvironmentTurnTakerController().TurnTaker;
+            Card bunker = gc.FindTurnTakerController("Bunker").CharacterCard;
+            Card platform = gc.FindVillainTurnTakerController().TurnTaker.PlayArea.Cards.First(c => c.Identifier == "MobileDefensePlatform");
+            Card urshe = env.FindCard("Urshe");
+            PutIntoPlay(gc, env.FindCard("Akana"));
+            env.MoveCard(urshe, env.Deck);
+
+            TestGame.Run(gc, gc.DealDamage(bunker, platform, 10, DamageType.Melee));
+            Assert.Equal(env.PlayArea, urshe.Location);
+        }
+
+        [Fact]
         public void SelfDestructSequenceTicksDownAtTheEnvironmentStartAndEndsTheGameAtZero()
         {
             GameController gc = Begin("WagnerMarsBase");
