@@ -67,8 +67,9 @@ namespace Handelabra.Sentinels.View
             }
 
             Transform firstVillain = GameSetupViewController.AvailableVillainsArea.Table.GetChildList().FirstOrDefault();
-            // A fixed scenario leaves no villain available: nothing takes the focus here then.
-            SetFocus(firstVillain != null ? firstVillain.gameObject : null);
+            // Expects at least one villain to be available; with none, firstVillain is null and
+            // this throws.
+            SetFocus(firstVillain.gameObject);
 
             // Deck selection areas and the variants buttons are left out of keyboard navigation.
             IEnumerable<GameObject> buttons = UIRoot.GetComponentsInChildren<UIButton>().Select(b => b.gameObject).Where(b => b.GetComponent<DeckSelectionArea>() == null && b.name != @"Variants Button").Distinct();
