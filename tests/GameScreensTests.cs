@@ -105,7 +105,7 @@ namespace Handelabra.Sentinels.Tests
         }
 
         [Fact]
-        public void SetupPlaysFiveHeroesInAdvancedModeAndKeepsALockedPromoOut()
+        public void SetupPlaysFiveHeroesInAdvancedModeAndKeepsALockedPromoOutWithItsLearnMorePage()
         {
             Player player = NewPlayer(NewFolder());
             player.Start("MainMenu");
@@ -113,7 +113,11 @@ namespace Handelabra.Sentinels.Tests
             player.Run("click NotNowButton");
             player.Run("click Bunker");
             Assert.Contains("Bunker/VariantNameLabel: GI Bunker", player.Run("click Bunker/VariantsButton"));
-            Assert.Contains("DescriptionLabel: this variant is locked", player.Run("click Bunker"));
+            string info = player.Run("click Bunker");
+            Assert.Contains("DescriptionLabel: this variant is locked", info);
+            Assert.Contains("[LearnMoreButton] \"learn more\"", info);
+            Assert.Contains("[CloseWebButton] \"close\"", player.Run("click LearnMoreButton"));
+            player.Run("click CloseWebButton");
             player.Run("click CloseVariantInfoButton");
             Assert.Contains("[AdvancedCheckbox] \"advanced\" (on)", player.Run("click AdvancedCheckbox"));
             foreach (string deck in new[] { "BaronBlade", "AbsoluteZero", "Fanatic", "TheVisionary", "TheWraith", "Megalopolis" })
@@ -259,7 +263,7 @@ namespace Handelabra.Sentinels.Tests
         }
 
         [Fact]
-        public void AReturningPlayersOfferTheOptionsStepsAndALockedVariantsLearnMorePage()
+        public void AReturningPlayersOfferAndTheOptionsSteps()
         {
             string folder = NewFolder();
             System.IO.Directory.CreateDirectory(folder);
@@ -273,12 +277,6 @@ namespace Handelabra.Sentinels.Tests
             Assert.Contains("[KeyboardHintsButton] \"keyboard hints / All\"", player.Run("click KeyboardHintsButton"));
             Assert.Contains("[FullScreenCheckbox] \"full screen\" (off)", player.Run("click FullScreenCheckbox"));
             Assert.False(UnityEngine.Screen.fullScreen);
-            player.Run("click CloseOptionsButton");
-            player.Run("click NewGameButton");
-            player.Run("click NotNowButton");
-            player.Run("click Bunker/VariantsButton");
-            Assert.Contains("[LearnMoreButton] \"learn more\"", player.Run("click Bunker"));
-            Assert.Contains("[CloseWebButton] \"close\"", player.Run("click LearnMoreButton"));
         }
 
         [Fact]
