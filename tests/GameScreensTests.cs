@@ -70,15 +70,22 @@ namespace Handelabra.Sentinels.Tests
             string folder = NewFolder();
             Player player = NewPlayer(folder);
             player.Start("MainMenu");
-            Assert.Contains("[NewGameCutsceneCheckbox] \"game intro\" (on)", player.Run("click OptionsButton"));
-            player.Run("click NewGameCutsceneCheckbox");
+            string options = player.Run("click OptionsButton");   // the first tab's options only
+            Assert.Contains("[AudioTabButton] \"audio\" (disabled)", options);
+            Assert.DoesNotContain("NewGameCutsceneCheckbox", options);
             Assert.Contains("MusicSlider = 0.25", player.Run("type MusicSlider 0.25"));
+            options = player.Run("click DisplayTabButton");
+            Assert.Contains("[NewGameCutsceneCheckbox] \"game intro\" (on)", options);
+            Assert.DoesNotContain("MusicSlider", options);
+            player.Run("click NewGameCutsceneCheckbox");
+            options = player.Run("key NextTab");
+            Assert.Contains("[AutoDrawCardCheckbox] \"draw cards automatically\" (on)", options);
+            Assert.DoesNotContain("NewGameCutsceneCheckbox", options);
             player = NewPlayer(folder);
             player.Start("MainMenu");
             Assert.Equal(0.25f, PlayerPrefsX.GetFloat(GameConstants.MusicVolumeKey, 1f));
-            string options = player.Run("click OptionsButton");
-            Assert.Contains("[NewGameCutsceneCheckbox] \"game intro\" (off)", options);
-            Assert.Contains("MusicSlider = 0.25", options);
+            Assert.Contains("MusicSlider = 0.25", player.Run("click OptionsButton"));
+            Assert.Contains("[NewGameCutsceneCheckbox] \"game intro\" (off)", player.Run("click DisplayTabButton"));
             player.Run("click CloseOptionsButton");
             player.Run("click NewGameButton");
             player.Run("click NotNowButton");
@@ -220,6 +227,44 @@ namespace Handelabra.Sentinels.Tests
             Assert.Contains("CardAbsolution/TitleLabel: absolution", player.Run("click Hero Panel Fanatic"));   // Fanatic's hand
             Assert.Contains("CardInfraredEyepiece/TitleLabel: infrared eyepiece", player.Run("click NextHeroButton"));
             Assert.DoesNotContain("CardInfraredEyepiece", player.Run("click CloseHeroDetailButton"));
+            Assert.Contains("CardInfraredEyepiece/TitleLabel: infrared eyepiece", player.Run("click Hero Panel TheWraith"));   // made again
+            Assert.DoesNotContain("CardInfraredEyepiece", player.Run("call HeroDetailPopupPrefab(Clone) Hide"));   // faded out, then gone
+            Assert.Contains("CardAbsolution/TitleLabel: absolution", player.Run("click Hero Panel Fanatic"));
+            Assert.Empty(player.Errors);
+        }
+
+        [Fact]
+        public void AnotherHerosPowerIsOfferedOnHisDetailsWhichAreGoneOnceItIsSkipped()
+        {
+            string folder = NewFolder();
+            Player player = NewPlayer(folder);
+            // A game left with Absolute Zero incapacitated: on his turn he lets one hero use a power now.
+            Engine.Controller.GameController gc = TestGame.Create(new[] { "BaronBlade", "AbsoluteZero", "TheVisionary", "Bunker", "Megalopolis" });
+            TestGame.Run(gc, gc.StartGame());
+            TestGame.Run(gc, gc.EnterNextTurnPhase());
+            TestGame.Run(gc, gc.DealDamage(null, gc.Game.FindTurnTaker("AbsoluteZero").CharacterCard, 99, Engine.Model.DamageType.Melee));
+            GameSerializer.SaveGame(gc.Game, GameConstants.ContinueFilename, true);
+            player.Start("MainMenu");
+            string details = TestPlayer.PlayUntil(player, player.Run("click ContinueButton"), @"HeroDetailPopupPrefab\(Clone\)");
+            Assert.Contains("ActionHintLabel: Tap on The Visionary, then tap a card to use its power.", details);
+            Assert.Contains("inPlayLocation/table/CardTheVisionaryCharacter/TitleLabel: the visionary", details);
+            Assert.DoesNotContain("HeroDetailPopupPrefab(Clone)", player.Run("click skipButton"));
+            Assert.Empty(player.Errors);
+        }
+
+        [Fact]
+        public void ADamageTypeChosenForACardWithNoListOfItsOwnIsOneDamageCanBeDealtAs()
+        {
+            Player player = NewPlayer(NewFolder());
+            string game = StartGame(player, 2, "BaronBlade", "TheVisionary", "Bunker", "Fanatic", "Megalopolis");
+            TestPlayer.PlayUntil(player, game, "The Visionary, Drag a card");
+            player.Run("drag CardTwistTheEther cardsInPlayArea");
+            player.Run("click CardBaronBladeCharacter0");   // next to Baron Blade: the damage he deals is The Visionary's to twist
+            string types = TestPlayer.PlayUntil(player, player.Run("click ConfirmButton"), "Choose a damage type");
+            Assert.Contains("[DamageTypeButtonPrefab(Clone)#11] \"Toxic\"", types);
+            Assert.DoesNotContain("DamageTypeButtonPrefab(Clone)#12", types);
+            Assert.Contains("titleLabel: The Visionary, What would you like to do?", player.Run("click DamageTypeButtonPrefab(Clone)#1"));
+            Assert.Empty(player.Errors);
         }
 
         [Fact]
@@ -271,12 +316,14 @@ namespace Handelabra.Sentinels.Tests
             Player player = NewPlayer(folder);
             Assert.Contains("TitleLabel: Mini-Pack 2 now available!", player.Start("MainMenu"));
             Assert.DoesNotContain("Mini-Pack 2", player.Run("click NoButton"));
-            Assert.Contains("ResolutionLabel: 1280*720", player.Run("click OptionsButton"));
+            player.Run("click OptionsButton");
+            Assert.Contains("ResolutionLabel: 1280*720", player.Run("click DisplayTabButton"));
             Assert.Contains("ResolutionLabel: 1024*768", player.Run("click ResolutionLeftButton"));
             Assert.Contains("ResolutionLabel: 1280*720", player.Run("click ResolutionRightButton"));
-            Assert.Contains("[KeyboardHintsButton] \"keyboard hints / All\"", player.Run("click KeyboardHintsButton"));
             Assert.Contains("[FullScreenCheckbox] \"full screen\" (off)", player.Run("click FullScreenCheckbox"));
             Assert.False(UnityEngine.Screen.fullScreen);
+            player.Run("click GameplayTabButton");
+            Assert.Contains("[KeyboardHintsButton] \"keyboard hints / All\"", player.Run("click KeyboardHintsButton"));
         }
 
         [Fact]

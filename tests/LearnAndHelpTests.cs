@@ -209,6 +209,13 @@ namespace Handelabra.Sentinels.Tests
             Assert.StartsWith("== GameIntro", player.Run("click PlayFixedDemoButton"));
             player.Start("CardTesting");
             Assert.Contains("flak cannon", player.Run("type identifierInput FlakCannon"));
+            player.Run("click AvatarCaptureButton");
+            player.Run("click SuperCaptureButton");
+            string data = UnityEngine.Application.persistentDataPath;
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(data, "AvatarTest.jpg")));
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(data, "Capture-Bunker-FlakCannon.png")));
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(data, "Capture-BaronBlade-BaronBladeCharacter.png")));
+            Assert.Empty(player.Errors);
         }
 
         [Fact]

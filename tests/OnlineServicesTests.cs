@@ -425,6 +425,24 @@ namespace Handelabra.Sentinels.Tests
         }
 
         [Fact]
+        public void APlayerWhoLeavesARoomsGameLeavesHisHeroesToWhoeverTakesThemFromTheReassignPanel()
+        {
+            Player player = NewPlayer();
+            SentinelsClient bob;
+            TwoPlayerGame(player, out bob);
+            bob.OpLeaveRoom(false);
+            string panel = Pump(player, bob);
+            Assert.Contains("MessageLabel: Bob has left the game. Who will control their heroes?", panel);
+            string game = player.Run("click Fanatic");   // the panel's button for his hero
+            Assert.Contains("heroPanelLocations3/PlayerMarker/NameLabel: Alice", game);
+            Assert.Contains("MessageLabel: Bob has left the game.\n", game);
+            Assert.DoesNotContain("MessageLabel", player.Run("click CloseButton"));
+            Assert.Contains("ActionHintLabel: Fanatic, Drag a card up to play it.", TestPlayer.PlayUntil(player, player.Run("screen"), "Fanatic, Drag a card"));
+            Assert.Contains("Hero Panel Fanatic/characterPanelHud/cardsInPlayLabel: 2", player.Run("drag CardSacrosanctMartyr cardsInPlayArea"));
+            Assert.Empty(player.Errors);
+        }
+
+        [Fact]
         public void AGameSentForResyncIsLoadedAfterOKAndTheGameIsSentToWhoAsks()
         {
             Player player = NewPlayer();

@@ -1275,7 +1275,7 @@ namespace Handelabra.Sentinels.View
 					{
 						// This is a remote game that has already started.
 						// Notify all the other players that this player has stepped in.
-						Instance.TextChatManager.SendControlHeroNotification(player, identifier);
+						Instance.TextChatManager.SendControlHeroNotification(player ?? LocalPlayer, identifier);
 					}
 				}
 				else if (player == null)

@@ -80,7 +80,13 @@ namespace Handelabra.Sentinels.View
                 button.name = hero;
                 button.GetComponentInChildren<UILabel>().text = DeckDefinitionCache.GetDeckDefinition(hero).Name;
                 string heroIdentifier = hero;
-                UIEventListener.Get(button).onClick = go => MultiplayerManager.StartControllingHero(heroIdentifier);
+                UIEventListener.Get(button).onClick = go =>
+                {
+                    MultiplayerManager.StartControllingHero(heroIdentifier);
+                    // The room's master sets the control itself and hears no change of it: the markers and the
+                    // hero's pending decision are brought up to date here.
+                    UIGameView.Instance.MultiplayerPropertiesChanged();
+                };
             }
             HeroGrid.repositionNow = true;
         }

@@ -465,10 +465,10 @@ namespace Handelabra.Sentinels.Engine.Controller
 
         public IEnumerator SelectDamageType(HeroTurnTakerController hero, List<SelectDamageTypeDecision> storedResults = null, CardSource cardSource = null, IEnumerable<DamageType> choices = null, GameAction gameAction = null, SelectionType selectionType = SelectionType.DamageType)
         {
-            // A null choices list means every DamageType value may be picked.
+            // A null choices list means every type that damage can be dealt as may be picked.
             if (choices == null)
             {
-                choices = GenericEnumerationExtensions.GetEnumerable<DamageType>();
+                choices = GenericEnumerationExtensions.GetEnumerable<DamageType>().Where(t => t != DamageType.None);
             }
             SelectDamageTypeDecision decision = new SelectDamageTypeDecision(this, hero, choices, cardSource, gameAction, selectionType);
             if (storedResults != null)

@@ -22,8 +22,8 @@ public abstract class UIRect : MonoBehaviour
 	public AnchorPoint topAnchor = new AnchorPoint(1f);
 	public AnchorUpdate updateAnchors = AnchorUpdate.OnUpdate;
 
-	/// <summary>Nothing sets an anchor camera here.</summary>
-	public Camera anchorCamera { get { return null; } }
+	/// <summary>The camera that draws this rect's layer, as NGUI finds it.</summary>
+	public Camera anchorCamera { get { return NGUITools.FindCameraForLayer(gameObject.layer); } }
 
 	public abstract float alpha { get; set; }
 

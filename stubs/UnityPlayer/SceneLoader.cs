@@ -253,7 +253,9 @@ namespace UnityPlayer
 				EventDelegate del = new EventDelegate(handler, method);
 				if (argument != null)
 				{
-					del.parameters = new object[] { argument };
+					// The editor sets an object argument by picking the object: here, by its path.
+					Type parameter = handler.GetType().GetMethod(method).GetParameters()[0].ParameterType;
+					del.parameters = new object[] { typeof(UnityEngine.Object).IsAssignableFrom(parameter) ? Reference(FindPath(argument, roots), parameter) : argument };
 				}
 				((List<EventDelegate>)field.GetValue(owner)).Add(del);
 				return;
