@@ -236,8 +236,7 @@ namespace Handelabra.Sentinels.Tests
         [Fact]
         public void AnotherHerosPowerIsOfferedOnHisDetailsWhichAreGoneOnceItIsSkipped()
         {
-            string folder = NewFolder();
-            Player player = NewPlayer(folder);
+            Player player = NewPlayer(NewFolder());
             // A game left with Absolute Zero incapacitated: on his turn he lets one hero use a power now.
             Engine.Controller.GameController gc = TestGame.Create(new[] { "BaronBlade", "AbsoluteZero", "TheVisionary", "Bunker", "Megalopolis" });
             TestGame.Run(gc, gc.StartGame());
