@@ -38,12 +38,12 @@ namespace Handelabra.Sentinels.View
 
 		/// <summary>
 		/// On a missing key TryGetValue can still overwrite the out value, so the default passed in
-		/// is not certain to survive.
+		/// is assigned again afterwards.
 		/// </summary>
 		protected T GetValue<T>(string key, T defaultValue = default(T))
 		{
 			T value = defaultValue;
-			TryGetValue(key, out value);
+			if (!TryGetValue(key, out value)) value = defaultValue;
 			return value;
 		}
 
