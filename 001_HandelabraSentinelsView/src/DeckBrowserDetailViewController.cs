@@ -483,6 +483,7 @@ namespace Handelabra.Sentinels.View {
 			}
 
 			// Cleanup clears the loaded flags so art, text and cards reload for the new variant.
+			StopAllCoroutines();
 			Cleanup();
 			
 			LoadDeck();
