@@ -100,8 +100,11 @@ namespace Handelabra.Sentinels.View
                 string relative = ScreenshotPath;
                 relative = "screenshot.png";
                 Application.CaptureScreenshot(relative);
-                while (!File.Exists(ScreenshotPath))
+                float captureDeadline = Time.unscaledTime + 10f;
+                while (!File.Exists(ScreenshotPath) && Time.unscaledTime < captureDeadline)
                     yield return null;
+                if (!File.Exists(ScreenshotPath))
+                    ScreenshotPath = null;
 
                 foreach (var panel in PanelsToHideForScreenshot)
                     panel.alpha = 1;
