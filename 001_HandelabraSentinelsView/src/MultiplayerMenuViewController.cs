@@ -826,8 +826,13 @@ namespace Handelabra.Sentinels.View
                     Analytics.LogEvent("Multiplayer Rejoin Game Prompt");
                     RejoinGamePanel.gameObject.SetActive(true);
 
-                    // A new entry is added under RejoinGameEntryParent each time the prompt is
-                    // shown, and nothing here removes earlier ones.
+                    // Earlier entries under RejoinGameEntryParent are removed before a new one is
+                    // added each time the prompt is shown.
+                    foreach (Transform oldEntry in RejoinGameEntryParent.transform)
+                    {
+                        Destroy(oldEntry.gameObject);
+                    }
+
                     Transform gameListEntry = NGUITools.AddChild(RejoinGameEntryParent.gameObject,
                         GameListEntryPrefab).transform;
                     gameListEntry.name = lastRoomName;
