@@ -195,18 +195,18 @@ namespace Handelabra.Sentinels.View
                     DescriptionLabel.text = periodical.Description;
                 }
 
-                // With no villain this becomes "Character", and the ContainsKey call below
-                // receives a null key.
+                // With no villain this becomes "Character", and the variant lookup and the large
+                // villain art below are skipped.
                 string fullCharacterIdentifier = villainIdentifier + "Character";
                 // A villain variant replaces the whole character identifier, not just a suffix,
                 // and also names the small sprite.
-                if (periodical.Scenario.Variants.ContainsKey(villainIdentifier))
+                if (villainIdentifier != null && periodical.Scenario.Variants.ContainsKey(villainIdentifier))
                 {
                     // Use variant instead
                     fullCharacterIdentifier = periodical.Scenario.Variants[villainIdentifier];
                 }
 
-                if (LargeVillainTexture != null)
+                if (villainIdentifier != null && LargeVillainTexture != null)
                 {
                     ResourceHelper.LoadVillainStartOfGameTexture(this.LargeVillainTexture, villainIdentifier, fullCharacterIdentifier, false);
                     // The effects layer uses the same identifiers as the main art, with the last
