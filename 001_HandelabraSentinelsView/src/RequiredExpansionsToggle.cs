@@ -61,9 +61,9 @@ namespace Handelabra.Sentinels.View
                     {
                         ToggleOn();
                         updateToRoomMaster = true;
-                        // specialMessage is written here without a null check, unlike the branch
+                        // specialMessage is optional here, as in the branch
                         // below.
-                        specialMessage.text = "the highlighted expansion packs are required to join this game.";
+                        if (specialMessage != null) specialMessage.text = "the highlighted expansion packs are required to join this game.";
                     }
                     else if(specialMessage != null)
                     {

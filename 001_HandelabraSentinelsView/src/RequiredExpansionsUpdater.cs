@@ -46,7 +46,7 @@ namespace Handelabra.Sentinels.View
                 }
                 else
                 {
-                    specialMessage.text = "there are no expansion packs installed.";
+                    if (specialMessage != null) specialMessage.text = "there are no expansion packs installed.";
                 }
             }
         }
