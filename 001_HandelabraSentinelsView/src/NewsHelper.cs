@@ -58,6 +58,10 @@ namespace Handelabra.Sentinels.View
 				var task = query.FindAsync().OnMainThread();
 				task.ContinueWith(t =>
 				                  {
+					if (t.IsFaulted || t.IsCanceled) {
+						Debug.LogError("UpdateNewsItems failed: " + t.Exception);
+						return;
+					}
 					var items = t.Result;
 					CachedNewsItems = items.Where(n => !(n.ContainsKey("minBuild") && build < n.MinBuild)
 					                              && !(n.ContainsKey("maxBuild") && build > n.MaxBuild)

@@ -91,8 +91,12 @@ namespace Handelabra.Sentinels.View
 			// handler can update the UI.
 			Task<Periodical> currentWebQuery = query.FirstOrDefaultAsync().OnMainThread();
 			currentWebQuery.ContinueWith((Task<Periodical> t) => {
-				// t.Result is read without any fault check, so a failed query shows up as an
-				// exception inside this continuation.
+				// A failed or cancelled query is logged and the handler gets null.
+				if (t.IsFaulted || t.IsCanceled) {
+					Debug.LogError("FetchLatestPeriodical failed: " + t.Exception);
+					resultHandler(null);
+					return;
+				}
 				LatestPeriodical = t.Result;
 				if (LatestPeriodical != null) {
 					Debug.Log("Latest periodical: " + LatestPeriodical.Title);
@@ -114,6 +118,11 @@ namespace Handelabra.Sentinels.View
 			// started most recently.
 			Task<IEnumerable<Periodical>> currentWebQuery = query.FindAsync().OnMainThread();
 			currentWebQuery.ContinueWith((Task<IEnumerable<Periodical>> t) => {
+				if (t.IsFaulted || t.IsCanceled) {
+					Debug.LogError("FetchAllPeriodicals failed: " + t.Exception);
+					resultsHandler(Enumerable.Empty<Periodical>());
+					return;
+				}
 				Debug.Log("FetchAllPeriodicals found " + t.Result.Count() + " results");
 
 				foreach (var periodical in t.Result) {
