@@ -163,10 +163,17 @@ namespace Handelabra.Sentinels.View
             else if (licenseChecker.IsLicensed)
             {
                 DebugLogger.Log("License check success!");
-                // The scene load and the OBB download both start here; DownloadOBB first waits 0.3
-                // s so the new scene can finish loading.
-                Application.LoadLevel(InitialScene);
-                StartCoroutine(DownloadOBB());
+                // With the main OBB already on disk the first scene loads here; otherwise the OBB
+                // is fetched first and the scene is loaded once the file is present.
+                string obbPath = GooglePlayDownloader.GetMainOBBPath(GooglePlayDownloader.GetExpansionFilePath());
+                if (File.Exists(obbPath))
+                {
+                    Application.LoadLevel(InitialScene);
+                }
+                else
+                {
+                    StartCoroutine(DownloadOBB());
+                }
             }
             else
             {
