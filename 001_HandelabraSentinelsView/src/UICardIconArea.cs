@@ -12,6 +12,7 @@ namespace Handelabra.Sentinels.View
         public void UpdateIcons(Card card, bool? overrideFlipped = null)
         {
             ClearCardIcons();
+            this.gameObject.SetActive(true);
 
             List<string> icons = new List<string>(); ;
             // A flipped character card, or a card showing its back, uses the flipped icon lists.
@@ -23,8 +24,8 @@ namespace Handelabra.Sentinels.View
                     icons.AddRange(card.Definition.FlippedAdvancedIcons);
                 }
 
-                // The area is hidden when the back has no icons, and nothing here turns it back
-                // on.
+                // The area is hidden when the back has no icons; each update shows it again
+                // first.
                 if (icons.Count() == 0)
                 {
                     this.gameObject.SetActive(false);
