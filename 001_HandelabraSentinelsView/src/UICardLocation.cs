@@ -330,7 +330,7 @@ namespace Handelabra.Sentinels.View
             // Deferred query over the refreshed views, so a card that already has a view is not
             // added twice.
             var missingCards = cards.Where(c => !views.Any(v => v.Card == c));
-            yield return StartCoroutine(AddCardViewsCoroutine(missingCards, rotate));
+            yield return StartCoroutine(AddCardViewsCoroutine(missingCards, rotate, showParent: showParent));
             
             // Only the views that survived removal are refreshed; views added in this pass are not
             // in this array.
