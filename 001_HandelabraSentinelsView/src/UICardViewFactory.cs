@@ -196,7 +196,7 @@ namespace Handelabra.Sentinels.View
 
             if (cardView.CardIconArea != null)
             {
-                cardView.CardIconArea.UpdateIcons(card);
+                cardView.CardIconArea.UpdateIcons(card, overrideFlipped);
             }
 
 			if( cardView.NemesisIconSprite != null )
@@ -286,7 +286,7 @@ namespace Handelabra.Sentinels.View
 
             if (cardView.CardBodyArea != null)
 			{
-                UICardBodyFactory.CreateCardBody(cardView.CardBodyArea, card, resolveH);
+                UICardBodyFactory.CreateCardBody(cardView.CardBodyArea, card, resolveH, overrideFlipped);
 			}
 
             if (cardView.TextBoxBackground != null && card.Definition.BackgroundColor != null)
@@ -294,7 +294,7 @@ namespace Handelabra.Sentinels.View
                 cardView.TextBoxBackground.color = HexColor.HexToRGB(card.Definition.BackgroundColor);
             }
 
-            UpdateImageForCardView(cardView, loadBackTexture);
+            UpdateImageForCardView(cardView, loadBackTexture, overrideFlipped);
 
 			// Dedicated back texture for unrevealed Full card
             if (cardType == CardType.FullCard
@@ -597,7 +597,7 @@ namespace Handelabra.Sentinels.View
 
                     foreach (var quote in card.Definition.FlavorQuotes)
 					{
-                        string turnTakerName = game.NameForTurnTakerIdentifier(quote.CardIdentifier);
+                        string turnTakerName = (game != null) ? game.NameForTurnTakerIdentifier(quote.CardIdentifier) : null;
                         
                         // If the identifier names no turn taker, the raw identifier is used as the
                         // speaker label.
