@@ -172,7 +172,9 @@ namespace Handelabra.Sentinels.View
                             }
                             modifiers += "{" + this.ModifierStrings.ToArray().ToRecursiveString("}" + Environment.NewLine + "{") + "}" + Environment.NewLine;
                         }
-                        string output = modifiers + "[000000][i]" + action.DamageSource.Title + "[/i] dealt [b]" + action.Amount + "[/b] " + action.DamageType + " damage to [i]" + action.Target.Title + "[/i].[-]";
+                        string output = modifiers + (action.DamageSource != null
+                            ? "[000000][i]" + action.DamageSource.Title + "[/i] dealt [b]" + action.Amount + "[/b] " + action.DamageType + " damage to [i]" + action.Target.Title + "[/i].[-]"
+                            : "[000000][i]" + action.Target.Title + "[/i] took [b]" + action.Amount + "[/b] " + action.DamageType + " damage.[-]");
                         this.PlayDamageTypeSoundEffect();
                         yield return base.StartCoroutine(UIGameView.Instance.ShowPromptForDuration(output, GameConstants.PromptDuration * (this.ModifierStrings.Count + 1)));
                     }
