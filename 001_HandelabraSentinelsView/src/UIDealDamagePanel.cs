@@ -223,7 +223,7 @@ namespace Handelabra.Sentinels.View
             else if (action is ReduceDamageAction)
             {
                 var reduce = action as ReduceDamageAction;
-                this.displayedAmount -= reduce.AmountToReduce;
+                this.displayedAmount = Mathf.Max(0, this.displayedAmount - reduce.AmountToReduce);
                 this.StartCoroutine(this.AnimateLabelTextChange(this.displayedAmount.ToString(), 0.7f, animationDuration));
             }
             else if (action is ChangeDamageTypeAction)
