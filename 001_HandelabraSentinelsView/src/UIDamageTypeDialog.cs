@@ -59,13 +59,13 @@ namespace Handelabra.Sentinels.View
 					answerIndex = presentation.ButtonIndexes.ElementAt(index);
 				}
 				
-				// With a restricted answer, only the matching button is enabled, and no answer is
-				// wired, so a click carries no presentation or index.
+				// With a restricted answer, only the matching button is enabled, and only that
+				// button gets its answer wired.
 				if (presentation.RestrictedAnswerIndex != null)
 				{
 					button.Button.isEnabled = answerIndex == presentation.RestrictedAnswerIndex.Value;
 				}
-				else
+				if (presentation.RestrictedAnswerIndex == null || button.Button.isEnabled)
 				{
 					var answer = button.DecisionAnswer;
 					answer.DecisionPresentation = presentation;

@@ -92,9 +92,18 @@ namespace Handelabra.Sentinels.View
                 //Check for restricted answer
                 if (presentation.RestrictedAnswerIndex.HasValue)
                 {
-                    // With a restricted answer only the matching button is enabled, and no button
-                    // gets an answer component, so none of them can be clicked to answer.
+                    // With a restricted answer only the matching button is enabled, and only that
+                    // button gets an answer component, so it alone can be clicked to answer.
                     button.Button.isEnabled = j == presentation.RestrictedAnswerIndex.Value;
+                    if (button.Button.isEnabled)
+                    {
+                        UIDecisionAnswer answer = button.gameObject.AddComponent<UIDecisionAnswer>();
+                        answer.VoteMarker = button.VoteMarker;
+                        answer.DecisionPresentation = presentation;
+                        answer.AnswerIndex = j;
+                        answer.AllowClick = true;
+                        answer.SupportDoubleClick = false;
+                    }
                 }
                 else
                 {
