@@ -183,7 +183,7 @@ namespace Handelabra.Sentinels.View
 
 			UIEffectEntry auTracker = entry.GetComponent<UIEffectEntry>();
 			auTracker.AssociatedCard = card;
-			if (includeTitles)
+			if (includeTitles && card != null)
 			{
 				description = GetTitle(card) + description;
 			}
