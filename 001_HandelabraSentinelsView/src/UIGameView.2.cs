@@ -381,10 +381,10 @@ namespace Handelabra.Sentinels.View
         private Game Pre_DecisionLists()
         {
 
-            var game = new Game(new string[] { "BaronBlade", "TheVisionary", "AbsoluteZero", "TheWraith", "Bunker", "Megalopolis" });
+            var game = new Game(new string[] { "BaronBlade", "TheVisionary", "AbsoluteZero", "TheWraith", "Bunker", "Legacy", "Megalopolis" });
             var vister = game.FindTurnTaker("TheVisionary").ToHero();
             vister.PutInHand("SpikeTheMind", "TwistTheEther", "WrestTheMind", "Suggestion");
-            // Legacy is not in this game's list. The lookup here has no match in this deck list.
+            // Legacy is in this game's list, so the lookup here finds a match in this deck list.
             var lg = game.FindTurnTaker("Legacy").ToHero();
             lg.PutIntoPlay("NextEvolution", "TheLegacyRing");
             var bu = game.FindTurnTaker("Bunker").ToHero();
