@@ -345,7 +345,7 @@ namespace Handelabra.Sentinels.View
             }
             else
             {
-                if (MultiplayerManager.IsAfk(heroController.HeroTurnTaker))
+                if (MultiplayerManager.IsAfk(heroController))
                 {
                     // Another player has taken control due to afk status
                     if (presentation.TextForVotingPlayers != null)
@@ -384,7 +384,7 @@ namespace Handelabra.Sentinels.View
             {
                 yield return StartCoroutine(Instance.HandleTutorialDecisionPopups(presentation));
             }
-            Player player = MultiplayerManager.PlayerControllingHero(hero.TurnTaker.Identifier);
+            Player player = hero != null ? MultiplayerManager.PlayerControllingHero(hero.TurnTaker.Identifier) : null;
 
             while (!presentation.Decision.Completed)
             {
@@ -397,7 +397,7 @@ namespace Handelabra.Sentinels.View
                         break;
                     }
 
-                    Player newPlayer = MultiplayerManager.PlayerControllingHero(hero.TurnTaker.Identifier);
+                    Player newPlayer = hero != null ? MultiplayerManager.PlayerControllingHero(hero.TurnTaker.Identifier) : null;
                     if (newPlayer != null && newPlayer != player)
                     {
                         player = newPlayer;
@@ -496,7 +496,7 @@ namespace Handelabra.Sentinels.View
                     yield return StartCoroutine(this.MakeDecision(yesNo, new IDecision[] { yesNo }));
                 }
 
-                if (select.AllAtOnce)
+                if (select.AllAtOnce && (!select.IsOptional || yesNo.Answer.Value))
                 {
                     if (select.NumberOfCards.HasValue)
                     {
