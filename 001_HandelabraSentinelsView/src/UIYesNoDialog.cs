@@ -55,10 +55,10 @@ namespace Handelabra.Sentinels.View
 				answerButton.alpha = 1f;
 				answerButton.transform.localScale = Vector3.one;
 			}
-			// Both buttons end on their pressed sprite names; clicking one sets its own sprite
+			// Both buttons go back to their normal sprite names; clicking one sets its pressed sprite
 			// name again anyway.
-			this.YesButton.spriteName = "YesPressed";
-			this.NoButton.spriteName = "NoPressed";
+			this.YesButton.spriteName = this.YesButton.GetComponent<UIButton>().normalSprite;
+			this.NoButton.spriteName = this.NoButton.GetComponent<UIButton>().normalSprite;
 		}
 
 		public override void ShowDecision(UIDecisionPresentation presentation)

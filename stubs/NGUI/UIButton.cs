@@ -8,6 +8,22 @@ public class UIButton : UIButtonColor
 
 	[SerializeField] bool mIsEnabled = true;
 
+	string mNormalSprite;
+
+	/// <summary>The sprite name the button's sprite had when the button was first asked for it, as NGUI records it.</summary>
+	public string normalSprite
+	{
+		get
+		{
+			if (mNormalSprite == null)
+			{
+				UISprite sprite = GetComponent<UISprite>();
+				mNormalSprite = sprite != null ? sprite.spriteName : "";
+			}
+			return mNormalSprite;
+		}
+	}
+
 	/// <summary>A disabled button shows the disabled state and ignores clicks; like NGUI it also switches its collider.</summary>
 	public override bool isEnabled
 	{
