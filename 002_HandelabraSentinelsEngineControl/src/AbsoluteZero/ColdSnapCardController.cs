@@ -14,7 +14,7 @@ namespace Handelabra.Sentinels.Engine.Controller.AbsoluteZero
 		public override void AddTriggers()
 		{
             // At the start of the environment turn, Cold Snap deals 1 cold damage to all non hero targets.
-            AddStartOfTurnTrigger(TurnTaker, StartOfTurnResponse, TriggerType.DealDamage);
+            AddStartOfTurnTrigger((TurnTaker tt) => tt.IsEnvironment, StartOfTurnResponse, TriggerType.DealDamage);
 		}
 
 		public override IEnumerator Play()
