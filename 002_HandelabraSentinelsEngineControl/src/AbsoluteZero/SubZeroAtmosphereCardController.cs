@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Collections;
@@ -28,9 +29,12 @@ namespace Handelabra.Sentinels.Engine.Controller.AbsoluteZero
         /// </summary>
         private List<ITrigger> _changesMade;
 
+        private Dictionary<ITrigger, Func<PhaseChangeAction, bool>> _originalCriteria;
+
         public override void AddLastTriggers()
         {
             _changesMade = new List<ITrigger>();
+            _originalCriteria = new Dictionary<ITrigger, Func<PhaseChangeAction, bool>>();
 
             // Reapplied before each villain phase change and after villain cards flip or enter
             // play. These are the points where new villain end-of-turn triggers can appear.
@@ -73,8 +77,10 @@ namespace Handelabra.Sentinels.Engine.Controller.AbsoluteZero
 
         private void ApplyChangeTo(Trigger<PhaseChangeAction> trigger)
         {
-            // Replaces the whole criteria with start of the villain turn.
-            trigger.Criteria = phaseChange => phaseChange.ToPhase.IsStart && phaseChange.ToPhase.TurnTaker == GameController.FindVillainTurnTakerController().TurnTaker;
+            // Moves the criteria to the start of the villain turn, keeping the original conditions.
+            Func<PhaseChangeAction, bool> original = trigger.Criteria;
+            _originalCriteria[trigger] = original;
+            trigger.Criteria = phaseChange => phaseChange.ToPhase.IsStart && phaseChange.ToPhase.TurnTaker == GameController.FindVillainTurnTakerController().TurnTaker && original(new PhaseChangeAction(GetCardSource(), null, GameController.FindVillainTurnTakerController().TurnTaker.TurnPhases.First(phase => phase.IsEnd)));
             _changesMade.Add(trigger);
         }
 
@@ -83,7 +89,7 @@ namespace Handelabra.Sentinels.Engine.Controller.AbsoluteZero
             foreach (ITrigger trigger in _changesMade)
             {
                 Trigger<PhaseChangeAction> pcTrigger = trigger as Trigger<PhaseChangeAction>;
-                pcTrigger.Criteria = phaseChange => phaseChange.ToPhase.IsEnd && phaseChange.ToPhase.TurnTaker == GameController.FindVillainTurnTakerController().TurnTaker;
+                pcTrigger.Criteria = _originalCriteria[trigger];
                 // Restored triggers may already have acted at this start phase. In that case their
                 // sources get a temporary inhibitor on phase-change actions, with an exception for
                 // moves of this card.
