@@ -28,7 +28,7 @@ namespace Handelabra.Sentinels.Engine.Controller.BaronBlade
             var damage = DealDamage(this.CharacterCard, (Card c) => c.IsHero, 2, DamageType.Toxic);
 
             // Play the top card of the environment deck.
-            var play = PlayTopCardOfDeck(this.TurnTakerController);
+            var play = PlayTopCardOfDeck(base.GameController.FindEnvironmentTurnTakerController());
             if (base.UseUnityCoroutines)
             {
                 yield return base.GameController.StartCoroutine(damage);
