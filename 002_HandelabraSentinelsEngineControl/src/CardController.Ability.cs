@@ -47,9 +47,8 @@ namespace Handelabra.Sentinels.Engine.Controller
             }
             else
             {
-                // Assumes a non-null turn taker controller and card source here, since both are
-                // read without a check.
-                Log.Debug(LogName.ResolvedAction, string.Format("{0} activates the text on {1}.", ActivatableAbility.TurnTakerController.Name, ActivatableAbility.CardController.Card.Title));
+                // Assumes a non-null card source here, since it is read without a check.
+                Log.Debug(LogName.ResolvedAction, string.Format("{0} activates the text on {1}.", ActivatableAbility.TurnTakerController != null ? ActivatableAbility.TurnTakerController.Name : "Null", ActivatableAbility.CardController.Card.Title));
                 // The journal entry is written before the method runs, so text triggered by the
                 // ability already sees this activation recorded.
                 GameController.Game.Journal.RecordActivateAbility(ActivatableAbility.CardController.Card, ActivatableAbility.AbilityKey, ActivatableAbility.Index, ActivatableAbility.CardSource.Card);
