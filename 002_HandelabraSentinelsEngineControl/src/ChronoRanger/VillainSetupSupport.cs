@@ -89,7 +89,7 @@ namespace Handelabra.Sentinels.Engine.Controller.ChronoRanger
             // The cutoff is inclusive, so a target at exactly 4 HP qualifies and one at 5 HP does
             // not.
             coroutine = this.SelectAndDestroyCard(this.HeroTurnTakerController, new LinqCardCriteria(c => c.IsTarget && c.HitPoints <= 4, "targets with 4 or fewer HP", false, false),
-                false, null);
+                true, null);
             if (base.UseUnityCoroutines)
             {
                 yield return this.GameController.StartCoroutine(coroutine);
