@@ -13,7 +13,7 @@ namespace Handelabra.Sentinels.Engine.Controller.CitizenDawn
 		public override void AddTriggers()
 		{
 			// Fire damage of 3 goes to the hero character card that has the most cards in play.
-			AddDealDamageAtEndOfTurnTrigger(TurnTaker, Card, (Card c) => c.IsHero && c.IsCharacter, TargetType.MostCardsInPlay, 3, DamageType.Fire, false, false, 1, 2);
+			AddDealDamageAtEndOfTurnTrigger(TurnTaker, Card, (Card c) => c.IsHero && c.IsCharacter, TargetType.MostCardsInPlay, 3, DamageType.Fire, false, false, 1, 1);
 		}
 	}
 }
