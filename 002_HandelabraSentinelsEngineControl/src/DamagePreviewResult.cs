@@ -118,7 +118,7 @@ namespace Handelabra.Sentinels.Engine.Controller
             foreach (GameAction gameAction in OrderedGameActions)
             {
                 // An action with no CardSource matches any stored action of the same type.
-                if (action.CardSource == null || action.CardSource.Card == gameAction.CardSource.Card)
+                if (action.CardSource == null || (gameAction.CardSource != null && action.CardSource.Card == gameAction.CardSource.Card))
                 {
                     if (action.GetType() == gameAction.GetType())
                     {
