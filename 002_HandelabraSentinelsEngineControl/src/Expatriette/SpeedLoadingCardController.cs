@@ -16,7 +16,7 @@ namespace Handelabra.Sentinels.Engine.Controller.Expatriette
         {
             // At the start of this hero's turn, first fetch one ammo card, then offer to play one.
             AddStartOfTurnTrigger(TurnTaker, p => SearchForCards(HeroTurnTakerController, false, 
-                true, 1, 1, new LinqCardCriteria(c => c.IsAmmo, "ammo", true), false, false, true, true), TriggerType.MoveCard);
+                true, 1, 1, new LinqCardCriteria(c => c.IsAmmo, "ammo", true), false, true, false, true), TriggerType.MoveCard);
 
             // Optional play from hand, restricted to ammo, so it can use the card just fetched.
             AddStartOfTurnTrigger(TurnTaker, p => SelectAndPlayCardFromHand(HeroTurnTakerController, 
