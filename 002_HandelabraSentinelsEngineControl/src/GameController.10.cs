@@ -71,7 +71,8 @@ namespace Handelabra.Sentinels.Engine.Controller
                     if (ShouldAutoDecideHighestLowestHP(gameAction, dealDamageInfo, ambiguousCards, cardSource))
                     {
                         //take as many as we need
-                        for (int i = 0; (i < numberOfCardsNeeded) && (i < ambiguousCards.Count()); i++)
+                        int remainingNeeded = numberOfCardsNeeded - storedResults.Count();
+                        for (int i = 0; (i < remainingNeeded) && (i < ambiguousCards.Count()); i++)
                         {
                             storedResults.Add(ambiguousCards.ElementAt(i));
                         }
