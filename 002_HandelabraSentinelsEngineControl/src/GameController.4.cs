@@ -312,8 +312,8 @@ namespace Handelabra.Sentinels.Engine.Controller
             Location toLocation, bool toBottom = false, bool optional = false, bool isPutIntoPlay = false, bool playIfMovingToPlayArea = true,
             List<SelectCardDecision> storedResults = null, CardSource cardSource = null)
         {
-            // The optional parameter is not passed into this decision.
-            SelectCardDecision primaryDecision = new SelectCardDecision(this, hero, SelectionType.MoveCard, FindCardsWhere(criteria), cardSource: cardSource);
+            // The optional parameter is passed into this decision.
+            SelectCardDecision primaryDecision = new SelectCardDecision(this, hero, SelectionType.MoveCard, FindCardsWhere(criteria), optional, cardSource: cardSource);
             // Stored before resolution, so the caller sees the selection once the coroutine
             // finishes.
             if (storedResults != null)

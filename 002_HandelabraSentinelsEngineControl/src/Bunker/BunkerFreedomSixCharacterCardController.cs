@@ -55,7 +55,7 @@ namespace Handelabra.Sentinels.Engine.Controller.Bunker
                     {
                         // [b]Incapacitated Ability 3:[/b] One player puts a card from their trash into their deck.
                         IEnumerator moveCardCoroutine = SelectHeroToMoveCardFromTrash(this.HeroTurnTakerController,
-                            hero => hero.TurnTaker.Deck);
+                            hero => hero.TurnTaker.Deck, optionalMoveCard: false);
                         if (UseUnityCoroutines)
                         {
                             yield return GameController.StartCoroutine(moveCardCoroutine);
