@@ -346,9 +346,9 @@ namespace Handelabra.Sentinels.Engine.Controller
                 }
                 else
                 {
-                    // possibleDestinations is the original list, not the filtered one. Play areas
-                    // removed above can still be offered here.
-                    var moveCardDecision = new MoveCardDecision(this, hero, cardToMove, possibleDestinations, SelectionType.MoveCard, cardSource);
+                    // destinations is the filtered list, so play areas removed above are not
+                    // offered here.
+                    var moveCardDecision = new MoveCardDecision(this, hero, cardToMove, destinations, SelectionType.MoveCard, cardSource);
                     decisionSources.Add(moveCardDecision);
                     IEnumerator moveCardDecisionEnumerator = this.MakeDecisionAction(moveCardDecision);
                     if (UseUnityCoroutines)
