@@ -157,7 +157,7 @@ namespace Handelabra.Sentinels.Engine.Controller
 					}
 				}
 
-				if (!optionalDrawCards || DidAnswerYes(yesNo))
+				if (!optionalDrawCards || requiredDraws != null || DidAnswerYes(yesNo))
 				{
 					for (int i = 0; i < numberOfCards; i++)
 					{
