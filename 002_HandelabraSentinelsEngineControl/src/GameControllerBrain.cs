@@ -151,6 +151,10 @@ namespace Handelabra.Sentinels.Engine.Controller
             {
                 // find the minimum hit points for any target that matches our criteria
                 IEnumerable<Card> potentialTarget = FindTargetsInPlay().Where((Card card) => criteria(card) && !WillBeDestroyed(card));
+                if (!potentialTarget.Any())
+                {
+                    return true;
+                }
                 // Targets that WillBeDestroyed are dropped before the minimum is taken, so a
                 // target about to die does not count as the lowest.
                 int lowestHP = potentialTarget.Select(card => card.HitPoints.Value).Min();
