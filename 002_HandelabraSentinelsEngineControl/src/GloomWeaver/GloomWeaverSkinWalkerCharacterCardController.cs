@@ -39,7 +39,7 @@ namespace Handelabra.Sentinels.Engine.Controller.GloomWeaver
 				this.AddSideTrigger(this.AddTrigger<DestroyCardAction>((DestroyCardAction d) => d.WasCardDestroyed && !d.CardToDestroy.Card.IsVillain && d.CardToDestroy.Card.IsTarget && !this.HasBeenSetToTrueThisTurn(GloomWeaverSkinWalkerCharacterCardController.PlayTopCardAfterDestroy), this.PlayCardResponse, TriggerType.PlayCard, TriggerTiming.After));
 
 				// At the end of the villain turn, {GW} deals the non-villain targets with the lowest HP {H - 1} melee damage.
-				this.AddSideTrigger(this.AddEndOfTurnTrigger(this.TurnTaker, (PhaseChangeAction p) => this.DealDamageToLowestHP(Card, 2, (Card c) => !c.IsVillain, this.H - 1, DamageType.Melee, false, false, null, 1), TriggerType.DealDamage));
+				this.AddSideTrigger(this.AddEndOfTurnTrigger(this.TurnTaker, (PhaseChangeAction p) => this.DealDamageToLowestHP(Card, 1, (Card c) => !c.IsVillain, this.H - 1, DamageType.Melee, false, false, null, 2), TriggerType.DealDamage));
 
 				if (this.IsGameAdvanced)
 				{
