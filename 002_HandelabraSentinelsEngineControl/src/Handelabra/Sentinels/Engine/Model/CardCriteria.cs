@@ -72,7 +72,7 @@ namespace Handelabra.Sentinels.Engine.Model
                 }
                 if (IsTarget != null)
                 {
-                    result &= card.IsTarget;
+                    result &= card.IsTarget == IsTarget;
                 }
                 if (HasAnyOfTheseKeywords != null)
                 {
@@ -86,7 +86,7 @@ namespace Handelabra.Sentinels.Engine.Model
                 }
                 if (IsInPlayAndNotUnderCard != null)
                 {
-                    result &= card.IsInPlayAndNotUnderCard;
+                    result &= card.IsInPlayAndNotUnderCard == IsInPlayAndNotUnderCard;
                 }
 
                 return result;
