@@ -314,12 +314,12 @@ namespace Handelabra.Sentinels.Engine.Model
         }
 
         /// <summary>
-        /// Uses the earliest entry recorded for this card and key. Returns null when there is none,
+        /// Uses the latest entry recorded for this card and key. Returns null when there is none,
         /// or when that entry was recorded with no value.
         /// </summary>
         public bool? GetCardPropertiesBoolean(Card card, string key)
         {
-            var entry = AllJournalEntries<CardPropertiesJournalEntry>().Where(c => c.Card == card && c.Key==key).FirstOrDefault();
+            var entry = AllJournalEntries<CardPropertiesJournalEntry>().Where(c => c.Card == card && c.Key==key).LastOrDefault();
             if (entry != null)
             {
                 return entry.BoolValue;
