@@ -28,7 +28,7 @@ namespace Handelabra.Sentinels.Engine.Model
         public override string ToString()
         {
             // Notes the contributing card only when it differs from the card holding the power.
-            string cardSource = CardWithPower != CardSource ? "contributed by " + CardSource.Title + " " : string.Empty;
+            string cardSource = CardSource != null && CardWithPower != CardSource ? "contributed by " + CardSource.Title + " " : string.Empty;
             string powerUser = PowerUser == null ? "null" : PowerUser.Name;
             string cardWithPower = CardWithPower == null ? "null" : CardWithPower.Title;
 			// Null user or card prints as "null" so the entry can still be logged.
