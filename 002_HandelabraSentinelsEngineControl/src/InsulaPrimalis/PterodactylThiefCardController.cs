@@ -31,9 +31,9 @@ namespace Handelabra.Sentinels.Engine.Controller.InsulaPrimalis
 			// Equipment already under this card is left out, so stolen cards are not destroyed
 			// again.
 			IEnumerator destroyCards = DestroyCards(DecisionMaker, c => c.IsEquipment && c.Location != this.Card.UnderLocation, false, destroyedCards);
-			// This trigger lives only for the destroy run. Every destruction in that window,
-			// equipment or not, is sent under this card.
-			ITrigger destroyTrigger = AddTrigger<DestroyCardAction>(delegate(DestroyCardAction destroyCard) { return true; }, PutUnderThisCardResponse, TriggerType.MoveCard, TriggerTiming.Before);
+			// This trigger lives only for the destroy run. Every equipment destruction in that
+			// window is sent under this card.
+			ITrigger destroyTrigger = AddTrigger<DestroyCardAction>(delegate(DestroyCardAction destroyCard) { return destroyCard.CardToDestroy.Card.IsEquipment; }, PutUnderThisCardResponse, TriggerType.MoveCard, TriggerTiming.Before);
 			if (UseUnityCoroutines)
 			{
 				yield return GameController.StartCoroutine(destroyCards);
