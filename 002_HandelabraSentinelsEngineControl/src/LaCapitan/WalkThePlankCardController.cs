@@ -61,7 +61,16 @@ namespace Handelabra.Sentinels.Engine.Controller.LaCapitan
 
                 Func<int> X = () => (from c in this.FindCardsWhere((Card c) => c.IsInPlayAndNotUnderCard && c.IsGun)
                                     select c).Count<Card>();
-                this.SelectTargetsAndDealDamage(base.CharacterCard, (Card card) => new int?(2), DamageType.Fire, X, false, new int?(0), false, false, false, null, null, null, null, null, false, null);
+                coroutine = this.SelectTargetsAndDealDamage(base.CharacterCard, (Card card) => new int?(2), DamageType.Fire, X, false, new int?(0), false, false, false, null, null, null, null, null, false, null);
+                if (base.UseUnityCoroutines)
+                {
+                    yield return base.GameController.StartCoroutine(coroutine);
+                }
+                else
+                {
+                    base.GameController.ExhaustCoroutine(coroutine);
+                    yield return null;
+                }
                 // Also blocks that player's use-power phase for the same span.
                 PreventPhaseActionStatusEffect prevent = new PreventPhaseActionStatusEffect();
                 prevent.ToTurnPhaseCriteria.Phase = new Phase?(Phase.UsePower);
