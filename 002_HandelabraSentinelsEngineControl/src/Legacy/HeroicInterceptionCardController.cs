@@ -29,7 +29,7 @@ namespace Handelabra.Sentinels.Engine.Controller.Legacy
             this.AddImmuneToDamageTrigger((DealDamageAction dealDamage) => dealDamage.Target.IsHero && (dealDamage.Target != this.CharacterCard));
 
             // At the start of the environment turn
-            this.AddStartOfTurnTrigger(TurnTaker, DestroyThisCardResponse, TriggerType.DestroyCard);
+            this.AddStartOfTurnTrigger((TurnTaker tt) => tt.IsEnvironment, DestroyThisCardResponse, TriggerType.DestroyCard);
         }
 
         public override IEnumerator Play()
