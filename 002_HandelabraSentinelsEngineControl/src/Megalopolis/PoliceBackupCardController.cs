@@ -22,7 +22,7 @@ namespace Handelabra.Sentinels.Engine.Controller.Megalopolis
 			base.AddEndOfTurnTrigger(TurnTaker, DealDamageResponse, TriggerType.DealDamage);
 
 			// When a villain card is discarded, destroy this card.
-			AddTrigger<DiscardCardAction>((DiscardCardAction discardCard) => discardCard.CardSource.Card.IsVillain,
+			AddTrigger<MoveCardAction>((MoveCardAction moveCard) => moveCard.CardToMove.IsVillain && moveCard.Destination.IsTrash && (moveCard.Origin.IsHand || moveCard.Origin.IsDeck || moveCard.Origin.IsRevealed),
 										DestroyThisCardResponse, TriggerType.DestroyCard, TriggerTiming.Before);
 		}
 
