@@ -224,14 +224,14 @@ namespace Handelabra.Sentinels.Engine.Controller.MissInformation
             this.AddStartOfTurnTrigger(this.TurnTaker, this.DiscardToDestroy, new TriggerType[] { TriggerType.DiscardCard, TriggerType.DestroyCard });
         }
         /// <summary>
-        /// Every player may discard any number of cards, including zero. This card is destroyed
-        /// only when the total selected reaches H. For example, with H = 3, two players discarding
-        /// 1 and 2 cards is enough.
+        /// Every player may discard at most one card, or none. This card is destroyed
+        /// only when the total selected reaches H. For example, with H = 3, three players each
+        /// discarding 1 card is enough.
         /// </summary>
         private IEnumerator DiscardToDestroy(PhaseChangeAction p)
         {
             List<SelectCardDecision> storedResults = new List<SelectCardDecision>();
-            IEnumerator enumer = base.EachPlayerDiscardsCards(0, null, storedResults, true, null, true);
+            IEnumerator enumer = base.EachPlayerDiscardsCards(0, 1, storedResults, true, null, true);
             if (UseUnityCoroutines)
             {
                 yield return this.GameController.StartCoroutine(enumer);
