@@ -116,7 +116,7 @@ namespace Handelabra.Sentinels.Engine.Controller.MissInformation
 				{
 					// Runs only if the selection actually destroyed a card, so declining or having
 					// no valid card causes no damage.
-					coroutine = DealDamageToSelf((Card c) => c.IsHero, 2, DamageType.Sonic);
+					coroutine = DealDamageToHighestHP(Card, 1, (Card c) => c.IsHero, (Card c) => 2, DamageType.Sonic);
 					if (UseUnityCoroutines)
 					{
 						yield return GameController.StartCoroutine(coroutine);
