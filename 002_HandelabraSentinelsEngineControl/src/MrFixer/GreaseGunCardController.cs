@@ -29,7 +29,7 @@ namespace Handelabra.Sentinels.Engine.Controller.MrFixer
         public override void AddTriggers()
         {
             // Mr. Fixer cannot deal damage to non-hero targets.
-            base.AddCannotDealDamageTrigger((Card c) => !c.IsHero && c.IsTarget);
+            base.AddImmuneToDamageTrigger((DealDamageAction dd) => dd.DamageSource == base.CharacterCard && !dd.Target.IsHero);
 
             // Mr. Fixer cannot use powers.
             base.CannotUsePowers((TurnTakerController ttc) => ttc != null && ttc == this.TurnTakerController);
