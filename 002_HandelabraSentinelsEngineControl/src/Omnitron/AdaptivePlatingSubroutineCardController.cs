@@ -80,8 +80,8 @@ namespace Handelabra.Sentinels.Engine.Controller.Omnitron
             // Zero-amount entries are skipped, so a fully prevented hit does not change the immune
             // type.
             DealDamageJournalEntry mrdde = this.GameController.Game.Journal.MostRecentDealDamageEntry((DealDamageJournalEntry dde) => dde.TargetCard == this.CharacterCard && dde.Amount > 0);
-            // Uses the first play entry of this card found in the journal.
-            PlayCardJournalEntry pcje = (from e in this.GameController.Game.Journal.QueryJournalEntries<PlayCardJournalEntry>((PlayCardJournalEntry e) => e.CardPlayed == this.Card) select e).FirstOrDefault<PlayCardJournalEntry>();
+            // Uses the most recent play entry of this card found in the journal.
+            PlayCardJournalEntry pcje = (from e in this.GameController.Game.Journal.QueryJournalEntries<PlayCardJournalEntry>((PlayCardJournalEntry e) => e.CardPlayed == this.Card) select e).LastOrDefault<PlayCardJournalEntry>();
             if (pcje != null)
             {
                 int? ddeIndex = GameController.Game.Journal.GetEntryIndex(mrdde);
