@@ -248,7 +248,7 @@ namespace Handelabra.Sentinels.Engine.Controller
             }
 
             DealDamageJournalEntry damageEntry = Journal.MostRecentDealDamageEntry(delegate (DealDamageJournalEntry e) { return e.TargetCard.Identifier == targetIdentifier; });
-            return (damageSourceCriteria(damageEntry.SourceCard) && additionalCriteria(damageEntry));
+            return (damageEntry != null && damageSourceCriteria(damageEntry.SourceCard) && additionalCriteria(damageEntry));
         }
 
         protected bool AreHitPointsZeroOrLess(string cardIdentifier)

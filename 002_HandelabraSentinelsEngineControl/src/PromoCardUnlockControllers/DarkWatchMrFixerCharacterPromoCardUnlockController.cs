@@ -30,7 +30,7 @@ namespace Handelabra.Sentinels.Engine.Controller.PromoCardUnlockControllers
                 {
                     // Only the most recent damage entry is checked, so the flip must directly
                     // follow TheOperative hitting MrFixerCharacter.
-                    if (Journal.DoesMostRecentDealDamageEntryMatchCriteria((DealDamageJournalEntry dd) => dd.SourceCard.Identifier == "TheOperative" && dd.TargetCard.Identifier == "MrFixerCharacter"))
+                    if (Journal.DoesMostRecentDealDamageEntryMatchCriteria((DealDamageJournalEntry dd) => dd != null && dd.SourceCard.Identifier == "TheOperative" && dd.TargetCard.Identifier == "MrFixerCharacter"))
                     {
                         if (WasInPlayBeforeMoveThisTurn("BloodyKnuckles"))
                         {
