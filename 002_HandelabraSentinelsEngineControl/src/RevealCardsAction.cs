@@ -18,6 +18,7 @@ namespace Handelabra.Sentinels.Engine.Controller
         {
             SearchLocation = location;
             NumberOfCards = numberOfCards;
+            MatchingCards = new List<Card>();
             FromBottom = fromBottom;
         }
 
