@@ -175,9 +175,9 @@ namespace Handelabra.Sentinels.Engine.Controller
         {
             get
             {
-                // Because DynamicAmount also wraps a fixed Amount, this branch handles both kinds
-                // of amount. It calls DamageType.Value without a null check.
-                if (DynamicAmount != null)
+                // This branch handles only a dynamic amount; a fixed Amount goes to the next branch.
+                // It calls DamageType.Value without a null check.
+                if (_dynamicAmount != null)
                 {
                     return new DealDamageAction(this.CardSource, this.DamageSource, null, this.DynamicAmount, this.DamageType.Value, this.IsIrreducible, null);
                 }
