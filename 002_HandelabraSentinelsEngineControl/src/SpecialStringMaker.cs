@@ -321,7 +321,7 @@ namespace Handelabra.Sentinels.Engine.Controller
                 }
 
                 return StringForListOfCards(
-                    new LinqCardCriteria(c => c.Location == cardWithCardsNextToIt.NextToLocation, cardCriteria.Description, cardCriteria.UseCardsSuffix, false),
+                    new LinqCardCriteria(c => c.Location == cardWithCardsNextToIt.NextToLocation && cardCriteria.Criteria(c), cardCriteria.Description, cardCriteria.UseCardsSuffix, false),
                     "next to " + cardWithCardsNextToIt.Title);
             };
             var ss = AddSpecialString(specialString, showInEffectsList, null);
