@@ -197,9 +197,9 @@ namespace Handelabra.Sentinels.Engine.Controller.Spite
 				GameController.ExhaustCoroutine(e2);
 				yield return null;
 			}
-			// Damage is dealt only when more than one hero is still active; the card play is
+			// Damage is dealt only when more than one hero target is in play; the card play is
 			// cancelled either way.
-			if (FindActiveHeroTurnTakerControllers().Count() > 1)
+			if (numTargets > 1)
 			{
 				IEnumerator e = DealDamage(CharacterCard, (Card c) => c.IsHero, 1, DamageType.Projectile, false, false, null, null, null, false, new TargetInfo(HighestLowestHP.LowestHP, 1, 1, (Card c) => c.IsHero));
 				if (UseUnityCoroutines)
