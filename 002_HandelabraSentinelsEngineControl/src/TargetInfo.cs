@@ -137,7 +137,7 @@ namespace Handelabra.Sentinels.Engine.Controller
             {
                 // Each chosen turn taker is turned into its character card so that callers always
                 // receive cards. In the HP modes this list is empty.
-                results.AddRange(from h in storedTurnTakers select h.CharacterCard);
+                results.AddRange(from h in storedTurnTakers where TargetCriteria(h.CharacterCard) select h.CharacterCard);
             }
 
             storedResults.AddRange(results);
