@@ -56,6 +56,10 @@ namespace Handelabra.Sentinels.Engine.Controller.Tempest
                         //Each player discards the top card of their deck.
                         foreach (TurnTakerController ttc in this.GameController.TurnTakerControllers)
                         {
+                            if (!ttc.TurnTaker.IsHero || ttc.TurnTaker.ToHero().IsIncapacitatedOrOutOfGame)
+                            {
+                                continue;
+                            }
                             IEnumerator c = this.DiscardTopCard(ttc.TurnTaker.Deck, null, this.TurnTaker);
                             if (this.UseUnityCoroutines)
                             {
