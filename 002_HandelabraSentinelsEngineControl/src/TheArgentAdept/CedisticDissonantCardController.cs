@@ -21,7 +21,7 @@ namespace Handelabra.Sentinels.Engine.Controller.TheArgentAdept
             var storedResults = new List<DestroyCardAction>();
             // Only instruments are offered. The result is stored so the second destroy can depend
             // on it.
-            IEnumerator coroutine = base.SelectAndDestroyCard(this.HeroTurnTakerController, new LinqCardCriteria((Card c) => c.IsInstrument, "instrument"), false, storedResults);
+            IEnumerator coroutine = base.SelectAndDestroyCard(this.HeroTurnTakerController, new LinqCardCriteria((Card c) => c.IsInstrument, "instrument"), true, storedResults);
             if (base.UseUnityCoroutines)
             {
                 yield return base.GameController.StartCoroutine(coroutine);
@@ -36,7 +36,7 @@ namespace Handelabra.Sentinels.Engine.Controller.TheArgentAdept
             if (DidDestroyCard(storedResults))
             {
                 // Character cards and one-shots are both excluded from this second choice.
-                coroutine = base.SelectAndDestroyCard(this.HeroTurnTakerController, new LinqCardCriteria((Card c) => !c.IsCharacter && !c.IsOneShot, "non-character"), false, null);
+                coroutine = base.SelectAndDestroyCard(this.HeroTurnTakerController, new LinqCardCriteria((Card c) => !c.IsCharacter && !c.IsOneShot, "non-character"), true, null);
                 if (base.UseUnityCoroutines)
                 {
                     yield return base.GameController.StartCoroutine(coroutine);
