@@ -48,6 +48,8 @@ namespace Handelabra.Sentinels.Engine.Controller.TheArgentAdept
             Func<HeroTurnTakerController, YesNoDecision, IEnumerator> noAction = (HeroTurnTakerController hero, YesNoDecision d) => base.MoveCard(hero.TurnTaker.Revealed.TopCard, hero.TurnTaker.Deck, false, false, false, true, false, d.ToEnumerable());
 
 
+            // After revealing, a hero is handled if it still has a revealed card, even if its deck is now empty.
+            heroes = (HeroTurnTakerController hero) => !hero.HeroTurnTaker.IsIncapacitatedOrOutOfGame && hero.TurnTaker.Revealed.Cards.Count() > 0;
             IEnumerator coroutine2 = this.GameController.YesNoDoAction_ManyPlayers(heroes, yesNo, yesAction, noAction, null, GetCardSource());
             if (base.UseUnityCoroutines)
             {
