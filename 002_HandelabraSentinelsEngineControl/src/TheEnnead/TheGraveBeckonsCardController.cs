@@ -13,7 +13,7 @@ namespace Handelabra.Sentinels.Engine.Controller.TheEnnead
 		public override IEnumerator Play()
 		{
 			// Destroy a non-villain target with 3 or less HP.
-			IEnumerator coroutine = this.DestroyCards(this.DecisionMaker, (Card c) => !c.IsVillain && c.HitPoints.HasValue && c.HitPoints.Value <= 3);
+			IEnumerator coroutine = this.GameController.SelectAndDestroyCard(this.DecisionMaker, new LinqCardCriteria((Card c) => !c.IsVillain && c.HitPoints.HasValue && c.HitPoints.Value <= 3, "non-villain target with 3 or less HP"), false, cardSource: this.GetCardSource());
 			if (this.UseUnityCoroutines)
 			{
 				yield return this.GameController.StartCoroutine(coroutine);
