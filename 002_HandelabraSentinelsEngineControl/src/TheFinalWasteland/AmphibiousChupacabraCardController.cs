@@ -42,7 +42,7 @@ namespace Handelabra.Sentinels.Engine.Controller.TheFinalWasteland
             DealDamageAction dd = storedResults.FirstOrDefault<DealDamageAction>();
             // IsTarget is checked first, so HitPoints is never read on a card that stopped being a
             // target.
-            if (dd != null && dd.Target.IsTarget && dd.Target.HitPoints.Value >= 5)
+            if (dd != null && dd.DidDealDamage && dd.Target.IsTarget && dd.Target.HitPoints.Value >= 5)
             {
                 coroutine = this.DealDamage(base.Card, dd.Target, 1, DamageType.Toxic);
                 if (base.UseUnityCoroutines)
