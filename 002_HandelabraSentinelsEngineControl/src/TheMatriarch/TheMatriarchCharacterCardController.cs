@@ -71,7 +71,7 @@ namespace Handelabra.Sentinels.Engine.Controller.TheMatriarch
 			{
 				// When a fowl is destroyed, the hero with the highest HP destroys one of their ongoing or equipment cards
 				// or is dealt {H - 2} psychic damage.
-				base.AddSideTrigger(base.AddTrigger<DestroyCardAction>((DestroyCardAction d) => d.CardToDestroy.Card.IsFowl, (DestroyCardAction d) => this.DestroyCardOrDealDamageResponse(d), TriggerType.DealDamage, TriggerTiming.After, ActionDescription.Unspecified, false, true, null));
+				base.AddSideTrigger(base.AddTrigger<DestroyCardAction>((DestroyCardAction d) => d.CardToDestroy.Card.IsFowl && d.WasCardDestroyed, (DestroyCardAction d) => this.DestroyCardOrDealDamageResponse(d), TriggerType.DealDamage, TriggerTiming.After, ActionDescription.Unspecified, false, true, null));
 			}
 
 			// Added on both sides, so destroying the character card defeats the villain whichever
