@@ -103,7 +103,7 @@ namespace Handelabra.Sentinels.Engine.Controller.TheScholar
                     break;
                 case 2:                
                     //One target regains 1 HP.
-                    coroutine = GainHP(DecisionMaker, c => true, 1);
+                    coroutine = GameController.SelectAndGainHP(DecisionMaker, 1, cardSource: GetCardSource());
                     if (base.UseUnityCoroutines)
                     {
                         yield return GameController.StartCoroutine(coroutine);
