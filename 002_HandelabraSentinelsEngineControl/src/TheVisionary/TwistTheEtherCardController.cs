@@ -72,10 +72,10 @@ namespace Handelabra.Sentinels.Engine.Controller.TheVisionary
             // Stored so IncreaseFunction and ReduceFunction, which take no arguments, can reach
             // the current damage.
             this.DealDamageAction = dealDamage;
-            // A new choice is made on a pretend pass or when the target differs from the last one
-            // asked about; the real pass for the same target reuses the stored pick instead of
-            // asking again.
-            if (base.GameController.PretendMode || dealDamage.Target != Target)
+            // A new choice is made on a pretend pass, when no pick is stored, or when the target
+            // differs from the last one asked about; the real pass for the same target reuses the
+            // stored pick instead of asking again.
+            if (base.GameController.PretendMode || dealDamage.Target != Target || this.SelectFunctionDecision == null)
             {   // This part is responsible for choosing whether to increase or decrease.
                 IEnumerable<Function> increaseOrReduce = new Function[]
                 {
