@@ -227,6 +227,30 @@ namespace Handelabra.Sentinels.Tests
         /// <summary>
         /// Saves and loads a game as the client's GameSerializer does.
         /// </summary>
+        [Fact]
+        public void WalkThePlankDealsTwoFireDamageToATargetForEachGunInPlay()
+        {
+            GameController gameController = TestGame.Create(new[] { "LaCapitan", "Expatriette", "Bunker", "Tachyon", "Megalopolis" }, 1);
+            TestGame.Run(gameController, gameController.StartGame());
+            TurnTakerController expatriette = gameController.FindTurnTakerController("Expatriette");
+            TestGame.Run(gameController, gameController.PlayCard(expatriette, expatriette.TurnTaker.FindCard("AssaultRifle"), true));
+            List<DealDamageAction> fire = new List<DealDamageAction>();
+            gameController.OnDidPerformAction += a =>
+            {
+                DealDamageAction dd = a as DealDamageAction;
+                if (dd != null && dd.DamageType == DamageType.Fire)
+                {
+                    fire.Add(dd);
+                }
+                return TestGame.Nothing();
+            };
+            TurnTakerController laCapitan = gameController.FindTurnTakerController("LaCapitan");
+
+            TestGame.Run(gameController, gameController.PlayCard(laCapitan, laCapitan.TurnTaker.FindCard("WalkThePlank")));
+
+            Assert.Equal(2, Assert.Single(fire).Amount);
+        }
+
         private static Game SaveAndLoad(Game game)
         {
             using (MemoryStream stream = new MemoryStream())

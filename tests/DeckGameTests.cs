@@ -92,6 +92,7 @@ namespace Handelabra.Sentinels.Tests
             { "TombOfAnubis/IdolOfAnput", "it comes to a hero, with its power, only when a trial is destroyed while it is in play" },
             { "TombOfAnubis/RodOfAnubis", "as the Idol of Anput, its power comes to a hero only after a trial is destroyed" },
             { "TombOfAnubis/Akana", "it acts only when a villain target is destroyed while it is in play" },
+            { "IronLegacy/SuperhumanRedirection", "it acts only when Iron Legacy would be dealt 5 or more damage at once while it is in play" },
             { "TheEnnead/TheEnneadInstructions", "it acts only once a god in play has been destroyed" },
         };
 

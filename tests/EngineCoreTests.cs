@@ -90,5 +90,30 @@ namespace Handelabra.Sentinels.Tests
             Assert.Equal("BaronBlade", gameController.Game.ActiveTurnTaker.Identifier);
             Assert.Equal(2, gameController.Game.Round);
         }
+
+        [Fact]
+        public void LowestHitPointsCountAsUniqueWhenEveryMatchingTargetIsAboutToBeDestroyed()
+        {
+            GameController gameController = TestGame.Create(new[] { "BaronBlade", "Legacy", "Megalopolis" });
+            TestGame.Run(gameController, gameController.StartGame());
+            Card legacy = gameController.FindTurnTakerController("Legacy").CharacterCard;
+            legacy.SetHitPoints(0);
+
+            Assert.True(gameController.IsLowestHitPointsUnique(c => c == legacy));
+        }
+
+        [Fact]
+        public void RequiredDrawsAreDrawnWithoutAskingWhenAutoDrawIsOff()
+        {
+            GameController gameController = TestGame.Create(new[] { "BaronBlade", "Legacy", "Megalopolis" });
+            TestGame.Run(gameController, gameController.StartGame());
+            gameController.PlayerPolicies.AutoDrawCards = Handelabra.Sentinels.Engine.AlwaysSmartNever.Never;
+            HeroTurnTakerController legacy = gameController.FindTurnTakerController("Legacy").ToHero();
+            int before = legacy.HeroTurnTaker.Hand.Cards.Count();
+
+            TestGame.Run(gameController, gameController.SelectHeroToDrawCards(legacy, 2, requiredDraws: 1));
+
+            Assert.True(legacy.HeroTurnTaker.Hand.Cards.Count() > before);
+        }
     }
 }

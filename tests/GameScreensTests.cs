@@ -342,5 +342,23 @@ namespace Handelabra.Sentinels.Tests
             player.Run("click menuButton");
             Assert.True(UIGameView.Instance.FeedbackPanel.ShouldCaptureScreenshot);
         }
+
+        [Fact]
+        public void FeedbackFromTheGameMenuIsSentThoughNoScreenshotIsWritten()
+        {
+            string folder = NewFolder();
+            string board = System.IO.Path.Combine(folder, "Trello", "YOUR_TRELLO_BOARD_ID");
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(board, "YOUR_TRELLO_LIST_ID"));
+            System.IO.File.WriteAllText(System.IO.Path.Combine(board, "members.txt"), "tester\n");
+            Player player = NewPlayer(folder);
+            StartGame(player);
+            player.Run("click menuButton");   // readies the game view's feedback to take a screenshot
+            UnityEngine.UnityRuntime.RunOnMainThread(() => UIGameView.Instance.FeedbackPanel.gameObject.SetActive(true));
+            player.Run("type TrelloNameInput tester");
+            player.Run("type SubjectInput it broke");
+            player.Run("type DescriptionInput it broke badly");
+            player.Run("call FeedbackPanel SendPressed");
+            Assert.Contains("StatusLabel: Feedback sent successfully!", player.Run("wait 12"));
+        }
     }
 }

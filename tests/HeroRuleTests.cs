@@ -306,5 +306,51 @@ namespace Handelabra.Sentinels.Tests
             Assert.Equal(volatileParts.Owner.Trash, volatileParts.Location);
             Assert.True(turretBot.IsInPlayAndNotUnderCard);
         }
+
+        [Fact]
+        public void InventivePreparationAlsoAsksAboutTheLastCardOfADeck()
+        {
+            GameController gc = Start(new List<Card>(), "BaronBlade", "TheArgentAdept", "Legacy", "Megalopolis");
+            HeroTurnTaker legacy = (HeroTurnTaker)gc.FindTurnTakerController("Legacy").TurnTaker;
+            foreach (Card card in legacy.Deck.Cards.Skip(1).ToList())
+            {
+                legacy.MoveCard(card, legacy.Trash);
+            }
+            PutIntoPlay(gc, "InventivePreparation");
+
+            TestGame.Run(gc, gc.FindCardController(Find(gc, "InventivePreparation")).ActivateAbility("perform"));
+
+            Assert.Empty(legacy.Revealed.Cards);
+            Assert.Empty(legacy.Deck.Cards);
+        }
+
+        [Fact]
+        public void TwistTheEtherAsksAgainInTheRealPassWhenItsPretendPassWasStoppedByAnImmunity()
+        {
+            // The second hit is turned cold in the pretend pass, which the Abominable Snowman is
+            // immune to, and stays melee in the real pass.
+            int types = 0;
+            GameController gc = null;
+            gc = TestGame.Create(new[] { "BaronBlade", "TheVisionary", "Bunker", "TheFinalWasteland" }, 1, choose: d =>
+            {
+                SelectDamageTypeDecision type = d as SelectDamageTypeDecision;
+                if (type != null)
+                {
+                    return type.Choices.ToList().IndexOf(++types == 3 ? DamageType.Cold : DamageType.Melee);
+                }
+                SelectCardDecision select = d as SelectCardDecision;
+                return select != null && select.SelectionType == SelectionType.MoveCardNextToCard ? select.Choices.ToList().IndexOf(Find(gc, "BunkerCharacter")) : TestGame.FirstPlayableChoice(gc, d);
+            });
+            TestGame.Run(gc, gc.StartGame());
+            TestGame.Run(gc, gc.EnterNextTurnPhase());
+            PutIntoPlay(gc, "AbominableSnowman", "TwistTheEther");
+            Card bunker = Find(gc, "BunkerCharacter");
+            Card snowman = Find(gc, "AbominableSnowman");
+
+            TestGame.Run(gc, gc.DealDamage(bunker, snowman, 2, DamageType.Melee));
+            TestGame.Run(gc, gc.DealDamage(bunker, snowman, 2, DamageType.Melee));
+
+            Assert.Equal(4, snowman.HitPoints);
+        }
     }
 }

@@ -143,6 +143,32 @@ namespace Handelabra.Sentinels.Tests
             foreach (string panel in new[] { "Villain Panel BaronBlade/", "Hero Panel Bunker/", "Hero Panel Fanatic/", "Hero Panel TheWraith/", "Environment Panel Megalopolis/" })
                 Assert.Contains(panel, screen);
         }
+
+        [Fact]
+        public void AOneShotWithoutAVillainIsShown()
+        {
+            ParseObject scenario = new ParseObject("Scenario"), periodical = new ParseObject("Periodical");
+            scenario["villains"] = new List<object>();
+            scenario["heroes"] = new List<object> { "Bunker", "Fanatic", "TheWraith" };
+            scenario["environments"] = new List<object> { "Megalopolis" };
+            periodical["title"] = "no villain";
+            periodical["scenario"] = scenario;
+            periodical["startDate"] = DateTime.UtcNow.AddMinutes(-1);
+            periodical["endDate"] = DateTime.UtcNow.AddDays(7);
+            periodical.SaveAsync();
+            try
+            {
+                Player player = NewPlayer();
+                player.Start("MainMenu");
+                Assert.Contains("TitleLabel: no villain", player.Run("click PeriodicalGameButton"));
+                Assert.Empty(player.Errors);
+            }
+            finally
+            {
+                periodical.DeleteAsync();
+                scenario.DeleteAsync();
+            }
+        }
     
         /// <summary>The test's own client, the second player: signed in as Bob and connected to the Photon stand-in.</summary>
         static SentinelsClient Bob(Player player)

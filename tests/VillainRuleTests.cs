@@ -326,6 +326,93 @@ namespace Handelabra.Sentinels.Tests
             Assert.Equal(matriarch.Trash, muninn.Location);
         }
 
+        [Fact]
+        public void TheGraveBeckonsDestroysOneNonVillainTargetWithThreeOrLessHP()
+        {
+            GameController gameController = Started("TheEnnead");
+            TestGame.Run(gameController, gameController.EnterNextTurnPhase());
+            Card legacy = Hero(gameController, "Legacy");
+            Card bunker = Hero(gameController, "Bunker");
+            TestGame.Run(gameController, gameController.DealDamage(null, legacy, legacy.HitPoints.Value - 2, DamageType.Melee));
+            TestGame.Run(gameController, gameController.DealDamage(null, bunker, bunker.HitPoints.Value - 3, DamageType.Melee));
+
+            TestGame.Run(gameController, gameController.PlayCard(gameController.FindTurnTakerController("TheEnnead"), gameController.Game.FindTurnTaker("TheEnnead").FindCard("TheGraveBeckons"), true));
+
+            Assert.Single(new[] { legacy, bunker }, c => c.IsFlipped);
+        }
+
+        [Fact]
+        public void FlyingAssaultHitsOnlyTheHeroTargetWithTheHighestHP()
+        {
+            GameController gameController = Started("IronLegacy");
+            Card[] heroes = { Hero(gameController, "Legacy"), Hero(gameController, "Bunker"), Hero(gameController, "Haka") };
+            TestGame.Run(gameController, gameController.DealDamage(heroes[2], heroes[0], 1, DamageType.Melee));
+            TestGame.Run(gameController, gameController.DealDamage(heroes[2], heroes[1], 3, DamageType.Melee));
+            int?[] before = heroes.Select(c => c.HitPoints).ToArray();
+            Card flyingAssault = gameController.Game.FindTurnTaker("IronLegacy").GetAllCards().First(c => c.Identifier == "FlyingAssault");
+
+            TestGame.Run(gameController, gameController.PlayCard(gameController.FindTurnTakerController("IronLegacy"), flyingAssault, true));
+
+            Assert.Equal(new[] { heroes[2] }, heroes.Where((c, i) => c.HitPoints < before[i]));
+        }
+
+        [Fact]
+        public void MissInformationHitsOnlyTheHighestHpHeroWhenHerEndOfTurnDestroysACard()
+        {
+            GameController gameController = Started("MissInformation");
+            TurnTakerController missInformation = gameController.FindTurnTakerController("MissInformation");
+            foreach (Card diversion in missInformation.TurnTaker.PlayArea.Cards.Where(c => c.IsDiversion).ToList())
+            {
+                Destroy(gameController, diversion);
+            }
+            TestGame.Run(gameController, gameController.PlayCard(missInformation, missInformation.TurnTaker.FindCard("CatStuckInATree"), true));
+            TestGame.Run(gameController, gameController.PlayCard(gameController.FindTurnTakerController("Haka"), gameController.Game.FindTurnTaker("Haka").FindCard("Dominion"), true));
+            TestGame.Run(gameController, gameController.SetHP(Hero(gameController, "Legacy"), 20));
+            TestGame.Run(gameController, gameController.SetHP(Hero(gameController, "Bunker"), 20));
+            List<DealDamageAction> sonic = new List<DealDamageAction>();
+            gameController.OnDidPerformAction += a =>
+            {
+                DealDamageAction dd = a as DealDamageAction;
+                if (dd != null && dd.DamageType == DamageType.Sonic && dd.DidDealDamage)
+                {
+                    sonic.Add(dd);
+                }
+                return TestGame.Nothing();
+            };
+
+            do
+            {
+                TestGame.Run(gameController, gameController.EnterNextTurnPhase());
+            }
+            while (!gameController.ActiveTurnPhase.IsEnd);
+
+            DealDamageAction hit = Assert.Single(sonic);
+            Assert.Equal(missInformation.CharacterCard, hit.DamageSource);
+            Assert.Equal(Hero(gameController, "Haka"), hit.Target);
+        }
+
+        [Fact]
+        public void SuperhumanRedirectionSendsTheFirstHitOfFiveOrMoreInATurnToTheHeroTargetWithTheHighestHP()
+        {
+            GameController gameController = Started("IronLegacy");
+            TestGame.Run(gameController, gameController.EnterNextTurnPhase());
+            TurnTakerController ironLegacy = gameController.FindTurnTakerController("IronLegacy");
+            Card legacy = Hero(gameController, "Legacy");
+            Card haka = Hero(gameController, "Haka");
+            TestGame.Run(gameController, gameController.DealDamage(haka, legacy, 1, DamageType.Melee));
+            TestGame.Run(gameController, gameController.DealDamage(haka, Hero(gameController, "Bunker"), 1, DamageType.Melee));
+            TestGame.Run(gameController, gameController.PlayCard(ironLegacy, ironLegacy.TurnTaker.GetAllCards().First(c => c.Identifier == "SuperhumanRedirection"), true));
+            int? villainHP = ironLegacy.CharacterCard.HitPoints;
+            int? hakaHP = haka.HitPoints;
+
+            TestGame.Run(gameController, gameController.DealDamage(legacy, ironLegacy.CharacterCard, 5, DamageType.Melee));
+            Assert.Equal(villainHP, ironLegacy.CharacterCard.HitPoints);
+            Assert.True(haka.HitPoints < hakaHP);
+
+            TestGame.Run(gameController, gameController.DealDamage(legacy, ironLegacy.CharacterCard, 5, DamageType.Melee));
+            Assert.True(ironLegacy.CharacterCard.HitPoints < villainHP);
+        }
+
         private static GameController Started(string villain, bool advanced = false, string promo = null, string environment = "Megalopolis", int seed = 1)
         {
             Dictionary<string, string> promos = promo == null ? null : new Dictionary<string, string> { { villain, promo } };
