@@ -372,13 +372,13 @@ namespace Handelabra.Sentinels.View
                 return true;
             }
 
-            // Always show small cards for character cards in the play area that aren't targets (such as Citizen-Dawn, issue #72)
+            // Always show small cards for character cards in the play area that aren't targets (such as Citizen-Dawn)
             if (card.IsCharacter && !card.IsTarget)
             {
                 return true;
             }
 
-            // Display small cards for cards that should be blocked from view (issue #114)
+            // Display small cards for cards that should be blocked from view
             if (MultiplayerManager.IsClosedHandView(card))
             {
                 return true;
