@@ -97,9 +97,7 @@ namespace Handelabra.Sentinels.View
                     File.Delete(ScreenshotPath);
 
                 // The screenshot is captured with a relative file name, which ends up in the persistent data path on the device
-                string relative = ScreenshotPath;
-                relative = "screenshot.png";
-                Application.CaptureScreenshot(relative);
+                Application.CaptureScreenshot("screenshot.png");
                 float captureDeadline = Time.unscaledTime + 10f;
                 while (!File.Exists(ScreenshotPath) && Time.unscaledTime < captureDeadline)
                     yield return null;

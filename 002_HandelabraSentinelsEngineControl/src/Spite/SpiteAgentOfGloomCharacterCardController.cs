@@ -48,9 +48,9 @@ namespace Handelabra.Sentinels.Engine.Controller.Spite
             {
                 // Adds one damage per card under Safe House to everything this card deals. With 3
                 // cards there, 1 psychic becomes 4.
-                this.AddSideTrigger(this.AddIncreaseDamageTrigger((Func<DealDamageAction, bool>)(dd => (object)dd.DamageSource == (object)this.Card), new int?(), false, (Func<DealDamageAction, int>)(dd => this.GetNumberOfCardsUnderSafeHouse())));
+                this.AddSideTrigger(this.AddIncreaseDamageTrigger((Func<DealDamageAction, bool>)(dd => dd.DamageSource == this.Card), new int?(), false, (Func<DealDamageAction, int>)(dd => this.GetNumberOfCardsUnderSafeHouse())));
                 // Fires once for each card moved under Safe House.
-                this.AddSideTrigger(this.AddTrigger<MoveCardAction>((MoveCardAction m) => (object)m.Destination == (object)this.safeHouse.UnderLocation, (MoveCardAction m) => this.SelectHeroToDrawCard(this.DecisionMaker, false, true, false, (List<SelectTurnTakerDecision>)null, new int?(), (CardSource)null), TriggerType.DrawCard, TriggerTiming.After, ActionDescription.Unspecified));
+                this.AddSideTrigger(this.AddTrigger<MoveCardAction>((MoveCardAction m) => m.Destination == this.safeHouse.UnderLocation, (MoveCardAction m) => this.SelectHeroToDrawCard(this.DecisionMaker, false, true, false, (List<SelectTurnTakerDecision>)null, new int?(), (CardSource)null), TriggerType.DrawCard, TriggerTiming.After, ActionDescription.Unspecified));
                 // Checks WasCardDestroyed, so a victim whose destruction was prevented deals no
                 // damage.
                 this.AddSideTrigger(this.AddTrigger<DestroyCardAction>((DestroyCardAction d) => d.CardToDestroy.Card.IsVictim && d.WasCardDestroyed, (DestroyCardAction d) => this.DealDamage(this.CharacterCard, new Func<Card, bool>((Card c) => c.IsHero), 1, DamageType.Psychic, false, false, (List<DealDamageAction>)null, (IEnumerable<DealDamageAction>)null, (Func<DealDamageAction, IEnumerator>)null, false, (TargetInfo)null, (TargetInfo)null), TriggerType.DealDamage, TriggerTiming.After, ActionDescription.Unspecified));
