@@ -224,6 +224,7 @@ namespace Handelabra.Sentinels.View
 			{
 				BinaryFormatter formatter = new BinaryFormatter();
 				formatter.AssemblyFormat = FormatterAssemblyStyle.Simple;
+				formatter.Binder = new GameTypeBinder();
 
 				if (UseSteamCloud)
 				{
@@ -463,6 +464,38 @@ namespace Handelabra.Sentinels.View
 				}
 			}
 			return null;
+		}
+
+		/// <summary>
+		/// A saved game may come from another player (a resync) or be changed on disk, so it may
+		/// name only the engine's own types, and the primitives, strings, arrays and generic
+		/// collections that hold them; any other type stops the load.
+		/// </summary>
+		private class GameTypeBinder : SerializationBinder
+		{
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				Type type = Type.GetType(typeName + ", " + assemblyName);
+				if (type == null || !IsGameType(type))
+				{
+					throw new SerializationException("A saved game may not hold " + typeName);
+				}
+				return type;
+			}
+
+			private static bool IsGameType(Type type)
+			{
+				if (type.IsArray)
+				{
+					return IsGameType(type.GetElementType());
+				}
+				if (type.IsGenericType)
+				{
+					return (type.Namespace == "System.Collections.Generic" || type.GetGenericTypeDefinition() == typeof(Nullable<>))
+						&& type.GetGenericArguments().All(IsGameType);
+				}
+				return type.Assembly == typeof(Game).Assembly || type.IsPrimitive || type == typeof(string);
+			}
 		}
 
 		public static void MigrateContinueFiles()
