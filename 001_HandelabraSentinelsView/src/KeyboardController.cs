@@ -163,15 +163,14 @@ namespace Handelabra.Sentinels.View
         }
 
         /// <summary>
-        /// This recolours the sprite under the currently focused item. Disabled buttons keep their
-        /// own colour.
+        /// This recolours the sprite under the given item. Disabled buttons keep their own colour.
         /// </summary>
         private void MakeCorrectColor(GameObject go, bool defaultColor, bool hoverColor)
         {
-            if (GameObjectWithKeyboardFocus != null)
+            if (go != null)
             {
-                UISprite sprite = GameObjectWithKeyboardFocus.GetComponentInChildren<UISprite>();
-                UIButton button = GameObjectWithKeyboardFocus.GetComponentInChildren<UIButton>();
+                UISprite sprite = go.GetComponentInChildren<UISprite>();
+                UIButton button = go.GetComponentInChildren<UIButton>();
 
                 if (sprite != null && button != null && button.state != UIButtonColor.State.Disabled)
                 {
@@ -184,7 +183,7 @@ namespace Handelabra.Sentinels.View
                         {
                             col = button.hover;
                         }
-                        TweenColor tween = GameObjectWithKeyboardFocus.GetComponentInChildren<TweenColor>();
+                        TweenColor tween = go.GetComponentInChildren<TweenColor>();
                         // A running TweenColor aimed at a different colour would overwrite the
                         // direct assignment, so it is stopped. A tween already heading to this
                         // colour is left running.
