@@ -462,8 +462,8 @@ namespace Handelabra.Sentinels.View
 
             EnvironmentIdentifier = scenario.Environments.FirstOrDefault();
 
-            // This keeps the scenario's own dictionary rather than a copy, so later changes to
-            // variants change scenario.Variants too.
+            // Scenario.Variants builds a new dictionary on each read, so later changes to variants
+            // leave the scenario's own data alone.
             PromoIdentifiers = scenario.Variants;
 
             IsAdvanced = scenario.Advanced;
