@@ -60,6 +60,14 @@ namespace Handelabra.Sentinels.View
 				{
 					Debug.LogWarning("Could not find card location for location " + action.Destination);
 				}
+				else
+				{
+					newLocation.AddCardViewForCard(view.Card, UICardLocation.DepthLocation.BOTTOM);
+					if (!locations.Contains(newLocation))
+					{
+						locations.Add(newLocation);
+					}
+				}
 			}
 
 			foreach (UICardLocation location in locations)
