@@ -22,8 +22,8 @@ namespace Handelabra.Sentinels.Engine.Controller
         public IEnumerator SelectHeroCardsInHandAndDiscardThem(HeroTurnTakerController decisionMaker, LinqCardCriteria cardCriteria, bool allowAutoDecide, List<SelectCardDecision> storedResults, CardSource cardSource)
         {
             // The number of cards is left to the decision's defaults; cardCriteria must not be
-            // null because its Criteria is read directly.
-            SelectCardsDecision selectCardsDecision = new SelectCardsDecision(this, decisionMaker, cardCriteria.Criteria, SelectionType.DiscardCard, allowAutoDecide: allowAutoDecide, cardSource: cardSource);
+            // null because its Criteria is read directly. Only cards in the hero's hand count.
+            SelectCardsDecision selectCardsDecision = new SelectCardsDecision(this, decisionMaker, (Card c) => c.Location == decisionMaker.HeroTurnTaker.Hand && cardCriteria.Criteria(c), SelectionType.DiscardCard, allowAutoDecide: allowAutoDecide, cardSource: cardSource);
             // Here the discard receives d, the single-card decision, and storedResults is passed
             // through so each per-card decision is recorded.
             IEnumerator enumerator = SelectCardsAndDoAction(selectCardsDecision, (SelectCardDecision d) => DiscardCard(decisionMaker, d.SelectedCard, d.ToEnumerable(), cardSource: cardSource), storedResults, cardSource: cardSource);
