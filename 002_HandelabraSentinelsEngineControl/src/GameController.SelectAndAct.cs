@@ -287,9 +287,8 @@ namespace Handelabra.Sentinels.Engine.Controller
                 optionalRequiredDecisions = 1;
             }
 
-            // Candidates are targets in play, or any hero card whether in play or not, excluding
-            // anything already at maximum HP.
-            Func<Card, bool> criteria = (Card c) => (c.IsTarget && c.IsInPlay || c.IsHero) && c.IsAtMaximumHP == false && (additionalCriteria == null || additionalCriteria(c));
+            // Candidates are targets in play, excluding anything already at maximum HP.
+            Func<Card, bool> criteria = (Card c) => c.IsTarget && c.IsInPlay && c.IsAtMaximumHP == false && (additionalCriteria == null || additionalCriteria(c));
 
             SelectCardsDecision selectTargets = new SelectCardsDecision(this,
                 hero,
