@@ -217,11 +217,11 @@ namespace Handelabra.Sentinels.Engine.Controller.Spite
         }
 
         /// <summary>
-        /// Counts face-up drugs wherever they are, not just those in play.
+        /// Counts the face-up drugs in play, the ones the end-of-turn flip can pick.
         /// </summary>
         private int GetNumberOfFaceUpDrugs()
         {
-            return this.FindCardsWhere((Func<Card, bool>)(c => c.IsDrug && !c.IsFlipped)).Count();
+            return this.FindCardsWhere((Func<Card, bool>)(c => c.IsInPlayAndNotUnderCard && c.IsDrug && !c.IsFlipped)).Count();
         }
 
         /// <summary>
