@@ -491,8 +491,7 @@ namespace Handelabra.Sentinels.View
 				}
 				if (type.IsGenericType)
 				{
-					return (type.Namespace == "System.Collections.Generic" || type.GetGenericTypeDefinition() == typeof(Nullable<>))
-						&& type.GetGenericArguments().All(IsGameType);
+					return type.Namespace == "System.Collections.Generic" && type.GetGenericArguments().All(IsGameType);
 				}
 				return type.Assembly == typeof(Game).Assembly || type.IsPrimitive || type == typeof(string);
 			}
